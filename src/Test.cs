@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour with no logic of its own here.
+/// </summary>
+public class Test : MonoBehaviour
+{
+	// Use this for initialization
+	void Start()
+	{
+	}
+
+	// Update is called once per frame
+	void Update()
+	{
+		
+	}
+}

@@ -59,7 +59,7 @@ public class AjaxRequest : MonoBehaviour {
 				case "authenticate":
                 case "clubdataunity":
                     InfoBoxButton[] buttons = {
-                        new InfoBoxButton(Translation.GetText("error-tryagain"), (int)InfoBoxButton.type.Retry)
+                        new InfoBoxButton(Translation.GetText("error-tryagain"), InfoBoxButton.ACTION_RELOAD_SCENE)
                     };
                     InfoBox.Show(Translation.GetText("error-connection"), Translation.GetText("error-server"), buttons, false);
 					break;
@@ -72,7 +72,7 @@ public class AjaxRequest : MonoBehaviour {
 				default:
                     Util.DebugLog("###HandleSpecificError() in default");
                     InfoBoxButton[] retryButtons = {
-                        new InfoBoxButton(Translation.GetText("error-retry"), (int)InfoBoxButton.type.Retry)
+                        new InfoBoxButton(Translation.GetText("error-retry"), InfoBoxButton.ACTION_RELOAD_SCENE)
                     };
 
                     GameManager gameManagerScript = GameObject.Find("GameManager").GetComponent<GameManager>();
@@ -112,14 +112,14 @@ public class AjaxRequest : MonoBehaviour {
             // the callback is never called.
             if(jsonData["MaintenanceMode"] != null){
                 InfoBoxButton[] retryButtons = {
-                    new InfoBoxButton(Translation.GetText("error-tryagain"), (int)InfoBoxButton.type.Retry)
+                    new InfoBoxButton(Translation.GetText("error-tryagain"), InfoBoxButton.ACTION_RELOAD_SCENE)
                 };
                 InfoBox.Show(Translation.GetText("maintenance-title"), Translation.GetText("maintenance-message"), retryButtons, false);
             }else if(jsonData["RequiredVersion"] != null){ // NEW VERSION AVAILABLE: REDIRECT TO APP STORE
                 if(Application.platform == RuntimePlatform.Android){
 
 					InfoBoxButton[] updateButtons = {
-						new InfoBoxButton(Translation.GetText("update-button"), (int)InfoBoxButton.type.Update)
+						new InfoBoxButton(Translation.GetText("update-button"), InfoBoxButton.ACTION_SHOW_APP_STORE)
 					};
 					InfoBox.Show(Translation.GetText("update-title"), Translation.GetText("update-message"), updateButtons, false);
 				}else if(Application.platform == RuntimePlatform.IPhonePlayer){

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using SimpleJSON;
-using Parse;
 
 /// <summary>
 /// Lists the data packs, lets the player switch pack, vote on the current one and buy edit slots,

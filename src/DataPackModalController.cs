@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using SimpleJSON;
-using Parse;
 
 /// <summary>
 /// Its methods have empty bodies.

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using SimpleJSON;
-using Parse;
 
 /// <summary>
 /// Fills a leaderboard-style scroll view with rows from the pack data; gameCanvas must hold

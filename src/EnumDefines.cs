@@ -26,7 +26,11 @@ public enum GoalPackState{
 	/// <summary>
 	/// Goal pack Available.
 	/// </summary>
-	GoalPackAvailable
+	GoalPackAvailable,
+	/// <summary>
+	/// Not known yet.
+	/// </summary>
+	Undefined
 }
 
 // Grouped outfield player attributes

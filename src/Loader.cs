@@ -9,7 +9,7 @@ public class Loader : MonoBehaviour {
 
 		// Creates the controller only when no instance exists, so reloading this scene does not
 		// duplicate it.
-		if(GameControl.instance == null)
+		if(GameManager.instance == null)
         {
             Instantiate (gameControl);
         }

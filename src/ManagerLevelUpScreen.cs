@@ -143,7 +143,7 @@ public class ManagerLevelUpScreen : MonoBehaviour
 		base.transform.Find("LevelUpTextDesciption").GetComponent<Text>().text = Translation.GetText("tooltip-managerlevel2");
 		DrawAttributeRewards();
 		GameManager gameManager = GameManager.Instance();
-		gameManager.PlayClip(gameManager.mac.Pack_Open, allowAudioSpam: false);
+		gameManager.PlayClip(gameManager.mac.Pack_Open, false);
 		transitionInProgress = true;
 	}
 

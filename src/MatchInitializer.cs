@@ -147,7 +147,7 @@ public class MatchInitializer : MonoBehaviour
 			//Pass the user's team type to the pitch input
 			if(gameManager.gameData.mpData.isBotMatch == false && gameManager.gameData.mpData.isSpectating == false)
 			{
-				TeamType userTeamType = (gameManager.gameData.mpData.GetUserClubData().isHomeTeam == 1) ? TeamType.HOME : TeamType.AWAY;
+				TeamType userTeamType = (gameManager.gameData.mpData.GetUserClubData().isHomeTeam == 1) ? TeamType.Home : TeamType.Away;
 				GameObject.Find("PitchInput").GetComponent<PitchInputHandler>().SetUsersTeamType(userTeamType);
 			}
 

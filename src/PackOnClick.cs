@@ -40,7 +40,7 @@ public class PackOnClick : MonoBehaviour {
 				script.buyPack(packLevel, packSlot, CreditAmount);
 				
 			}
-			else if (script.freePackState == PackState.NeedMoreTime)
+			else if (script.freePackState == PackState.WaitForNextPack)
 			{
 				string toastMsg = Translation.GetText("string-freepack-time");
 				// The {n} placeholder is filled with the literal 4 here, so it must stay in step
@@ -68,7 +68,7 @@ public class PackOnClick : MonoBehaviour {
 				toastMsg = toastMsg.Replace("{n}","20");
 				script.ShowToast(toastMsg);	
 			}
-			else if (script.goalPackState == GoalPackState.NeedMoreTime)
+			else if (script.goalPackState == GoalPackState.WaitForNextPack)
 			{
 				string toastMsg = Translation.GetText("string-goalpack-time");
 				toastMsg = toastMsg.Replace("{n}","24");

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BRITEVEX.PowerCard;
 
 /// <summary>
 /// Maps ability and stat IDs to sprites set in the inspector.

@@ -1,13 +1,9 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using BRITEVEX.Saving;
-using BRITEVEX.Trophies;
-
-using BRITEVEX.PowerCard;
 
 
-using BRITEVEX.Medal;
+
 
 
 /// <summary>

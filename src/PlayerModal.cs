@@ -48,8 +48,8 @@ public class PlayerModal : Player {
 			default: 		bgd = "43830F"; break;
 		}
 
-		var colour		= clr.HexToColour();
-		var background	= bgd.HexToColour();
+		var colour		= Util.HexToColour(clr);
+		var background	= Util.HexToColour(bgd);
 		Transform header	= transform.Find("CardTemplate-Header");
 		Transform infoBar	= transform.Find("CardTemplate-InfoBar");
 
@@ -62,7 +62,7 @@ public class PlayerModal : Player {
 		// elsewhere in this class.
 		header.Find("CardTemplate-Name").		GetComponent<Text>().text	= GameObject.Find("GameManager").GetComponent<GameManager>().getPlayerName(PlayerData.playerDataID, string.Empty);
 		header.Find("CardTemplate-Type").		GetComponent<Text>().text	= PlayerFunctions.GetPlayerCardName(PlayerData.rating);
-		header.Find("CardTemplate-Type").		GetComponent<Outline>().effectColor = clr.HexToColour();
+		header.Find("CardTemplate-Type").		GetComponent<Outline>().effectColor = Util.HexToColour(clr);
 
 		GameObject.Find("MenuGlobals").GetComponent<CountryFlagImageController>().LoadAbilityImage(PlayerData.countryDataID, header.Find("CardTemplate-Country"));
 
@@ -156,7 +156,7 @@ public class PlayerModal : Player {
 		// on the first child.
 		int counter	= 0;
 		foreach(Transform child in attributes.transform) {
-			child.GetComponent<Image>().color = (counter++%2==0 ? "66666666".HexToColour() : "FFFFFF33".HexToColour());
+			child.GetComponent<Image>().color = (counter++%2==0 ? Util.HexToColour("66666666") : Util.HexToColour("FFFFFF33"));
 
 			// Only rows with an Animator, meaning rows given an upgrade preview, get the shine
 			// trigger.

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Selection marker for a player on the pitch; its sibling SelectedAction sprite shows the selected
 /// state.
 /// </summary>
-public class PlayerPitchButton : MonoBehaviour {
+public class PlayerPitchButton : MonoBehaviour, PlayerUIElement {
 
 	public bool		selected;
 	public int		playerShirtID;
@@ -33,6 +33,10 @@ public class PlayerPitchButton : MonoBehaviour {
 	public void Deselected () {
 		selectedEffect.enabled = false;
 		selected = false;
+	}
+
+	public void DeselectPlayer () {
+		Deselected();
 	}
 
 	public void SetPlayer (int playerID, bool keeper) {

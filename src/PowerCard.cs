@@ -43,7 +43,7 @@ public class PowerCard : MonoBehaviour
         if (type == PowerCardType.SquadPowerCard) {
             AddSquadPlayerOptsOnClick();
         }
-        else if (type == PowerCardType.DeckPowerCard) {
+        else if (type == PowerCardType.TacticsPowerCard) {
             AddSquadPlayerOptsOnClick();
         }
     }

@@ -1,21 +1,9 @@
-using SM.CPU.AI.BehaviourTree.BehaviourTreeFunctions;
-using SM.Data;
-using SM.Extensions;
-using SM.Match.AI;
-using SM.Match.AI.Behaviours;
-using SM.Match.AI.Behaviours.Defending;
-using SM.Match.AI.Behaviours.Executing;
-using SM.Match.AI.Behaviours.Unmarked;
-using SM.Match.Functions;
-using SM.Match.ML;
 using BRITEVEX.Player.PlayerFunctions;
-using SM.Stats;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SM.Match.Matches;
 using Debug = UnityEngine.Debug;
 
 public class SeController : MonoBehaviour
@@ -3176,7 +3164,7 @@ public class SeController : MonoBehaviour
 
     #region PLAYER ANIM METHODS
 
-    public void MakePlayerDive(cPlayer player, bool diveToTheLeft, bool diveHigh)
+    public void MakePlayerDive(cPlayer player, bool diveToTheLeft, bool diveHigh = false)
 	{
 		Animator anim = player.currentObject.transform.GetChild(0).GetComponent<Animator>();
 

@@ -792,7 +792,7 @@ public class cMatch
     {
     }
 
-    public cTeamTactics getTeamTactics(string homeAway, bool ignorePending)
+    public cTeamTactics getTeamTactics(string homeAway, bool ignorePending = true)
     {
         cSquad sq = teams[homeAway].squad;
         int maxPlayers = 11;
@@ -1967,7 +1967,7 @@ public class cMatch
         slaveStates.Add(state);
     }
 
-    public void print(string str)
+    public void print(object str)
     {
 
     }

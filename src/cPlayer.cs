@@ -3085,7 +3085,7 @@ public class cPlayer {
     /// m/s), reaction time (capped at 0.5 s) and lack of handling (slot 12). A random 0.6-2.1 is
     /// subtracted; a score of 0 or less catches, otherwise it deflects.
     /// </summary>
-    public cPlayResult processKeeperMakingSave(bool shootout, int goalDir = 0)
+    public cPlayResult processKeeperMakingSave(bool shootout = false, int goalDir = 0)
     {
         float deflectBonus = 1.5f;
         cMatch match = this.soccerEngine.match;

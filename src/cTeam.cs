@@ -2897,7 +2897,7 @@ public class cTeam
         cMatch M = soccerEngine.match;
         cTeam other = M.teams[soccerEngine.otherTeam(homeAway)];
 
-        List<cDistSort> distSort = new List<cDistSort>();
+        List<cNearest> distSort = new List<cNearest>();
         foreach (KeyValuePair<int, cPlayer> kvp in other.players)
         {
             player = kvp.Value;
@@ -2908,7 +2908,7 @@ public class cTeam
             if ((player.playerNum == M.playerOnBall) && (other.homeAway == M.teamInPlay))
                 continue;
             float dist = v3d.dist(vGoal, player.getPosition(stoppingDist));
-            distSort.Add(new cDistSort(player, dist));
+            distSort.Add(new cNearest(player, dist));
         }
         distSort.Sort((x, y) => x.dist.CompareTo(y.dist));
         for (int i = 0; i < distSort.Count; i++)
@@ -3535,70 +3535,70 @@ public class cTeam
         switch (serial.abilityID)
         {
             case 18: // HEAVYWEIGHT DOUBLER
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.BIG_PLAYER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_PACE, duration);
                 break;
             case 26: // RED BADGE
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.BIG_PLAYER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_PACE, duration);
                 break;
             case 29: // BIG HAT-TRICK
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.BIG_PLAYER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_PACE, duration);
                 break;
             case 24: // TINY GIANT
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.SMALL_PLAYER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_DRIBBLE, duration);
                 break;
             case 6: //EARLY WORMER
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.SMALL_PLAYER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_DRIBBLE, duration);
                 break;
             case 5: //RESISTER
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.SMALL_PLAYER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_DRIBBLE, duration);
                 break;
             case 15: // CATCH A TIGER BY THE TAIL
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.SLIPPY, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_STRONG_TACKLE, duration);
                 pl2 = other.players[M.playerOnBall];
                 M.seController.MakePlayerRoll(pl2);
                 break;
             case 8: // GRIT AND DETERMINATION
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.SLIPPY, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_STRONG_TACKLE, duration);
                 pl2 = other.players[M.playerOnBall];
                 M.seController.MakePlayerRoll(pl2);
                 break;
             case 12: // LITTLE SLICKER
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.SLIPPY, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_STRONG_TACKLE, duration);
                 pl2 = other.players[M.playerOnBall];
                 M.seController.MakePlayerRoll(pl2);
                 break;
             case 3: // SUPERSAVER
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.BG_KEEPER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_TACKLE, duration);
                 pl2 = other.players[M.playerOnBall];
                 M.seController.MakePlayerRoll(pl2);
                 break;
             case 9: // HOT PROSPECT
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.BG_KEEPER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_TACKLE, duration);
                 pl2 = other.players[M.playerOnBall];
                 M.seController.MakePlayerRoll(pl2);
                 break;
             case 11: // ANGLE KNIGHT
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.BG_KEEPER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_TACKLE, duration);
                 pl2 = other.players[M.playerOnBall];
                 M.seController.MakePlayerRoll(pl2);
                 break;
             case 13: // MAN OF IRON I
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.BIG_GUYS, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_RAGE, duration);
                 break;
             case 7: // MAN OF IRON II
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.BIG_GUYS, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_RAGE, duration);
                 break;
             case 0: // MAN OF IRON III
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.BIG_GUYS, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_RAGE, duration);
                 break;
             case 16:
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.SPEEDY_FASTER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_KEEPER, duration);
                 break;
             case 2:
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.SPEEDY_FASTER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_KEEPER, duration);
                 break;
             case 21:
-             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.SPEEDY_FASTER, duration);
+             M.pitchEffects.AddPlayerEffect(pl1, PitchEffects.EFFECT_SUPER_KEEPER, duration);
                 break;
 
             // SLIDE ANIMATION
@@ -4144,21 +4144,6 @@ public class cTeam
             {
                 player.playerInput = null;
             }
-        }
-    }
-
-    ///-------------------------------------------------------
-    /// a player with its distance, used to sort marking order
-    ///-------------------------------------------------------
-    public class cDistSort
-    {
-        public cPlayer player;
-        public float dist;
-
-        public cDistSort(cPlayer player, float dist)
-        {
-            this.player = player;
-            this.dist = dist;
         }
     }
 

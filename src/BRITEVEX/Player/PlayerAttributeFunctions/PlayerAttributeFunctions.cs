@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
-using BRITEVEX.Saving;
-using BRITEVEX.Trophies;
 
-using BRITEVEX.PowerCard;
 
 
 namespace BRITEVEX.Player.PlayerAttributeFunctions

@@ -125,10 +125,9 @@ public partial class GameManager : MonoBehaviour {
 						
 						
 						slotPackStart = true;
-						// serverTimeDifference is added again here although date_now already
-						// includes it; updateslotPackCountDown and the price below both measure
-						// against this value.
-						slotPackTimer1 = packDateVar + serverTimeDifference;
+						// packDateVar is server time, as date_now is; updateslotPackCountDown and
+						// the price below both measure against this value.
+						slotPackTimer1 = packDateVar;
 						slotPackLevel = packLevelVar;
 						
 						slotPackCreditAmount = packSlotPacks[currentPack].transform.FindChild("CreditText").gameObject;

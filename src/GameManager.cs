@@ -335,8 +335,8 @@ public partial class GameManager : MonoBehaviour {
 				// The panel is found through the cloned top bar, so this throws if that bar has
 				// not been instantiated yet.
 				Transform panel = GameObject.Find ("TopBar2(Clone)").transform.Find ("TopBarLevelPanel").Find ("ManagerLevelNotification");
-				panel.GetComponentInChildren<Text>().text = availableManagerLevelPoints.ToString();
 				panel.gameObject.SetActive (true);
+				panel.GetComponentInChildren<Text>().text = availableManagerLevelPoints.ToString();
 			}
 		} else {
 			GameObject panel = GameObject.Find ("TopBar2(Clone)").transform.Find("TopBarLevelPanel").Find("ManagerLevelNotification").gameObject;

@@ -739,8 +739,12 @@ tempTime = days.ToString () + "d " + hours.ToString () + "h " + minutes.ToString
 			return dateTime;
 		}
 
-	//Logging wrapper, currently logs nothing
+	//Logging wrapper: logs nothing unless debugLog is switched on (the start host's setting)
+	public static bool debugLog;
+
 	public static void DebugLog(string logText)
 	{
+		if (debugLog)
+			Debug.Log(logText);
 	}
 }

@@ -1942,7 +1942,7 @@ public class cMatch
         float stateTime = this.unsquishFloat(state, 0);
         if (sidx >= 0)
         {
-            float laststateTime = this.unsquishFloat(slaveStates[sidx], 1);
+            float laststateTime = this.unsquishFloat(slaveStates[sidx], 0);
             if (laststateTime > stateTime)
             {
                 int stateStop = (int)(stateTime * 100);

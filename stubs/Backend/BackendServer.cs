@@ -83,9 +83,10 @@ namespace Backend
 				}
 			}
 			Club["numPlayers"] = Squad.Count;
-			// Clan message ids keep counting up, so a removed message's id is never given again.
-			State["nextClanMessageID"] = 1 + ((JsonArray)State["clans"]).SelectMany(c => (JsonArray)c["clanMessages"]).Select(m => I(m["clanMessageID"])).DefaultIfEmpty(0).Max();
-			// The config token names this config's version.
+			// Clan message ids keep counting up, so a removed message's id is never given again (a saved state keeps its counter).
+			State["nextClanMessageID"] = Math.Max(I(State["nextClanMessageID"]), 1 + ((JsonArray)State["clans"]).SelectMany(c => (JsonArray)c["clanMessages"]).Select(m => I(m["clanMessageID"])).DefaultIfEmpty(0).Max());
+			// The config token names this config's version (a saved state's old token left out).
+			Config.Remove("configTok");
 			Config["configTok"] = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(Config.ToJsonString()))).Substring(0, 16).ToLowerInvariant();
 			random = new Random(I(Rules["randomSeed"]));
 		}
@@ -107,7 +108,17 @@ namespace Backend
 				{
 					return;
 				}
-				ThreadPool.QueueUserWorkItem(_ => Handle(context));
+				ThreadPool.QueueUserWorkItem(_ =>
+				{
+					try
+					{
+						Handle(context);
+					}
+					catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException)
+					{
+						// The server was stopped or the client went away while answering.
+					}
+				});
 			}
 		}
 
@@ -206,6 +217,8 @@ namespace Backend
 		}
 
 		/// <summary>
+		/// While the state names "MaintenanceMode", or a "RequiredVersion" other than the posted
+		/// version, every post is answered with that field alone and its action is not applied.
 		/// Sign-in actions open a session; every other action needs a known session id. The answer
 		/// carries SessionID, except for an unknown session, whose answer lacks it so that the client
 		/// drops its stored session and signs in again.
@@ -213,6 +226,14 @@ namespace Backend
 		JsonObject Ajax(Dictionary<string, string> form)
 		{
 			string action = Get(form, "postaction");
+			if (State["MaintenanceMode"] != null)
+			{
+				return new JsonObject { ["MaintenanceMode"] = State["MaintenanceMode"].DeepClone() };
+			}
+			if (State["RequiredVersion"] != null && Get(form, "version") != (string)State["RequiredVersion"])
+			{
+				return new JsonObject { ["RequiredVersion"] = State["RequiredVersion"].DeepClone() };
+			}
 			string sessionId;
 			JsonObject customer;
 			if (action == "getguest" || action == "getuser")

@@ -1125,7 +1125,7 @@ public class PlayerAttributes
 		}
 		else if ((position & 57344) > 0)
 		{
-			if ((position & 8192) > 0 && (position & 16384) > 0 && (position & 8192) > 0)
+			if ((position & 8192) > 0 && (position & 16384) > 0 && (position & 32768) > 0)
 			{
 				result = 44;
 			}

@@ -574,7 +574,7 @@ public class Util {
 	{
 		ConfigData configData = GameManager.Instance().configData;
 		int configID = powerCardDataID - 1;  //push the id value into the configID as the json arrays have + 1 to make the switch debugging easier
-		return configData.configPowerCards[configID].powerCardDuration[0];
+		return configData.configPowerCards[configID].powerCardDuration[level - 1];
 	}
 	//function to convert the power card name to its string id
 	public static string powerCardNameToStringID(string name)

@@ -133,6 +133,10 @@ public class PlayerRulesTests : UnityTestBase
 		Assert.Equal(0, stats[2].numDP);
 		Assert.Equal("", stats[2].prefix);
 
+		// The power card modal's duration reads the same level's entry (card ids count from 1).
+		Assert.Equal(6f, Util.getPowerCardDuration(1, 1));
+		Assert.Equal(5f, Util.getPowerCardDuration(1, 2));
+
 		// Base 30/60/90 s by card type, times abilityCooldown[2] = 0.8.
 		Assert.Equal(24f, PlayerFunctions.GetAbilityRechargeTime(70), 3);
 		Assert.Equal(48f, PlayerFunctions.GetAbilityRechargeTime(80), 3);
@@ -176,6 +180,10 @@ public class PlayerRulesTests : UnityTestBase
 		// passing (15.4+18.1)/2 -> 83.75; dribbling (15.4+13.6)/2 -> 72.5 -> 72; strength (17+15.3)/2 -> 80.75.
 		PlayerData forward = new PlayerData { positionID = 16384, rating = 95, levelRating = 95, age = 30 };
 		Assert.Equal(new[] { 41, 95, 84, 72, 81, 58 }, PlayerAttributes.Instance().getGroupedPlayerAttributes(forward));
+		// FC with one flank is a wide forward (42) on either side; all three front positions a general forward (44).
+		Assert.Equal(42, PlayerAttributes.Instance().getPlayerDescriptionFromPosition(8192 | 16384));
+		Assert.Equal(42, PlayerAttributes.Instance().getPlayerDescriptionFromPosition(16384 | 32768));
+		Assert.Equal(44, PlayerAttributes.Instance().getPlayerDescriptionFromPosition(8192 | 16384 | 32768));
 	}
 
 	[Fact]

@@ -687,9 +687,8 @@ public class Clan : MonoBehaviour
             //All data is re looped as nothing should be removed
             updatedClanMessageList.Add(gm.gameData.donationData.clanMessageID[i]);
             updatedPlayerRequestList.Add(gm.gameData.donationData.playerRequestID[i]);
-            // Entries are matched on the player request ID (pid), not on the clan message ID. A
-            // repeat donation to the same player adds 25 to that entry, for example 50 becomes 75.
-            if (pid == gm.gameData.donationData.playerRequestID[i])
+            // A repeat donation to the same request adds 25 to its entry, for example 50 becomes 75.
+            if (clanMessageID == gm.gameData.donationData.clanMessageID[i])
             {
                 donationFound = true;
                 updatedXPValue = gm.gameData.donationData.xPSent[i] + 25;

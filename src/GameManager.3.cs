@@ -241,10 +241,10 @@ public partial class GameManager : MonoBehaviour {
             pio.AttemptReJoinGame();
         }           
 
-		// Seconds since epochStart, truncated to int so it can be compared with the stored
-		// date-plus-offset timer values. An int overflows for moments past the year 2038 when
+		// Server time in seconds since epochStart, truncated to int so it can be compared with the
+		// stored server-date timer values. An int overflows for moments past the year 2038 when
 		// epochStart is the Unix epoch.
-		int newepoch = (int)(System.DateTime.UtcNow - epochStart).TotalSeconds;
+		int newepoch = (int)(System.DateTime.UtcNow - epochStart).TotalSeconds + serverTimeDifference;
 		// The goal pack button is drawn once here, before runAllTimers starts, so it shows the
 		// right state on the first frame.
 		drawGoalPackButton (newepoch, true);

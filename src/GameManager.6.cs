@@ -171,7 +171,7 @@ public partial class GameManager : MonoBehaviour {
 							else
 							{
 								// The countdown target is the slot's start time plus its open
-								// duration plus serverTimeDifference, so delta is seconds left;
+								// duration, so delta is seconds left;
 								// the price is one credit per started ten minutes, minimum one.
 								// Example: 1,500 seconds left gives 25 whole minutes and a price
 								// of 3 credits; 30 seconds left gives 0 minutes, which is raised

@@ -190,9 +190,9 @@ public class SeUtil
 					break; 
 				case 14:
 					if (isGK)
-						sePlayerInfo.movement = attr; 
+						sePlayerInfo.shotStopping = attr; 
 					else 
-						sePlayerInfo.shotStopping = attr;
+						sePlayerInfo.movement = attr;
 					break; 
 				case 15:
 					if (isGK)

@@ -175,7 +175,7 @@ public class Translation : MonoBehaviour {
             case "Zulu":
                 return "zu-ZA";
             case "Polski":
-                    return "pl_PL";
+                    return "pl-PL";
             default:
                 return "en-US";
         }

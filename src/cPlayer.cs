@@ -3857,7 +3857,8 @@ public class cPlayer {
 
     /// <summary>
     /// Decides whether a loose arriving ball needs a controlling touch (code 7). It runs only after
-    /// a shot, long ball, tackle or pass. A pending foul check returns no action here. Within 16 m
+    /// a shot, long ball, tackle or pass. A pending foul check returns a random touch (code 7) when
+    /// the player is within 2 m of the fouled player, else no action. Within 16 m
     /// of own goal, composure may skip control. Otherwise a touch velocity is built from relative
     /// speed, reaction time and control (slot 19). Poor touches are steered toward open space, and
     /// near own goal they are turned away from it.
@@ -3905,7 +3906,7 @@ public class cPlayer {
                 }
             }
 
-            return null;
+            return result;
         }
 
         float toGoalStart = v3d.dist(ballPos, vGoalPos);
@@ -5473,8 +5474,8 @@ public class cPlayer {
                         }
                     }
 
-                    // Uses the last distance examined, not closest. Values 2.5-4.5 m map to 0..1.
-                    dist = (UnityEngine.Mathf.Max(2.5f, UnityEngine.Mathf.Min(4.5f, dist)) - 2.5f) / 2f;
+                    // Uses the closest opponent. Values 2.5-4.5 m map to 0..1.
+                    dist = (UnityEngine.Mathf.Max(2.5f, UnityEngine.Mathf.Min(4.5f, closest)) - 2.5f) / 2f;
                     control = 0.05f + 0.25f * dist;
                 }
 

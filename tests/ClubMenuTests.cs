@@ -218,6 +218,9 @@ public class ClubMenuTests : UnityTestBase
 		Assert.Equal("Spanish", Translation.GetLanguageCodeForBackEnd("Español"));
 		Assert.Equal("ChineseTraditional", Translation.GetLanguageCodeForBackEnd("中文 (繁體)"));
 		Assert.Equal("English", Translation.GetLanguageCodeForBackEnd("Klingon"));
+		// The culture for the help screen's dates, xx-XX as .NET names it.
+		Assert.Equal("pl-PL", Translation.GetLanguageISOCultureCode("Polski"));
+		Assert.Equal("en-US", Translation.GetLanguageISOCultureCode("Klingon"));
 	}
 
 	// A GameManager as the scene holds it, with the backend's data; disabled so that Start does not sign in and draw the menus.

@@ -224,9 +224,9 @@ public class MobileInput : MonoBehaviour {
     }
 
     if (uiNeedsReenabling) {
-      // Re-enabling waits for vertical velocity under 0.05, then counts guiBuffer from 0 to 4 and
+      // Re-enabling waits for vertical speed under 0.05, then counts guiBuffer from 0 to 4 and
       // restores input on the fifth qualifying frame.
-      if (screenController.screenVerticalVelocity < 0.05f) {
+      if (Mathf.Abs(screenController.screenVerticalVelocity) < 0.05f) {
         if (guiBuffer > 3) {
           if (uiElementClicked != null) {
             if (buttonNeedsReenabling)

@@ -17,8 +17,9 @@ public class OpenPackController : MonoBehaviour {
 	void Start () {
 
         closeButton = transform.Find("CloseButton");
-        // Hidden until ShowCloseBtn shows it; that coroutine is not started here.
+        // Hidden until ShowCloseBtn shows it.
         closeButton.gameObject.SetActive(false);
+        StartCoroutine(ShowCloseBtn());
 
 
         closeButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => 

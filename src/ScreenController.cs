@@ -121,10 +121,10 @@ public class ScreenController : MonoBehaviour
         if (currentScreen == 1) //Club Screen
         {
             topBar.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(currentAlphaTop, 0, t1);
-            if (!topBar.GetComponent<CanvasGroup>().blocksRaycasts)
+            if (topBar.GetComponent<CanvasGroup>().blocksRaycasts)
             {
-                topBar.GetComponent<CanvasGroup>().blocksRaycasts = true;
-                topBar.GetComponent<CanvasGroup>().interactable = true;
+                topBar.GetComponent<CanvasGroup>().blocksRaycasts = false;
+                topBar.GetComponent<CanvasGroup>().interactable = false;
             }
 
             clubOverlay.GetComponent<CanvasGroup>().alpha = Mathf.Lerp(currentAlphaScreen, 1, t1);

@@ -223,6 +223,22 @@ public class ClubMenuTests : UnityTestBase
 		Assert.Equal("en-US", Translation.GetLanguageISOCultureCode("Klingon"));
 	}
 
+	[Fact]
+	public void OpenPackScreen_CloseButtonShownAfterTenSeconds()
+	{
+		GameObject screen = new GameObject("OpenPackScreen");
+		GameObject close = new GameObject("CloseButton");
+		close.transform.SetParent(screen.transform);
+		close.AddComponent<Button>();
+		screen.AddComponent<OpenPackController>();
+		PlayerLoop.Step(0.1f);
+		Assert.False(close.activeSelf);
+		for (int i = 0; i < 105; i++) {
+			PlayerLoop.Step(0.1f);
+		}
+		Assert.True(close.activeSelf);
+	}
+
 	// A GameManager as the scene holds it, with the backend's data; disabled so that Start does not sign in and draw the menus.
 	static GameManager NewGameManager(string gameDataJson)
 	{

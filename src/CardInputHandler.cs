@@ -165,7 +165,7 @@ public class CardInputHandler : MonoBehaviour, IPointerUpHandler, IPointerDownHa
 				powerUpLabel.text = localPowerCardName;
 				
 				powerUpText.transform.SetParent(GameObject.Find("MatchCanvas").transform, false);
-				powerUpText.GetComponent<RectTransform>().anchoredPosition = new Vector2(position.x, position.y);
+				powerUpText.GetComponent<RectTransform>().anchoredPosition = new Vector2(position.x / screenWidthScale, position.y / screenHeightScale);
 				((UnityEngine.UI.Graphic)powerUpText.GetComponent<UnityEngine.UI.Text>()).color = new Color(1f, 0.2f, 0.2f, 0.8f);
 				
 				
@@ -183,7 +183,7 @@ public class CardInputHandler : MonoBehaviour, IPointerUpHandler, IPointerDownHa
 				powerUpLabel.text = seController.getPlayerSurname(0, cardID);
 				
 				powerUpText.transform.SetParent(GameObject.Find("MatchCanvas").transform, false);
-				powerUpText.GetComponent<RectTransform>().anchoredPosition = new Vector2(position.x, position.y);
+				powerUpText.GetComponent<RectTransform>().anchoredPosition = new Vector2(position.x / screenWidthScale, position.y / screenHeightScale);
 				((UnityEngine.UI.Graphic)powerUpText.GetComponent<UnityEngine.UI.Text>()).color = new Color(1f, 0.2f, 0.2f, 0.8f); 
 				
 				Destroy(powerUpText, 3);

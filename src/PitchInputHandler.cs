@@ -193,7 +193,7 @@ public class PitchInputHandler : MonoBehaviour {
 		// picks the tackler and overrides the closest-player search.
 		if(seController.sm.match.teamInPlay == opponentTeam){
 			if(seController.barOverridingPlayerNum>0){
-				actions.AddTackle(seController.barOverridingPlayerNum, userTeamID, abilityPlayed, 0);
+				actions.AddTackle(seController.barOverridingPlayerNum, userTeamID, abilityPlayed, abilityRequested);
 			}else{
 				// The ball is sampled at the local time offset from the match time. The {1} list
 				// is passed as getClosestPlayers' second argument. closestPlayer[0] assumes at

@@ -559,6 +559,7 @@ public class SeController : MonoBehaviour
 				// The spawn animation needs currentObject, so it must come after the link above.
 				MakePlayerSpawn(player);
 			}
+			teamCounter++;
 		}
 
 
@@ -993,7 +994,7 @@ public class SeController : MonoBehaviour
 
             //Select from available cards that are not in slots
             //Use the lineup to only pick power cards that have been selected
-            int[] powerSlots = gm.g_fixInfo.fixtureInfo.home.tacticsData.powerCards;
+            int[] powerSlots = tactics.powerCards;
 
 			//populate power cards
 			List<int> pickedCards = new List<int>();

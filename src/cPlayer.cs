@@ -236,7 +236,7 @@ public class cPlayer {
 
     /// <summary>
     /// Counts down each active card's remaining time (data[2]) by dt. When it expires, the card's
-    /// effect is reverted through the slot it modified or through decFrozen.
+    /// effect is reverted through the slot it modified.
     /// </summary>
     public void updateCards(float dt)
     {
@@ -292,11 +292,9 @@ public class cPlayer {
                 } else if (ability.ID == 15) {
                     this.cards[9].remove();
                 } else if (ability.ID == 8) {
-                    // Freeze cards are reference counted. Each expiry undoes only its own
-                    // setFrozen.
-                    this.decFrozen();
+                    this.cards[9].remove();
                 } else if (12 == ability.ID) {
-                    this.decFrozen();
+                    this.cards[9].remove();
                 } else if (ability.ID == 3) {
                     this.cards[0].remove();
                     this.cards[10].remove();
@@ -1783,10 +1781,9 @@ public class cPlayer {
                     this.getCatchBallScore(decisionScores);
                 }
 
-                // Ascending sort, so decisionScores[0] here is the lowest score. The following
-                // checks read that entry.
+                // Best first, so the following checks read the best entry.
                 decisionScores.Sort((cDecisionScore x, cDecisionScore y) => {
-                    return x.score.CompareTo(y.score);
+                    return y.score.CompareTo(x.score);
                 });
 
                 if (decisionScores.Count > 0 && (int)decisionScores[0].options["action"] != 5 && !this.notackle) {

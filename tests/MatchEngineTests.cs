@@ -194,6 +194,20 @@ public class MatchEngineTests : UnityTestBase
 	}
 
 	[Fact]
+	public void TechniqueCard_OnExpiry_GivesTheCarrierHisTechniqueBack()
+	{
+		// Cards 15, 8 and 12 are played alike: they scale the ball carrier's technique (card slot 9).
+		cPlayer carrier = NewEngine().match.teams["away"].players[2];
+		carrier.cards[9].setScale(0.6f);
+		carrier.cardList.Add(new cTeamCard(8, new float[] { 0f, 0f, 1f }, new Dictionary<string, object>()));
+		carrier.updateCards(0.5f);
+		Assert.Equal(0.6f, carrier.cards[9].scale);
+		carrier.updateCards(0.5f);
+		Assert.Equal(1f, carrier.cards[9].scale);
+		Assert.Empty(carrier.cardList);
+	}
+
+	[Fact]
 	public void PenaltyAreaAndFreeKickType()
 	{
 		cSoccerEngine se = NewEngine();

@@ -2,10 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// The club's own record as the backend keeps it. Dates are Unix times in seconds; a pack slot
-/// date of 0 or less means that slot has not started unlocking.
+/// date of 0 or less means that slot has not started unlocking. The pack slot and pack timer
+/// fields are those of PackSlotDataDownload.
 /// </summary>
 [System.Serializable]
-public class ClubData
+public class ClubData : PackSlotDataDownload
 {
 	public int clubID;
 	public string clubName;
@@ -37,20 +38,4 @@ public class ClubData
 	public int consecutiveWinsThreeGoal;
 	public int cleanSheets;
 	public int consecutiveCleanSheets;
-	public int playerRequestTime;
-	public int freePackDate;
-	public int goalPackDate;
-	public int goalPackLevel;
-	public int slot1PackDate;
-	public int slot1PackLevel;
-	public int slot1PackArena;
-	public int slot2PackDate;
-	public int slot2PackLevel;
-	public int slot2PackArena;
-	public int slot3PackDate;
-	public int slot3PackLevel;
-	public int slot3PackArena;
-	public int slot4PackDate;
-	public int slot4PackLevel;
-	public int slot4PackArena;
 }

@@ -33,6 +33,9 @@ namespace Backend
 
 		public JsonObject Club => (JsonObject)State["gameData"]["clubData"];
 
+		/// <summary>The postaction of every form post answered, in order (the server's access log). Lock SyncRoot while reading it.</summary>
+		public List<string> Actions { get; } = new List<string>();
+
 		JsonObject Game => (JsonObject)State["gameData"];
 		JsonObject Config => (JsonObject)State["configData"];
 		JsonObject Rules => (JsonObject)State["rules"];
@@ -137,6 +140,7 @@ namespace Backend
 					lock (SyncRoot)
 					{
 						answer = Ajax(form);
+						Actions.Add(Get(form, "postaction"));
 					}
 					body = Encoding.UTF8.GetBytes(answer.ToJsonString());
 					response.ContentType = "application/json; charset=utf-8";

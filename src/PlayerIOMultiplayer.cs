@@ -496,8 +496,8 @@ public class PlayerIOMultiplayer : MonoBehaviour
             delegate(Connection connection)
             {
                 // A ladder join that completes after the search was cancelled is dropped at once,
-                // so no match starts.
-                if (currentGameType == GameType.Ladder && !findingLadderGame) {
+                // so no match starts. A rejoin is no search and is kept.
+                if (currentGameType == GameType.Ladder && !findingLadderGame && !rejoining) {
                     connection.Disconnect();
                 } else {
                     this.connection = connection;

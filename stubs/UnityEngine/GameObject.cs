@@ -123,9 +123,13 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		/// <summary>This object's component first, then its children's, depth first; active objects only.</summary>
+		/// <summary>This object's component first, active or not, then its children's, depth first;
+		/// active children only.</summary>
 		public T GetComponentInChildren<T>()
 		{
+			T own = GetComponent<T>();
+			if (own != null)
+				return own;
 			List<T> found = new List<T>();
 			CollectInChildren(m_transform, activeInHierarchy, found, true);
 			return found.Count == 0 ? default(T) : found[0];

@@ -23,7 +23,7 @@ public class DataPackTests : JobTestBase
 		modals.dataPackEditModal.AddComponent<DataPackEditorController>().row = row;
 		JobArt.Scene("OverlayCanvas");
 		gm.loadingActionScreen = JobArt.Prefab("LoadingActionScreen", "Panel/LoadingPanel/LoadingText");
-		JobArt.Get<Transform>(JobArt.Scene("GeneralCanvas", "ToastText"), "ToastText").gameObject.AddComponent<Toast>();
+		JobArt.Add<Toast>(JobArt.Scene("GeneralCanvas", "ToastText"), "ToastText");
 		gm.spawnedPlayerCards = new List<GameObject>();
 		gm.spawnedTacticsCards = new List<GameObject>();
 		JobArt.Scene("TacticsPitchTemplate");

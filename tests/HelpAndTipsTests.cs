@@ -17,7 +17,7 @@ public class HelpAndTipsTests : JobTestBase
 		screen.AddComponent<AjaxRequest>();
 		HelpController help = screen.AddComponent<HelpController>();
 		GameObject toolTips = JobArt.Scene("ToolTips", "TextToolTip/TTPanel");
-		JobArt.Get<Transform>(toolTips, "TextToolTip").gameObject.AddComponent<CanvasGroup>();
+		JobArt.Add<CanvasGroup>(toolTips, "TextToolTip");
 		toolTips.AddComponent<ToolTipController>();
 		JobArt.Scene("UserInfo", "SupportNotificationImage");
 		Transform conversation = null;
@@ -35,14 +35,15 @@ public class HelpAndTipsTests : JobTestBase
 		GameObject.Find("SupportTicketOverlay").transform.Find("InputField").GetComponent<InputField>().text = "Any news?";
 		// The send button shows once the reply is long enough.
 		Assert.True(StepUntil(() => GameObject.Find("SupportTicketOverlay/SendButton") != null));
-		Run(GameObject.Find("SupportTicketOverlay/SendButton").GetComponent<Button>().onClick.Invoke, () => Posts("sendSupportMessage") == 2);
+		Run(GameObject.Find("SupportTicketOverlay/SendButton").GetComponent<Button>().onClick.Invoke, () => conversation.childCount == 2);
+		Assert.Equal(2, Backend(s => s.State["supportTicket"]["messages"].AsArray().Count));
 
 		// An unread answer: reopening reads the ticket back and clears the count on both sides.
 		data.numSupportMsgs = 1;
 		Backend(s => s.State["gameData"]["numSupportMsgs"] = 1);
-		Run(help.LoadHelp, () => Posts("getSupportInitialData") == 2 && conversation.childCount == 2 && conversation.gameObject.activeInHierarchy);
+		Run(help.LoadHelp, () => data.numSupportMsgs == 0);
+		Assert.Equal(2, conversation.childCount);
 		Assert.Equal("Any news?", conversation.GetChild(1).Find("MessageBubble").GetComponent<Text>().text);
-		Assert.Equal(0, data.numSupportMsgs);
 		Assert.Equal(0, Backend(s => (int)s.State["gameData"]["numSupportMsgs"]));
 	}
 

@@ -28,6 +28,12 @@ static class JobArt
 		return root;
 	}
 
+	/// <summary>Adds a component to the object at the path under root.</summary>
+	public static T Add<T>(GameObject root, string path) where T : Component
+	{
+		return root.transform.Find(path).gameObject.AddComponent<T>();
+	}
+
 	/// <summary>The child at the path under root.</summary>
 	public static T Get<T>(GameObject root, string path)
 	{

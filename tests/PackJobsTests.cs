@@ -19,7 +19,7 @@ public class PackJobsTests : JobTestBase
 			"Pack-Timer-Digital", "Pack-Timer-Digital-Seconds", "Pack-Timer-Hour-Outter/Pack-Timer-Hour-letter", "Pack-Timer-Hour-Outter/Pack-Timer-Min-letter",
 			"Pack-Timer-Minute-Outter/Pack-Timer-Min-letter", "Pack-Timer-Minute-Outter/Pack-Timer-Sec-letter", "Pack-Timer-Seconds-Outter/Pack-Timer-Sec-letter",
 			"ArenaText", "StartUnlockImage/Text", "PackLocked-Hour", "PackLocked-Hour-letter", "PackLocked-Sec", "PackLocked-Sec-letter", "PackImage");
-		JobArt.Get<Image>(slot, "PackImage").gameObject.AddComponent<PackImageController>().packImages = new Sprite[7];
+		JobArt.Add<PackImageController>(slot, "PackImage").packImages = new Sprite[7];
 		slot.AddComponent<Button>();
 		slot.AddComponent<PackModalController>();
 		gm.packSlotOpen = gm.packSlotLocked = gm.packSlotUnlock = gm.packSlotCountDown = slot;
@@ -27,12 +27,11 @@ public class PackJobsTests : JobTestBase
 		JobArt.Scene("TopBarCashText");
 		JobArt.Scene("TopBarCoinsText");
 		gm.openPackScreen = JobArt.Prefab("OpenPackScreen", "PackOpenModel/Pack/CardLeft", "PackOpenModel/Pack/CardRight", "RewardOuter-Text/RewardCount-Text");
-		JobArt.Get<Transform>(gm.openPackScreen, "PackOpenModel").gameObject.AddComponent<PackAppearance>();
-		foreach (string card in new[] { "CardLeft", "CardRight" }) {
-			JobArt.Get<Transform>(gm.openPackScreen, "PackOpenModel/Pack/" + card).gameObject.AddComponent<SkinnedMeshRenderer>();
-		}
+		JobArt.Add<PackAppearance>(gm.openPackScreen, "PackOpenModel");
+		JobArt.Add<SkinnedMeshRenderer>(gm.openPackScreen, "PackOpenModel/Pack/CardLeft");
+		JobArt.Add<SkinnedMeshRenderer>(gm.openPackScreen, "PackOpenModel/Pack/CardRight");
 		JobArt.Scene("ModalCanvas").AddComponent<ModalController>().noCreditsModal = JobArt.Prefab("NoCreditsModal", "TopPanel/ModalTopPanel/TitleText", "MessageText", "ShopButton");
-		JobArt.Get<Transform>(JobArt.Scene("GeneralCanvas", "ToastText"), "ToastText").gameObject.AddComponent<Toast>();
+		JobArt.Add<Toast>(JobArt.Scene("GeneralCanvas", "ToastText"), "ToastText");
 		// The menus' audio player as drawInitialScreens takes it; sound effects off.
 		gm.mac = GameObject.Find("AudioPlayer").GetComponent<MatchAudioController>();
 		PlayerPrefs.SetInt("Sfx", 0);
@@ -85,8 +84,8 @@ public class PackJobsTests : JobTestBase
 	{
 		GameObject packs = JobArt.Scene("MainPacks", "FreePack", "GoalPack");
 		packs.AddComponent<PackTextAnimator>();
-		JobArt.Get<Transform>(packs, "FreePack").gameObject.AddComponent<PackOnClick>().packLevel = 1;
-		JobArt.Get<Transform>(packs, "GoalPack").gameObject.AddComponent<PackOnClick>().packLevel = 2;
+		JobArt.Add<PackOnClick>(packs, "FreePack").packLevel = 1;
+		JobArt.Add<PackOnClick>(packs, "GoalPack").packLevel = 2;
 		StepFor(0.1f);
 		// The states as the pack timers set them from the club's dates and goals (ClubMenuTests draws those).
 		gm.freePackState = PackState.PackAvailable;

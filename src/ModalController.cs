@@ -139,13 +139,26 @@ public class ModalController : MonoBehaviour {
 
 	/// <summary>
 	/// The price follows GameManager.buyPack: the open-now credits, free for a slot pack, else
-	/// the shop price of the level. packType is not needed to draw the modal.
+	/// the shop price of the level. A slot pack whose timer has not started offers its start
+	/// button, and opening it now costs drawPackSlots' price for its whole open time (one credit
+	/// per started ten minutes). packType is not needed to draw the modal.
 	/// </summary>
 	public void showPackModal(int packLevel, int packSlot, int CreditAmount, int packType)
 	{
 		GameObject modal = OpenModal(packModal);
 		SetTitle(modal, Util.GetPackName(packLevel, false));
 		modal.transform.Find("PackImage").GetComponent<PackImageController>().LoadPackImage(packLevel);
+
+		ClubData club = GameManager.Instance().gameData.clubData;
+		bool unstarted = packSlot > 0 && new[] { club.slot1PackDate, club.slot2PackDate, club.slot3PackDate, club.slot4PackDate }[packSlot - 1] <= 0;
+		PackStartController startButton = modal.GetComponentInChildren<PackStartController>();
+		startButton.gameObject.SetActive(unstarted);
+		startButton.packSlot = packSlot;
+		startButton.GetComponent<Button>().onClick.AddListener(closeModal);
+		if (unstarted)
+		{
+			CreditAmount = (int)Mathf.Max(1f, Mathf.Ceil(Mathf.Floor(Util.GetPackOpenNowTime(packLevel) / 60f) / 10f));
+		}
 
 		int price = CreditAmount;
 		if (CreditAmount <= 0)

@@ -364,6 +364,17 @@ public class ModalController : MonoBehaviour {
 			closeAllModals();
 			HelpController.Instance().LoadHelp();
 		});
+
+		// One row per language of the translations file; UpdateLanguage posts the backend's name
+		// for it and keeps the file's name.
+		Translation translation = GameObject.Find("Startup").GetComponent<Translation>();
+		Transform languageRow = modal.transform.Find("LanguagesPanel/LanguageRow");
+		foreach (string language in Translation.GetAvailableLanguages())
+		{
+			GameObject row = AddRow(languageRow);
+			SetText(row, "NameText", language);
+			row.GetComponent<Button>().onClick.AddListener(() => translation.UpdateLanguage(Translation.GetLanguageCodeForBackEnd(language), language));
+		}
 	}
 
 	public void ShowLeaderboardModal()

@@ -14,14 +14,14 @@ public class PackModalTests : SceneArtTestBase
 		gm.packSlotCountDown = Tile("OpenNowText", "Pack-Timer-Hour-Outter/Pack-Timer-Hour-letter", "Pack-Timer-Hour-Outter/Pack-Timer-Min-letter", "Pack-Timer-Minute-Outter/Pack-Timer-Min-letter",
 			"Pack-Timer-Minute-Outter/Pack-Timer-Sec-letter", "Pack-Timer-Seconds-Outter/Pack-Timer-Sec-letter", "CreditText", "CreditImage", "BackPanelImage", "Pack-Timer-Digital", "Pack-Timer-Digital-Seconds", "Panel", "Image");
 		gm.packSlotLocked = Tile("ArenaText", "PackLocked-Hour", "PackLocked-Hour-letter", "PackLocked-Sec", "PackLocked-Sec-letter", "Text (1)");
-		ModalController mc = new GameObject("ModalCanvas").AddComponent<ModalController>();
-		mc.packModal = Prefab("PackModal", "TopPanel/ModalTopPanel/TitleText", "PriceText");
+		ModalController mc = Modals();
+		mc.packModal = Modal("PriceText");
 		Add<PackImageController>(mc.packModal, "PackImage").packImages = new Sprite[8];
 		Add<Button>(mc.packModal, "StartButton").gameObject.AddComponent<PackStartController>();
 		Add<Button>(mc.packModal, "BuyButton").gameObject.AddComponent<ShopBuyPack>();
 
 		mc.showPackModal(3, 1, 0, 0);
-		GameObject modal = mc.transform.GetChild(0).gameObject;
+		GameObject modal = Top(mc);
 		// 3 hours to open: 180 minutes, one credit per ten.
 		Assert.Equal("18", modal.transform.Find("PriceText").GetComponent<Text>().text);
 		Assert.Equal(18, modal.GetComponentInChildren<ShopBuyPack>().CreditAmount);
@@ -32,7 +32,7 @@ public class PackModalTests : SceneArtTestBase
 
 		// A counting pack keeps the buy only, at the price its tile hands in.
 		mc.showPackModal(3, 1, 17, 0);
-		modal = mc.transform.GetChild(mc.transform.childCount - 1).gameObject;
+		modal = Top(mc);
 		Assert.False(modal.GetComponentInChildren<PackStartController>());
 		Assert.Equal(17, modal.GetComponentInChildren<ShopBuyPack>().CreditAmount);
 	}

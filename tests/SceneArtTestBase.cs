@@ -33,4 +33,29 @@ public abstract class SceneArtTestBase : JobTestBase
 	{
 		root.transform.Find(path).GetComponent<Button>().onClick.Invoke();
 	}
+
+	/// <summary>The modals' canvas; a modal's template has the top panel with its title and close button.</summary>
+	protected static ModalController Modals()
+	{
+		return new GameObject("ModalCanvas").AddComponent<ModalController>();
+	}
+
+	protected static GameObject Modal(params string[] paths)
+	{
+		GameObject modal = Prefab("Modal", paths);
+		Add<Button>(Art(modal, "TopPanel/ModalTopPanel/TitleText"), "TopPanel/ModalTopPanel/CloseButton");
+		return modal;
+	}
+
+	/// <summary>The newest open modal.</summary>
+	protected static GameObject Top(ModalController modals)
+	{
+		return modals.transform.GetChild(modals.transform.childCount - 1).gameObject;
+	}
+
+	/// <summary>The toast that GameManager.ShowToast clones.</summary>
+	protected static void Toasts()
+	{
+		Add<Toast>(new GameObject("GeneralCanvas"), "ToastText");
+	}
 }

@@ -262,7 +262,7 @@ public class Clan : MonoBehaviour
         Dictionary<string, string> postParams = new Dictionary<string, string>();
         postParams.Add("postaction", "changeClanSettings");
         postParams.Add("clanId", gm.gameData.clanData.clanID.ToString());
-        postParams.Add("changeClanTrophies", settingsClanTrophies.ToString());
+        postParams.Add("changeClanTrophies", clanTrophies[settingsClanTrophies]);
         postParams.Add("changeClanType", settingsClanType.ToString());
         postParams.Add("changeClanCountryCode", settingsClanCountryCode.ToString());
         postParams.Add("changeClanDescription", clanDescription);

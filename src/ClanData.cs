@@ -28,6 +28,7 @@ public class ClanMember
 {
 	public int customerID;
 	public string clubName;
+	public int clanRoleID;
 }
 
 /// <summary>

@@ -427,8 +427,10 @@ public class ModalController : MonoBehaviour {
 
 	#region Clans
 	/// <summary>
-	/// A clan's page: the user's own clan (with a leave button) or one of the suggested clans (with
-	/// a join button). Clans known only from a search show just the join button.
+	/// A clan's page: the user's own clan (with a leave button, and promote, demote and kick on its
+	/// members' rows) or one of the suggested clans (with a join button when
+	/// Clan.CheckClanConditionsMet passes). Clans known only from a search show neither, as their
+	/// type and required trophies are not known.
 	/// </summary>
 	public void ShowClanLeaderboardModal(int clanID)
 	{
@@ -457,12 +459,18 @@ public class ModalController : MonoBehaviour {
 				Transform memberRow = modal.transform.Find("MembersPanel/MemberRow");
 				foreach (ClanMember member in clanData.clanMembers)
 				{
-					SetText(AddRow(memberRow), "NameText", member.clubName);
+					Transform row = AddRow(memberRow).transform;
+					SetText(row.gameObject, "NameText", member.clubName);
+					// Promote and demote post the member's new role.
+					row.Find("ManagePanel").gameObject.SetActive(ownClan);
+					row.Find("ManagePanel/PromoteButton").GetComponent<Button>().onClick.AddListener(() => clan.PromoteClanMember(member.customerID, member.clanRoleID + 1, member.clubName));
+					row.Find("ManagePanel/DemoteButton").GetComponent<Button>().onClick.AddListener(() => clan.DemoteClanMember(member.customerID, member.clanRoleID - 1, member.clubName));
+					row.Find("ManagePanel/KickButton").GetComponent<Button>().onClick.AddListener(() => clan.KickClanMember(member.customerID, member.clubName));
 				}
 			}
 		}
 
-		modal.transform.Find("JoinButton").gameObject.SetActive(!ownClan);
+		modal.transform.Find("JoinButton").gameObject.SetActive(!ownClan && clanData != null && clan.CheckClanConditionsMet(clanData.requiredTrophies, clanData.clanType));
 		modal.transform.Find("LeaveButton").gameObject.SetActive(ownClan);
 		modal.transform.Find("JoinButton").GetComponent<Button>().onClick.AddListener(() => clan.JoinClan(clanID));
 		modal.transform.Find("LeaveButton").GetComponent<Button>().onClick.AddListener(() => clan.LeaveClan());

@@ -296,8 +296,11 @@ public class Clan : MonoBehaviour
         String s = response.text;
         gm.gameData.clanData = JsonUtility.FromJson<GameData>(response.text).clanData;
         // The creator's clan role is read from the top level of the same response, parsed as
-        // ClubData.
+        // ClubData; the new clan's name, badge and ID are copied into clubData as on a join.
         gm.gameData.clubData.clanRoleID = JsonUtility.FromJson<ClubData>(response.text).clanRoleID;
+        gm.gameData.clubData.clanName = gm.gameData.clanData.clanName;
+        gm.gameData.clubData.clanBadgeID = gm.gameData.clanData.badgeID;
+        gm.gameData.clubData.clanID = gm.gameData.clanData.clanID;
 
         gm.DrawClanPage();
         gm.AchievementAchieved(Achievement.type.TeamPlayer);

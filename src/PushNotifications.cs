@@ -37,6 +37,13 @@ public class PushNotifications : MonoBehaviour {
 
 		Initialize();
 	}
+
+	// The manager outlives this object (GameManager.RestartApp destroys it), so its handlers go with it.
+	void OnDestroy()
+	{
+		UTNotifications.Manager.Instance.OnSendRegistrationId -= SendRegistrationId;
+		UTNotifications.Manager.Instance.OnNotificationsReceived -= OnNotificationsReceived;
+	}
 	
 	protected void HideNotification(int id)
 	{

@@ -75,7 +75,6 @@ public class ClanTests : SceneArtTestBase
 		Assert.Equal(new[] { "Coastal Kings" }, Listed());
 		// At least 1000 points and 2 members, any country: clan 4 has one member.
 		Run(() => Call("AdvancedSearchForClan", Ui("Input").AddComponent<InputField>(), "1000", "2", "50", "0"), () => Posts("advancedSearchForClan") == 1 && Listed().Length > 1);
-		StepFor(0.1f);
 		Assert.Equal(new[] { "Northside Legends", "Coastal Kings" }, Listed());
 	}
 

@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>The clan jobs through Clan and the clan modal, against the backend stand-in; the club starts
 /// as leader of clan 1, which clans 2 (invite, 400 trophies) and 3 (open) are suggested beside.</summary>
-public class ClanTests : SceneArtTestBase
+public class ClanTests : JobTestBase
 {
 	readonly Clan clan;
 	readonly ModalController modals;

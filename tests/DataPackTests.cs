@@ -11,22 +11,22 @@ public class DataPackTests : JobTestBase
 	public DataPackTests()
 	{
 		// The modals' prefabs and the screens the callbacks reach for: loading screen, toast, squad cards (none drawn) and the tactics pitch.
-		modals = JobArt.Scene("ModalCanvas").AddComponent<ModalController>();
-		modals.dataPackSelectModal = JobArt.Prefab("DatapackSelectModal 3", "TopPanel/ModalTopPanel/TitleText", "BottomPanel/PlayersScrollView/PlayersPanel", "BottomPanel/LoadingPanel",
+		modals = Modals();
+		modals.dataPackSelectModal = Prefab("DatapackSelectModal 3", "TopPanel/ModalTopPanel/TitleText", "BottomPanel/PlayersScrollView/PlayersPanel", "BottomPanel/LoadingPanel",
 			"DPCurPackBtn/Text", "DPCurPackText", "PackLike", "PackDislike", "RatingThing", "DataPackPaidEditPanel/DPPEDesc", "DataPackPaidEditPanel/DPEECancelBtn/Text", "DataPackPaidEditPanel/DPEEConfBtn/Text");
-		modals.dataPackSelectModal.AddComponent<DataPackListController>().rowPrefab = JobArt.Prefab("DPRow", "RowPanel/NameText", "RowPanel/LevelPanel/LevelText", "RowPanel/SelectButton/Text");
-		modals.dataPackEditModal = JobArt.Prefab("DatapackEditModal ", "TopPanel/ModalTopPanel/TitleText", "BottomPanel/DPELoadingPanel", "DPERowPanel/DPEPanel", "DPEContPanel/DPENameField",
+		modals.dataPackSelectModal.AddComponent<DataPackListController>().rowPrefab = Prefab("DPRow", "RowPanel/NameText", "RowPanel/LevelPanel/LevelText", "RowPanel/SelectButton/Text");
+		modals.dataPackEditModal = Prefab("DatapackEditModal ", "TopPanel/ModalTopPanel/TitleText", "BottomPanel/DPELoadingPanel", "DPERowPanel/DPEPanel", "DPEContPanel/DPENameField",
 			"DPEContPanel/SearchPanel/DPEPlayerSearchField/Placeholder", "DPEIImage", "DataPackEditConfPanel/DPEConfBtn", "DataPackEditConfPanel/DPECancelBtn", "DPDesc", "DPESaveBtn/Text", "DPENameTakenText",
 			"DataPackEditImgPanel/DPEIConfBtn/Text", "DataPackEditImgPanel/DPEICancelBtn/Text", "DataPackEditImgPanel/DPEICheckBtnAction/Text");
-		GameObject row = JobArt.Prefab("DPERow", "NameText", "FirstnameInput/Placeholder", "SurnameInput/Placeholder", "DPEPicture");
+		GameObject row = Prefab("DPERow", "NameText", "FirstnameInput/Placeholder", "SurnameInput/Placeholder", "DPEPicture");
 		row.AddComponent<DPERowPanelController>();
 		modals.dataPackEditModal.AddComponent<DataPackEditorController>().row = row;
-		JobArt.Scene("OverlayCanvas");
-		gm.loadingActionScreen = JobArt.Prefab("LoadingActionScreen", "Panel/LoadingPanel/LoadingText");
-		JobArt.Add<Toast>(JobArt.Scene("GeneralCanvas", "ToastText"), "ToastText");
+		Ui("OverlayCanvas");
+		gm.loadingActionScreen = Prefab("LoadingActionScreen", "Panel/LoadingPanel/LoadingText");
+		Toasts();
 		gm.spawnedPlayerCards = new List<GameObject>();
 		gm.spawnedTacticsCards = new List<GameObject>();
-		JobArt.Scene("TacticsPitchTemplate");
+		Ui("TacticsPitchTemplate");
 	}
 
 	// Opens the pack list and waits for its rows, one per pack other than the current one.
@@ -53,7 +53,7 @@ public class DataPackTests : JobTestBase
 	{
 		GameObject list = OpenList();
 		Assert.Equal(Translation.GetText("j-cp") + ": Classic Legends", GameObject.Find("DPCurPackText").GetComponent<Text>().text);
-		Assert.Equal("Street Names", JobArt.Get<Text>(list, "BottomPanel/PlayersScrollView/PlayersPanel/DPRow(Clone)/RowPanel/NameText").text);
+		Assert.Equal("Street Names", Get<Text>(list, "BottomPanel/PlayersScrollView/PlayersPanel/DPRow(Clone)/RowPanel/NameText").text);
 
 		Run(() => Button("PackLike").onClick.Invoke(), () => data.dataPackVote == 1);
 		Assert.Equal(1, Backend(s => (int)s.State["dataPacks"][0]["votes"]["5001"]));
@@ -65,7 +65,7 @@ public class DataPackTests : JobTestBase
 		Assert.Equal(1, Game("dataPackID"));
 
 		list = OpenList();
-		Run(() => JobArt.Get<Button>(list, "BottomPanel/PlayersScrollView/PlayersPanel/DPRow(Clone)/RowPanel").onClick.Invoke(), () => data.dataPackID == 2);
+		Run(() => Get<Button>(list, "BottomPanel/PlayersScrollView/PlayersPanel/DPRow(Clone)/RowPanel").onClick.Invoke(), () => data.dataPackID == 2);
 		Assert.Equal(2, Game("dataPackID"));
 		Assert.Equal("Street Names", data.dataPackName);
 		Assert.Equal("https://api.matchday.example/img/street/101.png", data.dataPackData[0].ImageURL);
@@ -83,7 +83,7 @@ public class DataPackTests : JobTestBase
 		Assert.Equal(1, Game("numPackEditSlots"));
 
 		GameObject.Find("DPENameField").GetComponent<InputField>().text = "Riverside Names";
-		JobArt.Get<InputField>(GameObject.Find("DPEPanel"), "DPERow(Clone)/FirstnameInput").text = "Tommy";
+		Get<InputField>(GameObject.Find("DPEPanel"), "DPERow(Clone)/FirstnameInput").text = "Tommy";
 		Run(() => Button("DPESaveBtn").onClick.Invoke(), () => GameObject.Find("DataPackEditConfPanel") != null);
 		Run(() => Button("DPEConfBtn").onClick.Invoke(), () => data.dataPackName == "Riverside Names");
 		Assert.Equal(3, data.dataPackID);

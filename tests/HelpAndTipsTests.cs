@@ -10,24 +10,24 @@ public class HelpAndTipsTests : JobTestBase
 	{
 		// The help screen's art, the tooltip template and the support badge of the club panel.
 		const string ticket = "BottomPanel/SupportTicketScreen/SupportTicketPanel/", form = "BottomPanel/SupportFormScreen/SupportFormPanel/";
-		GameObject screen = JobArt.Scene("HelpScreen", "TopPanel/BackButton", "TopPanel/Title", "TopPanel/ConversationButton", "TopPanel/SendButton", "BottomPanel/AllScreens",
+		GameObject screen = Art(Ui("HelpScreen"), "TopPanel/BackButton", "TopPanel/Title", "TopPanel/ConversationButton", "TopPanel/SendButton", "BottomPanel/AllScreens",
 			"BottomPanel/Overlay", "BottomPanel/LoadingPanel", form + "MessageBox/Placeholder", form + "NameBox/Placeholder", ticket + "ConversationPanel/Conversation",
 			ticket + "CustomerMessage/MessageBubble", ticket + "CustomerMessage/MessageInfo/Name", ticket + "CustomerMessage/MessageInfo/DateTime", ticket + "StaffMessage",
 			ticket + "SupportTicketOverlay/InputField/Placeholder", ticket + "SupportTicketOverlay/SendButton", ticket + "SupportTicketOverlay/NewQuestion");
 		screen.AddComponent<AjaxRequest>();
 		HelpController help = screen.AddComponent<HelpController>();
-		GameObject toolTips = JobArt.Scene("ToolTips", "TextToolTip/TTPanel");
-		JobArt.Add<CanvasGroup>(toolTips, "TextToolTip");
+		GameObject toolTips = Art(Ui("ToolTips"), "TextToolTip/TTPanel");
+		Add<CanvasGroup>(toolTips, "TextToolTip");
 		toolTips.AddComponent<ToolTipController>();
-		JobArt.Scene("UserInfo", "SupportNotificationImage");
+		Art(Ui("UserInfo"), "SupportNotificationImage");
 		Transform conversation = null;
 
 		Run(help.LoadHelp, () => GameObject.Find("SupportFormPanel") != null);
 		InputField message = GameObject.Find("MessageBox").GetComponent<InputField>();
-		Button send = JobArt.Get<Button>(screen, "TopPanel/SendButton");
+		Button send = Get<Button>(screen, "TopPanel/SendButton");
 		message.text = "Players?";
 		PostsNothing(send.onClick.Invoke);
-		Assert.Equal(Translation.GetText("support-morewords"), JobArt.Get<Text>(toolTips, "NewToolTip(Clone)/TTPanel").text);
+		Assert.Equal(Translation.GetText("support-morewords"), Get<Text>(toolTips, "NewToolTip(Clone)/TTPanel").text);
 
 		message.text = "My new players do not show in the squad.";
 		Run(send.onClick.Invoke, () => (conversation = GameObject.Find("Conversation")?.transform) != null && conversation.childCount == 1);
@@ -50,11 +50,11 @@ public class HelpAndTipsTests : JobTestBase
 	[Fact]
 	public void Tips_NeverTheSameTipTwiceRunning()
 	{
-		GameObject panel = JobArt.Scene("Tips", "TipsText", "TipsTitle");
+		GameObject panel = Art(Ui("Tips"), "TipsText", "TipsTitle");
 		panel.AddComponent<Animator>();
 		panel.AddComponent<TipsController>();
 		StepFor(0.1f);
-		Text tip = JobArt.Get<Text>(panel, "TipsText");
+		Text tip = Get<Text>(panel, "TipsText");
 		for (int i = 0; i < 100; i++) {
 			string last = tip.text;
 			panel.GetComponent<Button>().onClick.Invoke();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Backend;
@@ -21,6 +22,9 @@ public abstract class JobTestBase : UnityTestBase
 		Host.LoadMenuScene();
 		Assert.True(StepUntil(() => GameManager.instance != null && GameManager.instance.gameData != null && GameManager.instance.gameData.clubData != null));
 		gm = GameManager.instance;
+		// Sound off, and the audio controller that the menu drawing (scene art) would hand on.
+		PlayerPrefs.SetInt("Sfx", 0);
+		gm.mac = GameObject.Find("AudioPlayer").GetComponent<MatchAudioController>();
 		// The start chain's own posts (challenges, achievements...) come in before the job's.
 		StepFor(0.5f);
 	}
@@ -71,7 +75,8 @@ public abstract class JobTestBase : UnityTestBase
 		StepUntil(() => watch.Elapsed.TotalSeconds > seconds, seconds + 1f);
 	}
 
-	/// <summary>A plain scene object standing in for art that the code finds by name (an Image and a Text on it).</summary>
+	/// <summary>A plain scene object standing in for art that the code finds by name, with whichever
+	/// widget the code looks up on it: Image, Text, Button, InputField, Animator, CanvasGroup, ParticleSystem.</summary>
 	protected static GameObject Ui(string name, GameObject parent = null)
 	{
 		GameObject go = new GameObject(name);
@@ -81,6 +86,90 @@ public abstract class JobTestBase : UnityTestBase
 		}
 		go.AddComponent<Image>();
 		go.AddComponent<Text>();
+		go.AddComponent<Button>();
+		go.AddComponent<InputField>();
+		go.AddComponent<Animator>();
+		go.AddComponent<CanvasGroup>();
+		go.AddComponent<ParticleSystem>();
 		return go;
+	}
+
+	/// <summary>Makes the objects at the paths ("a/b/c") under root where missing, each as Ui makes it; root.</summary>
+	protected static GameObject Art(GameObject root, params string[] paths)
+	{
+		foreach (string path in paths)
+		{
+			Transform at = root.transform;
+			foreach (string name in path.Split('/'))
+			{
+				at = at.Find(name) ?? Ui(name, at.gameObject).transform;
+			}
+		}
+		return root;
+	}
+
+	/// <summary>A template outside the scene (as a prefab, Instantiate's original) holding the paths.</summary>
+	protected static GameObject Prefab(string name, params string[] paths)
+	{
+		GameObject prefab = PlayerLoop.CreatePrefab(name);
+		prefab.AddComponent<Button>();
+		return Art(prefab, paths);
+	}
+
+	/// <summary>The component T of the object at the path under root (both made where missing).</summary>
+	protected static T Add<T>(GameObject root, string path) where T : Component
+	{
+		GameObject at = Art(root, path).transform.Find(path).gameObject;
+		return at.GetComponent<T>() ?? at.AddComponent<T>();
+	}
+
+	/// <summary>The component T of the object at the path under root.</summary>
+	protected static T Get<T>(GameObject root, string path)
+	{
+		return root.transform.Find(path).GetComponent<T>();
+	}
+
+	protected static void Click(GameObject root, string path)
+	{
+		root.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+	}
+
+	/// <summary>Runs a tap's handler as the event system does: an exception from art missing
+	/// further on is logged.</summary>
+	protected void Tap(Action handler)
+	{
+		gm.StartCoroutine(Once(handler));
+	}
+
+	static IEnumerator Once(Action handler)
+	{
+		handler();
+		yield break;
+	}
+
+	/// <summary>The modals' canvas, with the no-credits modal's template.</summary>
+	protected static ModalController Modals()
+	{
+		ModalController modals = Ui("ModalCanvas").AddComponent<ModalController>();
+		modals.noCreditsModal = Prefab("NoCreditsModal", "TopPanel/ModalTopPanel/TitleText", "MessageText", "ShopButton");
+		return modals;
+	}
+
+	/// <summary>A modal's template: the paths and the top panel with its title and close button.</summary>
+	protected static GameObject Modal(params string[] paths)
+	{
+		return Art(Prefab("Modal", paths), "TopPanel/ModalTopPanel/TitleText", "TopPanel/ModalTopPanel/CloseButton");
+	}
+
+	/// <summary>The newest open modal.</summary>
+	protected static GameObject Top(ModalController modals)
+	{
+		return modals.transform.GetChild(modals.transform.childCount - 1).gameObject;
+	}
+
+	/// <summary>The toast that GameManager.ShowToast clones.</summary>
+	protected static void Toasts()
+	{
+		Add<Toast>(new GameObject("GeneralCanvas"), "ToastText");
 	}
 }

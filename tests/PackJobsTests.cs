@@ -12,34 +12,31 @@ public class PackJobsTests : JobTestBase
 	{
 		// The home screen's pack slots, the slot prefabs drawPackSlots fills them from, the open pack
 		// screen, the top bar, the no-credits modal and the toast.
-		gm.gameCanvas = JobArt.Scene("GameCanvas", "ScreenScroller/MainScreen/CardSlots/PackSlot1/Background", "ScreenScroller/MainScreen/CardSlots/PackSlot2/Background",
+		gm.gameCanvas = Art(Ui("GameCanvas"), "ScreenScroller/MainScreen/CardSlots/PackSlot1/Background", "ScreenScroller/MainScreen/CardSlots/PackSlot2/Background",
 			"ScreenScroller/MainScreen/CardSlots/PackSlot3/Background", "ScreenScroller/MainScreen/CardSlots/PackSlot4/Background");
 		cardSlots = gm.gameCanvas.transform.Find("ScreenScroller/MainScreen/CardSlots").gameObject;
-		GameObject slot = JobArt.Prefab("PackSlotTemplate", "Text", "Text (1)", "OpenNowText", "CreditText", "CreditImage", "BackPanelImage", "Panel", "Image",
+		GameObject slot = Prefab("PackSlotTemplate", "Text", "Text (1)", "OpenNowText", "CreditText", "CreditImage", "BackPanelImage", "Panel", "Image",
 			"Pack-Timer-Digital", "Pack-Timer-Digital-Seconds", "Pack-Timer-Hour-Outter/Pack-Timer-Hour-letter", "Pack-Timer-Hour-Outter/Pack-Timer-Min-letter",
 			"Pack-Timer-Minute-Outter/Pack-Timer-Min-letter", "Pack-Timer-Minute-Outter/Pack-Timer-Sec-letter", "Pack-Timer-Seconds-Outter/Pack-Timer-Sec-letter",
 			"ArenaText", "StartUnlockImage/Text", "PackLocked-Hour", "PackLocked-Hour-letter", "PackLocked-Sec", "PackLocked-Sec-letter", "PackImage");
-		JobArt.Add<PackImageController>(slot, "PackImage").packImages = new Sprite[7];
+		Add<PackImageController>(slot, "PackImage").packImages = new Sprite[7];
 		slot.AddComponent<Button>();
 		slot.AddComponent<PackModalController>();
 		gm.packSlotOpen = gm.packSlotLocked = gm.packSlotUnlock = gm.packSlotCountDown = slot;
-		JobArt.Scene("OverlayCanvas");
-		JobArt.Scene("TopBarCashText");
-		JobArt.Scene("TopBarCoinsText");
-		gm.openPackScreen = JobArt.Prefab("OpenPackScreen", "PackOpenModel/Pack/CardLeft", "PackOpenModel/Pack/CardRight", "RewardOuter-Text/RewardCount-Text");
-		JobArt.Add<PackAppearance>(gm.openPackScreen, "PackOpenModel");
-		JobArt.Add<SkinnedMeshRenderer>(gm.openPackScreen, "PackOpenModel/Pack/CardLeft");
-		JobArt.Add<SkinnedMeshRenderer>(gm.openPackScreen, "PackOpenModel/Pack/CardRight");
-		JobArt.Scene("ModalCanvas").AddComponent<ModalController>().noCreditsModal = JobArt.Prefab("NoCreditsModal", "TopPanel/ModalTopPanel/TitleText", "MessageText", "ShopButton");
-		JobArt.Add<Toast>(JobArt.Scene("GeneralCanvas", "ToastText"), "ToastText");
-		// The menus' audio player as drawInitialScreens takes it; sound effects off.
-		gm.mac = GameObject.Find("AudioPlayer").GetComponent<MatchAudioController>();
-		PlayerPrefs.SetInt("Sfx", 0);
+		Ui("OverlayCanvas");
+		Ui("TopBarCashText");
+		Ui("TopBarCoinsText");
+		gm.openPackScreen = Prefab("OpenPackScreen", "PackOpenModel/Pack/CardLeft", "PackOpenModel/Pack/CardRight", "RewardOuter-Text/RewardCount-Text");
+		Add<PackAppearance>(gm.openPackScreen, "PackOpenModel");
+		Add<SkinnedMeshRenderer>(gm.openPackScreen, "PackOpenModel/Pack/CardLeft");
+		Add<SkinnedMeshRenderer>(gm.openPackScreen, "PackOpenModel/Pack/CardRight");
+		Modals();
+		Toasts();
 	}
 
 	T Slot<T>(int slot)
 	{
-		return JobArt.Get<T>(cardSlots, "PackSlot" + slot + "/packSlotTemplate");
+		return Get<T>(cardSlots, "PackSlot" + slot + "/packSlotTemplate");
 	}
 
 	int Club(string field)
@@ -82,22 +79,22 @@ public class PackJobsTests : JobTestBase
 	[Fact]
 	public void FreeAndGoalPack_ClaimedWhenReady_WaitingFreePackToastsAndPostsNothing()
 	{
-		GameObject packs = JobArt.Scene("MainPacks", "FreePack", "GoalPack");
+		GameObject packs = Art(Ui("MainPacks"), "FreePack", "GoalPack");
 		packs.AddComponent<PackTextAnimator>();
-		JobArt.Add<PackOnClick>(packs, "FreePack").packLevel = 1;
-		JobArt.Add<PackOnClick>(packs, "GoalPack").packLevel = 2;
+		Add<PackOnClick>(packs, "FreePack").packLevel = 1;
+		Add<PackOnClick>(packs, "GoalPack").packLevel = 2;
 		StepFor(0.1f);
 		// The states as the pack timers set them from the club's dates and goals (ClubMenuTests draws those).
 		gm.freePackState = PackState.PackAvailable;
 		gm.goalPackState = GoalPackState.GoalPackAvailable;
 
-		Run(() => JobArt.Get<Button>(packs, "FreePack").onClick.Invoke(), () => data.packData.rewardCount > 0);
+		Run(() => Get<Button>(packs, "FreePack").onClick.Invoke(), () => data.packData.rewardCount > 0);
 		Assert.True(data.clubData.freePackDate > 0);
 		Assert.Equal(Club("freePackDate"), data.clubData.freePackDate);
 		Assert.Equal(Squad(), data.playerData.Length);
 
 		data.packData.rewardCount = 0;
-		Run(() => JobArt.Get<Button>(packs, "GoalPack").onClick.Invoke(), () => data.packData.rewardCount > 0);
+		Run(() => Get<Button>(packs, "GoalPack").onClick.Invoke(), () => data.packData.rewardCount > 0);
 		Assert.Equal(0, data.clubData.goalPackLevel);
 		Assert.Equal(Club("goalPackDate"), data.clubData.goalPackDate);
 		Assert.True(data.clubData.goalPackDate > 0);
@@ -105,7 +102,7 @@ public class PackJobsTests : JobTestBase
 		gm.freePackState = PackState.WaitForNextPack;
 		string toast = null;
 		PostsNothing(() => {
-			JobArt.Get<Button>(packs, "FreePack").onClick.Invoke();
+			Get<Button>(packs, "FreePack").onClick.Invoke();
 			toast = GameObject.Find("ToastText(Clone)").GetComponent<Text>().text;
 		});
 		Assert.Equal(Translation.GetText("string-freepack-time").Replace("{n}", "4"), toast);

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>A slot pack's modal (ModalController.showPackModal) against the backend stand-in.</summary>
-public class PackModalTests : SceneArtTestBase
+public class PackModalTests : JobTestBase
 {
 	[Fact]
 	public void UnstartedSlotPack_ModalStartButtonStartsItsTimer_OpenNowPricedForWholeOpenTime()

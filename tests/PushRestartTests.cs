@@ -5,7 +5,7 @@ using UTNotifications;
 using Xunit;
 
 /// <summary>Push handling across GameManager.RestartApp, against the backend stand-in.</summary>
-public class PushRestartTests : SceneArtTestBase
+public class PushRestartTests : JobTestBase
 {
 	// Earlier tests' scenes were dropped without OnDestroy: their handlers go before this scene starts (a field
 	// initialiser runs before the base constructors).

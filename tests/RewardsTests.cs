@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>The challenge and achievement rewards and the arenas modal, with the scene's art that
 /// each looks up stood in by plain objects.</summary>
-public class RewardsTests : SceneArtTestBase
+public class RewardsTests : JobTestBase
 {
 	[Fact]
 	public void ChallengeClaimed_AddsTheRewardOnce()
@@ -14,7 +14,7 @@ public class RewardsTests : SceneArtTestBase
 		// The first arena's third challenge: 3 credits and 5 manager points.
 		int challenge = Array.FindIndex(data.challengeData, c => c.completed == 0), credits = data.clubData.credits, points = data.clubData.managerPoints;
 		Assert.Equal(2, challenge);
-		GameObject button = Art(Ui("Challenges"), "GreenButton").gameObject;
+		GameObject button = Add<Button>(Ui("Challenges"), "GreenButton").gameObject;
 		for (int claim = 1; claim <= 2; claim++) {
 			Run(() => gm.ChallengeClaimed(button, challenge), () => Posts("challengeclaimed") == claim);
 			StepFor(0.2f);
@@ -45,7 +45,7 @@ public class RewardsTests : SceneArtTestBase
 		}
 		Achievement achievement = all.List[type];
 		int credits = data.clubData.credits, points = data.clubData.managerPoints;
-		Run(() => gm.AchievementClaimed(Art(panel, "Achievement" + (int)type + "/RewardsPanel/GreenButton").gameObject, achievement), () => data.clubData.credits != credits);
+		Run(() => gm.AchievementClaimed(Add<Button>(panel, "Achievement" + (int)type + "/RewardsPanel/GreenButton").gameObject, achievement), () => data.clubData.credits != credits);
 		Assert.Equal(credits + achievement.CreditsReward, data.clubData.credits);
 		Assert.Equal(points + achievement.ManagerPointsReward, data.clubData.managerPoints);
 		Assert.Equal(data.clubData.credits, Backend(s => (int)s.Club["credits"]));

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The settings jobs through the settings and change name modals, against the backend stand-in.</summary>
-public class SettingsTests : SceneArtTestBase
+public class SettingsTests : JobTestBase
 {
 	const string LanguageKey = "ASDFLKJASFD2321-O3000zk";
 
@@ -37,8 +37,9 @@ public class SettingsTests : SceneArtTestBase
 	public void MusicAndSoundToggles_SwitchTheStoredSettingAndTheMenuMusic()
 	{
 		AudioSource music = Add<AudioSource>(new GameObject("MainScreen"), "Audio Source");
+		// GameManager starts both on (JobTestBase turned the sound off).
+		PlayerPrefs.SetInt("Sfx", 1);
 		GameObject modal = OpenSettings();
-		// GameManager starts both on.
 		Assert.Equal(1, PlayerPrefs.GetInt("Music"));
 		PostsNothing(() => Click(modal, "MusicButton"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Music"));

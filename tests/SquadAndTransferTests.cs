@@ -10,14 +10,14 @@ using Xunit;
 
 /// <summary>The squad, tactics, release, transfer and starter pack jobs, with the scene's art that
 /// each looks up stood in by plain objects.</summary>
-public class SquadAndTransferTests : SceneArtTestBase
+public class SquadAndTransferTests : JobTestBase
 {
 	[Fact]
 	public void Tactics_FormationChangeAndSwapSaved_ComeBackWithClubData()
 	{
 		int[] lineup = (int[])data.tacticsData.lineup.Clone();
 		gm.gameCanvas = Ui("GameCanvas");
-		Transform pitch = Art(gm.gameCanvas, "ScreenScroller/SquadScreen/ScrollView/Viewport/Content/TacticsPitchTemplate");
+		Transform pitch = Add<Transform>(gm.gameCanvas, "ScreenScroller/SquadScreen/ScrollView/Viewport/Content/TacticsPitchTemplate");
 		for (int box = 0; box < Tactics.GetNumTacticsPlayers(); box++) {
 			foreach (int formation in new[] { 1, 3, 4 }) {
 				Art(pitch.gameObject, "Formation" + formation + "/box" + box);
@@ -132,82 +132,19 @@ public class SquadAndTransferTests : SceneArtTestBase
 		Assert.Equal(progress, Backend(s => (int)Squad(s, id)["levelProgress"]));
 		Assert.Equal(SquadIds(), data.playerDataIDs);
 	}
-}
 
-/// <summary>A job's test whose scene art is stood in: plain UI objects found by name and path.</summary>
-public abstract class SceneArtTestBase : JobTestBase
-{
-	protected SceneArtTestBase()
-	{
-		// Sound off: the audio sources are wired by the menu drawing, which needs the scene's art.
-		PlayerPrefs.SetInt("Sfx", 0);
-		gm.mac = GameObject.Find("AudioPlayer").GetComponent<MatchAudioController>();
-	}
-
-	/// <summary>Makes the missing objects of the path under root, each a plain UI object (Image,
-	/// Text, Button, Animator, CanvasGroup, ParticleSystem); the path's last one.</summary>
-	protected static Transform Art(GameObject root, string path)
-	{
-		Transform at = root.transform;
-		foreach (string name in path.Split('/')) {
-			Transform found = at.Find(name);
-			if (found == null) {
-				GameObject go = Ui(name, at.gameObject);
-				go.AddComponent<Button>();
-				go.AddComponent<Animator>();
-				go.AddComponent<CanvasGroup>();
-				go.AddComponent<ParticleSystem>();
-				found = go.transform;
-			}
-			at = found;
-		}
-		return at;
-	}
-
-	/// <summary>A template outside the scene (as a prefab) holding the paths.</summary>
-	protected static GameObject Prefab(string name, params string[] paths)
-	{
-		GameObject prefab = PlayerLoop.CreatePrefab(name);
-		prefab.AddComponent<Button>();
-		foreach (string path in paths) {
-			Art(prefab, path);
-		}
-		return prefab;
-	}
-
-	/// <summary>The modal canvas, its modals' templates holding what the jobs' modals look up.</summary>
-	protected static ModalController Modals()
-	{
-		ModalController modals = Ui("ModalCanvas").AddComponent<ModalController>();
-		modals.noCreditsModal = Prefab("NoCreditsModal", "TopPanel/ModalTopPanel/TitleText", "MessageText", "ShopButton");
-		return modals;
-	}
-
-	/// <summary>Runs a tap's handler as the event system does: an exception from art missing
-	/// further on is logged.</summary>
-	protected void Tap(Action handler)
-	{
-		gm.StartCoroutine(Once(handler));
-	}
-
-	static IEnumerator Once(Action handler)
-	{
-		handler();
-		yield break;
-	}
-
-	protected PlayerData Player(int id)
+	PlayerData Player(int id)
 	{
 		return data.playerData.First(p => p.playerDataID == id);
 	}
 
 	/// <summary>The backend's squad player.</summary>
-	protected static JsonNode Squad(Backend.BackendServer s, int id)
+	static JsonNode Squad(Backend.BackendServer s, int id)
 	{
 		return s.State["gameData"]["playerData"].AsArray().First(p => (int)p["playerDataID"] == id);
 	}
 
-	protected int[] SquadIds()
+	int[] SquadIds()
 	{
 		return Backend(s => s.State["gameData"]["playerData"].AsArray().Select(p => (int)p["playerDataID"]).ToArray());
 	}

@@ -47,7 +47,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>One frame: Start (first frame of each component), Update, coroutines,
-		/// LateUpdate, due Invoke calls, then the destroys and scene load asked for.</summary>
+		/// LateUpdate, OnGUI, due Invoke calls, then the destroys and scene load asked for.</summary>
 		public static void Step(float deltaTime)
 		{
 			s_frame++;
@@ -79,6 +79,9 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in list)
 				if (!b.m_destroyed && b.m_started && b.m_onEnabled)
 					Send(b, "LateUpdate");
+			foreach (MonoBehaviour b in list)
+				if (!b.m_destroyed && b.m_started && b.m_onEnabled)
+					Send(b, "OnGUI");
 			for (int i = 0; i < s_invokes.Count; i++)
 			{
 				var inv = s_invokes[i];

@@ -395,7 +395,7 @@ namespace Backend
 			return new JsonObject { ["packData"] = packData, ["playerData"] = Squad.DeepClone(), ["playerDataIDs"] = SquadIds(), ["clubData"] = club.DeepClone(), ["success"] = success };
 		}
 
-		/// <summary>Raises the player a level, spending the config's cards and cash and giving its manager XP.</summary>
+		/// <summary>Raises the player a level (level rating +2, up to the rating, as the card's preview), spending the config's cards and cash and giving its manager XP.</summary>
 		JsonObject UpgradePlayer(JsonObject player)
 		{
 			JsonObject club = Club;
@@ -410,7 +410,7 @@ namespace Backend
 					Add(club, "cash", -I(upgrades["requriedGold"][level]));
 					Add(club, "managerPoints", I(upgrades["xpGained"][level]));
 					player["level"] = level + 1;
-					player["levelRating"] = Math.Min(I(player["rating"]), I(player["levelRating"]) + 1);
+					player["levelRating"] = Math.Min(I(player["rating"]), I(player["levelRating"]) + 2);
 					success = 1;
 				}
 			}

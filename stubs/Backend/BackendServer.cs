@@ -362,7 +362,7 @@ namespace Backend
 			JsonObject player = PoolPlayer(id).DeepClone().AsObject();
 			player["level"] = 1;
 			player["levelProgress"] = cards - 1;
-			player["levelRating"] = I(player["rating"]) - (((JsonArray)Upgrades(player)["requiredCards"]).Count - 1);
+			player["levelRating"] = I(player["rating"]) - 2 * (((JsonArray)Upgrades(player)["requiredCards"]).Count - 1);
 			player["newPlayer"] = 1;
 			Squad.Add(player);
 			Club["numPlayers"] = Squad.Count;

@@ -66,15 +66,24 @@ namespace Backend
 				}
 				case "buycredits":
 				{
-					// Store receipts are not checked by the stand-in: a known product is verified.
+					// Verified as with the store's server: the store approved an order of this product
+					// with this purchase token (transactionid), and no earlier post used it.
+					string token = Get(f, "transactionid");
 					JsonNode amount = Rules["creditProducts"][Get(f, "productid")];
-					if (amount != null)
+					if (State["usedPurchaseTokens"] == null)
 					{
+						State["usedPurchaseTokens"] = new JsonArray();
+					}
+					JsonArray used = (JsonArray)State["usedPurchaseTokens"];
+					bool verified = amount != null && UnityEngine.Purchasing.PurchasingTestHooks.ApprovedProduct(token) == Get(f, "productid") && !used.Any(t => (string)t == token);
+					if (verified)
+					{
+						used.Add(token);
 						Add(club, "credits", I(amount));
 					}
 					return new JsonObject
 					{
-						["verified"] = amount != null, ["success"] = amount != null ? 1 : 0, ["clubData"] = club.DeepClone(),
+						["verified"] = verified, ["success"] = verified ? 1 : 0, ["clubData"] = club.DeepClone(),
 						["productid"] = Get(f, "productid"), ["localprice"] = Get(f, "localprice"), ["currencycode"] = Get(f, "currencycode"), ["receipt"] = Get(f, "receipt"),
 					};
 				}

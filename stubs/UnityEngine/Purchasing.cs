@@ -216,6 +216,7 @@ namespace UnityEngine.Purchasing
 			string token = "test-token-" + productId + "-" + purchaseCount;
 			string purchase = "{\"orderId\":\"" + product.transactionID + "\",\"productId\":\"" + productId + "\",\"purchaseToken\":\"" + token + "\"}";
 			string payload = "{\"json\":\"" + Escape(purchase) + "\",\"signature\":\"\"}";
+			PurchasingTestHooks.Record(token, productId);
 			product.receipt = "{\"Store\":\"" + GooglePlay.Name + "\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + Escape(payload) + "\"}";
 			listener.ProcessPurchase(new PurchaseEventArgs(product));
 		}
@@ -229,10 +230,26 @@ namespace UnityEngine.Purchasing
 	/// approved purchase of the process gets transactionID "TEST-ORDER-n" and a Google Play style
 	/// receipt {"Store","TransactionID","Payload"}, whose Payload is {"json","signature"} and whose
 	/// json is {"orderId","productId","purchaseToken"} with purchaseToken "test-token-PRODUCTID-n"
-	/// (each nested part a JSON string inside the one around it).
+	/// (each nested part a JSON string inside the one around it). The store's record of these
+	/// approved orders is what a game's server checks a purchase against (ApprovedProduct).
 	/// </summary>
 	public static class PurchasingTestHooks
 	{
 		public static bool approveNextPurchase;
+
+		// Purchase token -> product id of each approved order; read from the backend's thread.
+		static readonly Dictionary<string, string> approved = new Dictionary<string, string>();
+
+		internal static void Record(string purchaseToken, string productId)
+		{
+			lock (approved) approved[purchaseToken] = productId;
+		}
+
+		/// <summary>The product of the approved order with this purchase token, or null when the store approved none.</summary>
+		public static string ApprovedProduct(string purchaseToken)
+		{
+			string productId;
+			lock (approved) return approved.TryGetValue(purchaseToken ?? string.Empty, out productId) ? productId : null;
+		}
 	}
 }

@@ -37,6 +37,12 @@ public abstract class JobTestBase : UnityTestBase
 
 	protected GameData data { get { return gm.gameData; } }
 
+	/// <summary>The club's player.</summary>
+	protected PlayerData Player(int id)
+	{
+		return data.playerData.First(p => p.playerDataID == id);
+	}
+
 	/// <summary>A value read from the backend's state under its lock.</summary>
 	protected T Backend<T>(Func<BackendServer, T> read)
 	{

@@ -133,11 +133,6 @@ public class SquadAndTransferTests : JobTestBase
 		Assert.Equal(SquadIds(), data.playerDataIDs);
 	}
 
-	PlayerData Player(int id)
-	{
-		return data.playerData.First(p => p.playerDataID == id);
-	}
-
 	/// <summary>The backend's squad player.</summary>
 	static JsonNode Squad(Backend.BackendServer s, int id)
 	{

@@ -15,13 +15,6 @@ public class UpgradeAndShopTests : JobTestBase
 {
 	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
-	public UpgradeAndShopTests()
-	{
-		// drawInitialScreens stops at the first missing art, before it takes the scene's audio; sound effects are off.
-		gm.mac = GameObject.Find("AudioPlayer").GetComponent<MatchAudioController>();
-		PlayerPrefs.SetInt("Sfx", 0);
-	}
-
 	public override void Dispose()
 	{
 		AdvertisementTestHooks.ready = false;
@@ -97,8 +90,7 @@ public class UpgradeAndShopTests : JobTestBase
 	[Fact]
 	public void ShopCash_CreditsBuyCash_TooFewCreditsPostsNothing()
 	{
-		ModalController modals = Ui("ModalCanvas").AddComponent<ModalController>();
-		modals.noCreditsModal = Art(PlayerLoop.CreatePrefab("NoCreditsModal"), "TopPanel/ModalTopPanel/TitleText", "MessageText", "ShopButton");
+		ModalController modals = Modals();
 		int cash = data.clubData.cash, credits = data.clubData.credits;
 		// Pack 2 costs 500 credits, the club has 350: the no-credits modal shows instead.
 		PostsNothing(() => gm.buyCash(2));
@@ -132,20 +124,13 @@ public class UpgradeAndShopTests : JobTestBase
 	[Fact]
 	public void RewardVideo_NoAdReadyDoesNothing_FinishedAdAddsTheArenasCash()
 	{
-		GameObject button = Ui("AdsButton");
-		button.AddComponent<Button>();
-		UnityRewardAds ads = button.AddComponent<UnityRewardAds>();
+		UnityRewardAds ads = Ui("AdsButton").AddComponent<UnityRewardAds>();
 		PostsNothing(ads.ShowRewardVideo);
 
 		AdvertisementTestHooks.ready = true;
 		int cash = data.clubData.cash, win = Util.GetArenaLevelCashWin(Util.GetArenaLevel(data.clubData.gamePoints));
 		Run(ads.ShowRewardVideo, () => data.clubData.cash == cash + win);
 		Assert.Equal(cash + win, Backend(s => (int)s.Club["cash"]));
-	}
-
-	PlayerData Player(int id)
-	{
-		return data.playerData.First(p => p.playerDataID == id);
 	}
 
 	// The top bar, the overlay canvas and the manager screen prefab, as the menu scene holds them.
@@ -155,31 +140,10 @@ public class UpgradeAndShopTests : JobTestBase
 			"TopBarCoinsPanel", "TrophyPanel", "TopBarLayer1/TopBarLevelButtonImage");
 		GameObject.Find("TopBarLevelPanel").AddComponent<ManagerPointsController>();
 		Ui("OverlayCanvas");
-		gm.managerLevelUpScreen = Art(PlayerLoop.CreatePrefab("ManagerLevelUpScreen"), new[] { "LevelUpText", "LevelUpTextDesciption", "ManagerLevelImg/ManagerLevelText",
+		gm.managerLevelUpScreen = Prefab("ManagerLevelUpScreen", new[] { "LevelUpText", "LevelUpTextDesciption", "ManagerLevelImg/ManagerLevelText",
 			"PlayerPowerRecharge/Value", "PlayerPowerRecharge/Change", "PlayerPowerRecharge/Name", "PtsPanel/PtsDesc", "PtsPanel/PtsTotal", "PtsPanel/PtsResetButton/Text", "CloseButton/Text" }
 			.Concat(Enumerable.Range(1, 7).SelectMany(i => new[] { "TitleText", "TotalOuter", "ImageActive" }.Select(part => "PerksPanel/PerksRowPanel" + i + "/" + part))).ToArray());
 		gm.managerLevelUpScreen.AddComponent<ManagerLevelUpScreen>();
 		gm.managerLevelUpScreen.AddComponent<AjaxRequest>();
-	}
-
-	// Scene art at each path under root ("a/b" is b in a): plain objects with an Image, a Text, a Button and an Animator.
-	static GameObject Art(GameObject root, params string[] paths)
-	{
-		foreach (string path in paths)
-		{
-			Transform at = root.transform;
-			foreach (string name in path.Split('/'))
-			{
-				Transform found = at.Find(name);
-				if (found == null)
-				{
-					found = Ui(name, at.gameObject).transform;
-					found.gameObject.AddComponent<Button>();
-					found.gameObject.AddComponent<Animator>();
-				}
-				at = found;
-			}
-		}
-		return root;
 	}
 }

@@ -139,9 +139,10 @@ public class ModalController : MonoBehaviour {
 
 	/// <summary>
 	/// The price follows GameManager.buyPack: the open-now credits, free for a slot pack, else
-	/// the shop price of the level. A slot pack whose timer has not started offers its start
-	/// button, and opening it now costs drawPackSlots' price for its whole open time (one credit
-	/// per started ten minutes). packType is not needed to draw the modal.
+	/// the shop price of the level. A slot pack whose timer has not started costs drawPackSlots'
+	/// price for its whole open time to open now (one credit per started ten minutes), and offers
+	/// its start button only while no slot has started, as drawPackSlots lets one slot count down
+	/// at a time. packType is not needed to draw the modal.
 	/// </summary>
 	public void showPackModal(int packLevel, int packSlot, int CreditAmount, int packType)
 	{
@@ -150,9 +151,10 @@ public class ModalController : MonoBehaviour {
 		modal.transform.Find("PackImage").GetComponent<PackImageController>().LoadPackImage(packLevel);
 
 		ClubData club = GameManager.Instance().gameData.clubData;
-		bool unstarted = packSlot > 0 && new[] { club.slot1PackDate, club.slot2PackDate, club.slot3PackDate, club.slot4PackDate }[packSlot - 1] <= 0;
+		int[] slotDates = { club.slot1PackDate, club.slot2PackDate, club.slot3PackDate, club.slot4PackDate };
+		bool unstarted = packSlot > 0 && slotDates[packSlot - 1] <= 0;
 		PackStartController startButton = modal.GetComponentInChildren<PackStartController>();
-		startButton.gameObject.SetActive(unstarted);
+		startButton.gameObject.SetActive(unstarted && System.Array.TrueForAll(slotDates, date => date <= 0));
 		startButton.packSlot = packSlot;
 		startButton.GetComponent<Button>().onClick.AddListener(closeModal);
 		if (unstarted)
@@ -428,9 +430,9 @@ public class ModalController : MonoBehaviour {
 	#region Clans
 	/// <summary>
 	/// A clan's page: the user's own clan (with a leave button, and promote, demote and kick on its
-	/// members' rows) or one of the suggested clans (with a join button when
-	/// Clan.CheckClanConditionsMet passes). Clans known only from a search show neither, as their
-	/// type and required trophies are not known.
+	/// members' rows) or another clan, with a join button. For a suggested clan the join button
+	/// shows only when Clan.CheckClanConditionsMet passes; a clan known only from a search always
+	/// offers it, as its type and required trophies are not known, and the backend decides.
 	/// </summary>
 	public void ShowClanLeaderboardModal(int clanID)
 	{
@@ -470,7 +472,7 @@ public class ModalController : MonoBehaviour {
 			}
 		}
 
-		modal.transform.Find("JoinButton").gameObject.SetActive(!ownClan && clanData != null && clan.CheckClanConditionsMet(clanData.requiredTrophies, clanData.clanType));
+		modal.transform.Find("JoinButton").gameObject.SetActive(!ownClan && (clanData == null || clan.CheckClanConditionsMet(clanData.requiredTrophies, clanData.clanType)));
 		modal.transform.Find("LeaveButton").gameObject.SetActive(ownClan);
 		modal.transform.Find("JoinButton").GetComponent<Button>().onClick.AddListener(() => clan.JoinClan(clanID));
 		modal.transform.Find("LeaveButton").GetComponent<Button>().onClick.AddListener(() => clan.LeaveClan());

@@ -63,19 +63,31 @@ public class ClanTests : JobTestBase
 	}
 
 	[Fact]
-	public void SearchAndAdvancedSearch_ListTheMatchingClans()
+	public void SearchAndAdvancedSearch_ListTheMatchingClans_ASearchedClanCanBeJoined()
 	{
 		GameObject panel = Art(new GameObject("SearchPanel"), "NoResultsText", "SearchListPanel/SearchListRow/NameText", "SearchListPanel/SearchListRow/PointsText", "SearchListPanel/SearchListRow/Club-ClubBadge");
 		Add<Button>(panel, "SearchListPanel/SearchListRow");
 		Transform list = panel.transform.Find("SearchListPanel");
 		list.Find("SearchListRow").gameObject.SetActive(false);
 		string[] Listed() => list.Cast<Transform>().Where(row => row.gameObject.activeSelf).Select(row => row.Find("NameText").GetComponent<Text>().text).ToArray();
+		// A clan founded since the suggestions came, known to the client only from a search.
+		JsonNode founded = ClanState(3);
+		founded["clanID"] = 5;
+		founded["clanName"] = "Kingsway Athletic";
+		founded["clanMembers"] = new JsonArray();
+		Backend(s => { s.State["clans"].AsArray().Add(founded); return 0; });
 
-		Run(() => Call("SearchForClan", "kings"), () => Listed().Length > 0);
-		Assert.Equal(new[] { "Coastal Kings" }, Listed());
 		// At least 1000 points and 2 members, any country: clan 4 has one member.
-		Run(() => Call("AdvancedSearchForClan", Ui("Input").AddComponent<InputField>(), "1000", "2", "50", "0"), () => Posts("advancedSearchForClan") == 1 && Listed().Length > 1);
+		Run(() => Call("AdvancedSearchForClan", Ui("Input").AddComponent<InputField>(), "1000", "2", "50", "0"), () => Posts("advancedSearchForClan") == 1 && Listed().Length > 0);
 		Assert.Equal(new[] { "Northside Legends", "Coastal Kings" }, Listed());
+		Run(() => Call("SearchForClan", "kings"), () => Listed().Contains("Kingsway Athletic"));
+		Assert.Equal(new[] { "Coastal Kings", "Kingsway Athletic" }, Listed());
+
+		list.Cast<Transform>().Last().GetComponent<Button>().onClick.Invoke();
+		Assert.True(Top(modals).transform.Find("JoinButton").gameObject.activeSelf);
+		Run(() => Click(Top(modals), "JoinButton"), () => data.clubData.clanID == 5);
+		Assert.Equal(5, Backend(s => (int)s.Club["clanID"]));
+		Assert.True(Member(5));
 	}
 
 	[Fact]

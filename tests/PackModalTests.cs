@@ -7,7 +7,7 @@ using Xunit;
 public class PackModalTests : JobTestBase
 {
 	[Fact]
-	public void UnstartedSlotPack_ModalStartButtonStartsItsTimer_OpenNowPricedForWholeOpenTime()
+	public void UnstartedSlotPack_ModalStartButtonStartsItsTimer_OthersLockedMeanwhile_OpenNowPricedForWholeOpenTime()
 	{
 		// The main screen's slots, and the tiles drawPackSlots draws for the seed's level 3 (slot 1) and 4 packs.
 		gm.gameCanvas = Art(new GameObject("GameCanvas"), Enumerable.Range(1, 4).Select(i => "ScreenScroller/MainScreen/CardSlots/PackSlot" + i + "/Background").ToArray());
@@ -29,6 +29,13 @@ public class PackModalTests : JobTestBase
 		Run(() => Click(modal, "StartButton"), () => Posts("packstart") == 1 && data.clubData.slot1PackDate == Backend(s => (int)s.Club["slot1PackDate"]));
 		Assert.True(data.clubData.slot1PackDate > 0);
 		Assert.Equal(0, Backend(s => (int)s.Club["slot2PackDate"]));
+
+		// One slot counts down at a time: slot 2's level 4 pack, locked now, keeps the buy only, for its 8 hours.
+		mc.showPackModal(4, 2, 0, 0);
+		modal = Top(mc);
+		Assert.False(modal.GetComponentInChildren<PackStartController>());
+		Assert.Equal("48", modal.transform.Find("PriceText").GetComponent<Text>().text);
+		Assert.Equal(48, modal.GetComponentInChildren<ShopBuyPack>().CreditAmount);
 
 		// A counting pack keeps the buy only, at the price its tile hands in.
 		mc.showPackModal(3, 1, 17, 0);

@@ -35,9 +35,9 @@ public class Bot {
 				for(int b = 0; b < 1; b++)
 				{
 					int abilityID = pi.abilities[b];
-					// The player is taken from the home team at the same index, even though the
-					// abilities come from the away players.
-					abilities[b] = new PlayerAbility(abilityID, powerCardConfigs[abilityID], i, TEAM_ID, GameObject.Find("PitchHolder").GetComponent<SeController>().sm.match.teams["home"].players[i], TEAM_ID);
+					// The player is taken from the away team at the same index, matching the
+					// away players the abilities come from.
+					abilities[b] = new PlayerAbility(abilityID, powerCardConfigs[abilityID], i, TEAM_ID, GameObject.Find("PitchHolder").GetComponent<SeController>().sm.match.teams["away"].players[i], TEAM_ID);
 				}
 
 				playerAbilities.Add(i, abilities);

@@ -81,7 +81,8 @@ public class CardInputHandler : MonoBehaviour, IPointerUpHandler, IPointerDownHa
 			if (selected != null) {
 				if (selected == pitchCollider)
 				{
-					Use();			
+					Use();
+					EventSystem.current.SetSelectedGameObject(null);
 				}
 				else if (selected != gameObject)
 				{

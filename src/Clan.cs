@@ -1163,8 +1163,11 @@ public class Clan : MonoBehaviour
 
         //Advanced Clan Search Options stuff
         advancedSearchBar.transform.Find("CloseButton").GetComponent<Button>().onClick.AddListener(() => advancedSearchBar.SetActive(false));
+        advancedSearchBar.transform.Find("ClanPoints-LeftBtn").GetComponent<Button>().onClick.RemoveAllListeners();
         advancedSearchBar.transform.Find("ClanPoints-LeftBtn").GetComponent<Button>().onClick.AddListener(() => clanTrophiesText.text = CycleClanTrophies(OptionButtons.leftButton, false, true));
+        advancedSearchBar.transform.Find("ClanPoints-RightBtn").GetComponent<Button>().onClick.RemoveAllListeners();
         advancedSearchBar.transform.Find("ClanPoints-RightBtn").GetComponent<Button>().onClick.AddListener(() => clanTrophiesText.text = CycleClanTrophies(OptionButtons.rightButton, false, true));
+        advancedSearchBar.transform.Find("SelectLocationBtn").GetComponent<Button>().onClick.RemoveAllListeners();
         advancedSearchBar.transform.Find("SelectLocationBtn").GetComponent<Button>().onClick.AddListener(() => ModalController.Instance().ShowClanCountriesModal(true, false));
         advancedSearchBar.transform.Find("SelectLocationBtn").GetComponentInChildren<Text>().text = Translation.GetText("select");
         advancedSearchBar.transform.Find("SearchLocationTitle").GetComponent<Text>().text = Translation.GetText("club-location");
@@ -1173,6 +1176,7 @@ public class Clan : MonoBehaviour
 
         // When advanced search is open it runs even with an empty name. Plain search needs text in
         // the field.
+        searchButton.GetComponent<Button>().onClick.RemoveAllListeners();
         searchButton.GetComponent<Button>().onClick.AddListener(() => {
             if (advancedSearchBar.activeSelf)
             {
@@ -1196,7 +1200,9 @@ public class Clan : MonoBehaviour
 
         // Member counts are clamped from 1 to MAX_CLAN_MEMBERS (50). The texts must stay integers
         // for int.Parse to work.
+        advancedSearchBar.transform.Find("MembersMin-LeftBtn").GetComponent<Button>().onClick.RemoveAllListeners();
         advancedSearchBar.transform.Find("MembersMin-LeftBtn").GetComponent<Button>().onClick.AddListener(() => clanMinMembersText.text = CycleNumClanMembers(OptionButtons.leftButton, int.Parse(clanMinMembersText.text)));
+        advancedSearchBar.transform.Find("MembersMin-RightBtn").GetComponent<Button>().onClick.RemoveAllListeners();
         advancedSearchBar.transform.Find("MembersMin-RightBtn").GetComponent<Button>().onClick.AddListener(() =>
         {
             clanMinMembersText.text = CycleNumClanMembers(OptionButtons.rightButton, int.Parse(clanMinMembersText.text));
@@ -1207,6 +1213,7 @@ public class Clan : MonoBehaviour
                 clanMaxMembersText.text = clanMinMembersText.text;
             }
         });
+        advancedSearchBar.transform.Find("MembersMax-LeftBtn").GetComponent<Button>().onClick.RemoveAllListeners();
         advancedSearchBar.transform.Find("MembersMax-LeftBtn").GetComponent<Button>().onClick.AddListener(() =>
         {
             clanMaxMembersText.text = CycleNumClanMembers(OptionButtons.leftButton, int.Parse(clanMaxMembersText.text));
@@ -1215,6 +1222,7 @@ public class Clan : MonoBehaviour
                 clanMinMembersText.text = clanMaxMembersText.text;
             }
         });
+        advancedSearchBar.transform.Find("MembersMax-RightBtn").GetComponent<Button>().onClick.RemoveAllListeners();
         advancedSearchBar.transform.Find("MembersMax-RightBtn").GetComponent<Button>().onClick.AddListener(() => clanMaxMembersText.text = CycleNumClanMembers(OptionButtons.rightButton, int.Parse(clanMaxMembersText.text)));
     }
 
@@ -1462,23 +1470,32 @@ public class Clan : MonoBehaviour
         // The label shows the 300-credit price that CreateClan checks.
         createClanBtn.GetComponentInChildren<Text>().text = Translation.GetText("create") + " 300";
 
+        typeLeftBtn.GetComponent<Button>().onClick.RemoveAllListeners();
         typeLeftBtn.GetComponent<Button>().onClick.AddListener(() => typeText.text = CycleClanType(OptionButtons.leftButton, true));
+        typeRightBtn.GetComponent<Button>().onClick.RemoveAllListeners();
         typeRightBtn.GetComponent<Button>().onClick.AddListener(() => typeText.text = CycleClanType(OptionButtons.rightButton, true));
+        trophiesLeftBtn.GetComponent<Button>().onClick.RemoveAllListeners();
         trophiesLeftBtn.GetComponent<Button>().onClick.AddListener(() => trophiesText.text = CycleClanTrophies(OptionButtons.leftButton, true, false));
+        trophiesRightBtn.GetComponent<Button>().onClick.RemoveAllListeners();
         trophiesRightBtn.GetComponent<Button>().onClick.AddListener(() => trophiesText.text = CycleClanTrophies(OptionButtons.rightButton, true, false));
+        chooseBadge.GetComponent<Button>().onClick.RemoveAllListeners();
         chooseBadge.GetComponent<Button>().onClick.AddListener(() => ModalController.Instance().ShowClanBadgeModal(true));
+        chooseKit.GetComponent<Button>().onClick.RemoveAllListeners();
         chooseKit.GetComponent<Button>().onClick.AddListener(() => ModalController.Instance().ShowClanHomeKitModal(true));
+        chooseLocationBtn.GetComponent<Button>().onClick.RemoveAllListeners();
         chooseLocationBtn.GetComponent<Button>().onClick.AddListener(() => ModalController.Instance().ShowClanCountriesModal(false, true));
 
         createClanBtn.GetComponent<Image>().color = Util.HexToColour("005FD3FF");
         createClanBtn.GetComponent<Button>().interactable = true;
+        createClanBtn.GetComponent<Button>().onClick.RemoveAllListeners();
         createClanBtn.GetComponent<Button>().onClick.AddListener(() => {
             // The trophy index is turned into its text value, for example index 3 becomes "600",
             // before it is posted.
             CreateClan(clanNameInput.text, clanTrophies[createClanTrophies], createClanType, clanDescriptionInput.text);
-            // The button is disabled after one tap to prevent duplicate creates. It is re-enabled
-            // only when this page is drawn again.
-            createClanBtn.GetComponent<Button>().interactable = false;
+            // The button is disabled after a tap that sends the request, to prevent duplicate
+            // creates. It is re-enabled only when this page is drawn again.
+            if (gm.gameData.clubData.credits >= 300 && clanNameInput.text != String.Empty)
+                createClanBtn.GetComponent<Button>().interactable = false;
         });
         createClanPanel.SetActive(false);
     }

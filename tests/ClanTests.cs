@@ -63,6 +63,26 @@ public class ClanTests : JobTestBase
 	}
 
 	[Fact]
+	public void CreatePage_DrawnAgain_OneTapPostsOnce_NoNameLeavesCreateEnabled()
+	{
+		GameObject screen = Art(new GameObject("Club-NotInClubScreen"), new[] { "TypeButtonLeft", "TypeButtonRight", "TrophiesButtonLeft", "TrophiesButtonRight", "BadgeImage",
+			"HomeShirtImage", "LocationBrowseButton", "CreateClubButton", "TypeSelected", "TrophiesSelected", "NameInput", "DescriptionInput" }.Select(part => "Club-CreateClub/Club-" + part).ToArray());
+		// Drawn again, as after leaving a clan.
+		Call("DrawCreateClanPage", screen);
+		Call("DrawCreateClanPage", screen);
+		Button create = Get<Button>(screen, "Club-CreateClub/Club-CreateClubButton");
+		PostsNothing(create.onClick.Invoke);
+		Assert.True(create.interactable);
+
+		Get<InputField>(screen, "Club-CreateClub/Club-NameInput").text = "Hill Stars";
+		Run(create.onClick.Invoke, () => data.clanData.clanName == "Hill Stars");
+		StepFor(0.5f);
+		Assert.Equal(1, Posts("createClan"));
+		Assert.False(create.interactable);
+		Assert.Equal(50, Backend(s => (int)s.Club["credits"]));
+	}
+
+	[Fact]
 	public void SearchAndAdvancedSearch_ListTheMatchingClans_ASearchedClanCanBeJoined()
 	{
 		GameObject panel = Art(new GameObject("SearchPanel"), "NoResultsText", "SearchListPanel/SearchListRow/NameText", "SearchListPanel/SearchListRow/PointsText", "SearchListPanel/SearchListRow/Club-ClubBadge");

@@ -148,7 +148,7 @@ public class DataPackListController : MonoBehaviour {
 
     void GetDatapackData() {
         
-        if (dataPackData == null) {
+        if (dataPackData == null || dataPackData == string.Empty) {
             AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
             Dictionary<string, string> postData = new Dictionary<string, string>();
 

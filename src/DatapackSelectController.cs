@@ -30,9 +30,8 @@ public class DatapackSelectController : MonoBehaviour {
 
     void GetDatapackList() {
 
-        // Only null triggers a fetch, unlike the list controller, which also refetches on an empty
-        // string.
-        if (dataPackList == null) {
+        // Null or an empty string triggers a fetch.
+        if (string.IsNullOrEmpty(dataPackList)) {
             AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
             Dictionary<string, string> postData = new Dictionary<string, string>();
 
@@ -51,7 +50,7 @@ public class DatapackSelectController : MonoBehaviour {
 
     void GetDatapackData() {
 
-        if (dataPackData == null) {
+        if (string.IsNullOrEmpty(dataPackData)) {
             AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
             Dictionary<string, string> postData = new Dictionary<string, string>();
 
@@ -80,8 +79,7 @@ public class DatapackSelectController : MonoBehaviour {
     void GetDatapackDataListCallback(WWW response) {
         dataPackList = response.text;
 
-        // ShowDatapackListPanel reads dataPackData, not the list stored here, so it adds no rows
-        // until pack data has been fetched.
+        // ShowDatapackListPanel reads the list stored here and adds one row per entry.
         ShowDatapackListPanel();
 
     }
@@ -165,6 +163,8 @@ public class DatapackSelectController : MonoBehaviour {
                 // Re-apply the scale otherwiset it gets lost
                 newRow.transform.localScale = prefabRow.transform.localScale;
 
+                newRow.SetActive(true);
+
                 // datum is declared in the loop body, so each row's handler opens its own
                 // CustomerID.
                 newRow.GetComponent<Button>().onClick.AddListener(() => ModalController.Instance().ProfileHandler(datum["CustomerID"].AsInt));
@@ -219,11 +219,10 @@ public class DatapackSelectController : MonoBehaviour {
         // Turn on the current leaderboard panel
         playerLeaderboardPanel.SetActive(true);
 
-        // Checks and parses dataPackData, not dataPackList, so it draws the same rows as
-        // ShowDatapackPanel.
-        if (dataPackData != null) {
+        // Checks and parses dataPackList and draws one row per entry.
+        if (dataPackList != null) {
 
-            SimpleJSON.JSONNode N = SimpleJSON.JSON.Parse(dataPackData);
+            SimpleJSON.JSONNode N = SimpleJSON.JSON.Parse(dataPackList);
 
             SimpleJSON.JSONNode dataList = N["Data"];
 

@@ -178,7 +178,7 @@ public partial class GameManager : MonoBehaviour {
         int upgradedPlayerID = 0;
 
         if (gameData.success == 1) {//good.
-            upgradedPlayerID = GameObject.Find("PlayerUpgradeScreen").GetComponent<PlayerUpgradeScreen>().DrawUpgradeEnd();
+            upgradedPlayerID = upgradeScreen.GetComponent<PlayerUpgradeScreen>().DrawUpgradeEnd();
             syncSquadSpawnedList();
             int playerArrayPosition = Array.IndexOf(gameData.playerDataIDs, upgradedPlayerID);
 

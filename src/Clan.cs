@@ -659,7 +659,7 @@ public class Clan : MonoBehaviour
         GameObject inGameNavigationBar = GameObject.Find("NavigationBarSlide");
         var clubBottomNavieSlideIcon = inGameNavigationBar.transform.Find("NavImageLayer").transform.Find("ClubImage").transform.Find("MsgNotificationImage").gameObject;
 
-        String msgNotitficationImageText = clubBottomNavieSlideIcon.GetComponentInChildren<Text>().text;
+        String msgNotitficationImageText = clubBottomNavieSlideIcon.GetComponentInChildren<Text>(true).text;
         int messagesTotal = int.Parse(msgNotitficationImageText) + messageCount;
 
         clubBottomNavieSlideIcon.SetActive(true);

@@ -332,10 +332,10 @@ public partial class GameManager : MonoBehaviour {
 			.transform.Find("SquadImage")
 			.transform.Find("NewPlayerNotificationImage")).gameObject;
 
-		squadIcon.GetComponentInChildren<Text> ().text = "0";
+		squadIcon.GetComponentInChildren<Text> (true).text = "0";
 		// Squad badge sums new players and new upgrades; hidden when the total is zero or less.
 		int count = gameData.clubData.newPlayerCount + gameData.clubData.newPlayerUpgrades;
-		squadIcon.GetComponentInChildren<Text> ().text = count.ToString();
+		squadIcon.GetComponentInChildren<Text> (true).text = count.ToString();
 
 		if (count > 0) {
 			squadIcon.SetActive (true);

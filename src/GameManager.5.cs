@@ -30,11 +30,11 @@ public partial class GameManager : MonoBehaviour
                 // The flag makes the club badge count go up only once per expiry, even though this
                 // runs on every tick; DrawClanPage resets it to false when entering a club.
                 requestNotificationSet = true;
-                string  badgeCountText =  clubNotificationImage.GetComponentInChildren<Text>().text;
+                string  badgeCountText =  clubNotificationImage.GetComponentInChildren<Text>(true).text;
                 // The badge text must already hold a whole number, otherwise int.Parse throws on
                 // every tick while the timer is expired.
                 int badgeCount = int.Parse(badgeCountText);
-                clubNotificationImage.GetComponentInChildren<Text>().text = (badgeCount +1).ToString();
+                clubNotificationImage.GetComponentInChildren<Text>(true).text = (badgeCount +1).ToString();
                 clubNotificationImage.SetActive(true);
             }
 
@@ -52,15 +52,15 @@ public partial class GameManager : MonoBehaviour
                 // The flag undoes the earlier increment once when the timer restarts, so repeated
                 // ticks do not keep lowering the badge.
                 requestNotificationSet = false;
-                string  badgeCountText =  clubNotificationImage.GetComponentInChildren<Text>().text;
+                string  badgeCountText =  clubNotificationImage.GetComponentInChildren<Text>(true).text;
                 int badgeCount = int.Parse(badgeCountText);
                 // The count is clamped at zero and the badge hidden, so it never shows a negative
                 // or empty count.
                 if(badgeCount-1 <=0){
-                    clubNotificationImage.GetComponentInChildren<Text>().text = "0";
+                    clubNotificationImage.GetComponentInChildren<Text>(true).text = "0";
                     clubNotificationImage.SetActive(false);
                 }else{
-                    clubNotificationImage.GetComponentInChildren<Text>().text = (badgeCount-1).ToString();
+                    clubNotificationImage.GetComponentInChildren<Text>(true).text = (badgeCount-1).ToString();
                     clubNotificationImage.SetActive(true);
                 }
 

@@ -181,10 +181,10 @@ public class MainMenuNavBar : MonoBehaviour {
 			GameObject clubOverlay = GameObject.Find ("OverlayCanvas").transform.FindChild ("ClubOverlay").gameObject;
 			GameObject topBar = clubOverlay.transform.FindChild ("Club-MessageBar").gameObject;
 			if (clubOverlay.activeSelf && topBar.transform.FindChild ("Club-DonateButton").gameObject.activeSelf) {
-				notificationBox.GetComponentInChildren<Text> ().text = "1";
+				notificationBox.GetComponentInChildren<Text> (true).text = "1";
 				notificationBox.SetActive (true);
 			} else {
-				notificationBox.GetComponentInChildren<Text> ().text = "0";
+				notificationBox.GetComponentInChildren<Text> (true).text = "0";
 				notificationBox.SetActive (false);
 			}
 		}

@@ -43,5 +43,19 @@ public class PushRestartTests : JobTestBase
 		Manager.Instance.RaiseNotificationsReceivedForTest(new[] { push });
 		Assert.Equal(before + 1, messages.Count);
 		Assert.Equal("Bayside City joined the club", content.transform.Find("Message90/Box").GetComponent<UnityEngine.UI.Text>().text);
+
+		// On another screen a push counts on the club badge (its count on a child), hidden since the chat was read.
+		GameObject badge = new GameObject("MsgNotificationImage");
+		badge.transform.SetParent(Art(new GameObject("NavigationBarSlide"), "NavImageLayer/ClubImage").transform.Find("NavImageLayer/ClubImage"), false);
+		UnityEngine.UI.Text count = new GameObject("Count").AddComponent<UnityEngine.UI.Text>();
+		count.transform.SetParent(badge.transform, false);
+		count.text = "0";
+		badge.SetActive(false);
+		screens.currentScreen = 0;
+		StepFor(1.2f);
+		push.userData["message_data"] = push.userData["message_data"].Replace("90", "91");
+		Manager.Instance.RaiseNotificationsReceivedForTest(new[] { push });
+		Assert.True(badge.activeSelf);
+		Assert.Equal("1", count.text);
 	}
 }

@@ -117,6 +117,23 @@ public class SquadAndTransferTests : JobTestBase
 		Backend(s => Squad(s, seen)["newPlayer"] = 1);
 		Run(() => gm.SetNewPlayer(seen), () => Posts("setNewPlayer") == 1);
 		Assert.Equal(0, Backend(s => (int)Squad(s, seen)["newPlayer"]));
+
+		// The squad badge (its count on a child), hidden while nothing is new, shows the count again for a new player.
+		GameObject badge = new GameObject("NewPlayerNotificationImage");
+		badge.transform.SetParent(Art(new GameObject("NavigationBarSlide"), "NavImageLayer/SquadImage").transform.Find("NavImageLayer/SquadImage"), false);
+		Text count = new GameObject("Count").AddComponent<Text>();
+		count.transform.SetParent(badge.transform, false);
+		Ui("SquadList");
+		data.clubData.cash = 0;
+		foreach (PlayerData p in data.playerData) {
+			p.newPlayer = 0;
+		}
+		gm.CheckForUpgradablePlayers(data.playerData);
+		Assert.False(badge.activeSelf);
+		Player(seen).newPlayer = 1;
+		gm.CheckForUpgradablePlayers(data.playerData);
+		Assert.True(badge.activeSelf);
+		Assert.Equal("1", count.text);
 	}
 
 	// Buys through the shop modal's handler: cash and the player's cards (a new player starts at

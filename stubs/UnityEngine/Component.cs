@@ -29,9 +29,9 @@ namespace UnityEngine
 			return m_gameObject.GetComponent<T>();
 		}
 
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
-			return m_gameObject.GetComponentInChildren<T>();
+			return m_gameObject.GetComponentInChildren<T>(includeInactive);
 		}
 
 		public T[] GetComponentsInChildren<T>()

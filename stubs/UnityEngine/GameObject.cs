@@ -124,25 +124,25 @@ namespace UnityEngine
 		}
 
 		/// <summary>This object's component first, active or not, then its children's, depth first;
-		/// active children only.</summary>
-		public T GetComponentInChildren<T>()
+		/// active children only, unless includeInactive.</summary>
+		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			T own = GetComponent<T>();
 			if (own != null)
 				return own;
 			List<T> found = new List<T>();
-			CollectInChildren(m_transform, activeInHierarchy, found, true);
+			CollectInChildren(m_transform, includeInactive || activeInHierarchy, found, true, includeInactive);
 			return found.Count == 0 ? default(T) : found[0];
 		}
 
 		public T[] GetComponentsInChildren<T>()
 		{
 			List<T> found = new List<T>();
-			CollectInChildren(m_transform, activeInHierarchy, found, false);
+			CollectInChildren(m_transform, activeInHierarchy, found, false, false);
 			return found.ToArray();
 		}
 
-		static bool CollectInChildren<T>(Transform t, bool active, List<T> found, bool firstOnly)
+		static bool CollectInChildren<T>(Transform t, bool active, List<T> found, bool firstOnly, bool includeInactive)
 		{
 			if (!active)
 				return false;
@@ -156,7 +156,7 @@ namespace UnityEngine
 				}
 			}
 			foreach (Transform child in t.m_children)
-				if (CollectInChildren(child, child.m_gameObject.m_activeSelf, found, firstOnly))
+				if (CollectInChildren(child, includeInactive || child.m_gameObject.m_activeSelf, found, firstOnly, includeInactive))
 					return true;
 			return false;
 		}

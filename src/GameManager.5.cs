@@ -200,8 +200,9 @@ public partial class GameManager : MonoBehaviour
 
 		Transform badgeImage = GameObject.Find ("UserInfo").transform.Find ("Info").transform.Find ("BadgeImage");
 		GameObject.Find ("MenuGlobals").GetComponent<ClanImageController> ().LoadClanBadge (gameData.clanData.badgeID, badgeImage);
-		// A listener is added each time this runs and none is removed, so repeated calls stack
-		// handlers on the same buttons.
+		// Earlier listeners are removed before adding, so repeated calls leave one handler on
+		// each button.
+		badgeImage.GetComponent<Button> ().onClick.RemoveAllListeners ();
 		badgeImage.GetComponent<Button> ().onClick.AddListener (delegate {
 			// The club ID is read when clicked, not when attached, so the badge follows later
 			// joins or leaves.
@@ -223,9 +224,11 @@ public partial class GameManager : MonoBehaviour
 			//if were not in a club amd not high enough level
 			if (gameData.clubData.level < 2) {
 				lowLevelScreen.SetActive (true);
+				lowLevelClubsTabs.transform.Find ("ClubsLockedTab").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				lowLevelClubsTabs.transform.Find ("ClubsLockedTab").GetComponent<Button> ().onClick.AddListener (delegate {
 					clan.LockedClanTabs (5);
 				});
+				lowLevelClubsTabs.transform.Find ("FriendsClubTab").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				lowLevelClubsTabs.transform.Find ("FriendsClubTab").GetComponent<Button> ().onClick.AddListener (delegate {
 					clan.LockedClanTabs (4);
 				});
@@ -242,15 +245,19 @@ public partial class GameManager : MonoBehaviour
 				//if were not in a club amd enough level
 				lowLevelScreen.SetActive (false);
 				noClubScreen.SetActive (true);
+				noExistingClubTabs.transform.Find ("ClubsTab").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				noExistingClubTabs.transform.Find ("ClubsTab").GetComponent<Button> ().onClick.AddListener (delegate {
 					clan.SwitchNotInClanTabs (0);
 				});
+				noExistingClubTabs.transform.Find ("CreateClubTab").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				noExistingClubTabs.transform.Find ("CreateClubTab").GetComponent<Button> ().onClick.AddListener (delegate {
 					clan.SwitchNotInClanTabs (1);
 				});
+				noExistingClubTabs.transform.Find ("SearchClubTab").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				noExistingClubTabs.transform.Find ("SearchClubTab").GetComponent<Button> ().onClick.AddListener (delegate {
 					clan.SwitchNotInClanTabs (2);
 				});
+				noExistingClubTabs.transform.Find ("FriendsClubTab").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				noExistingClubTabs.transform.Find ("FriendsClubTab").GetComponent<Button> ().onClick.AddListener (delegate {
 					clan.SwitchNotInClanTabs (4);
 				});

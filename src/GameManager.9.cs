@@ -370,8 +370,12 @@ public partial class GameManager : MonoBehaviour {
 		int startCash = gameData.clubData.cash;
 
 		string json = response.text;
-		gameData.clubData = JsonUtility.FromJson<GameData>(json).clubData;
-		gameData.success = JsonUtility.FromJson<GameData>(json).success;
+		GameData reply = JsonUtility.FromJson<GameData>(json);
+		gameData.success = reply.success;
+		if (gameData.success <= 0 || reply.clubData == null) {
+			return;
+		}
+		gameData.clubData = reply.clubData;
 		GameObject continueButton = GameObject.Find("ContinueButton");
 		Transform resultCashWon = GameObject.Find("RewardPanel").transform.Find("CashWonPanel").transform;
 

@@ -60,7 +60,7 @@ public class MatchEndScreen : MonoBehaviour
 		// only the alpha changes from the scene's ball colour.
 		Color ballColor = new Color(homeBall1.color.r, homeBall1.color.g, homeBall1.color.b, 255f);
 
-		// Only three ball slots per side exist, so a score above 3 would index past the array.
+		// Only three ball slots per side exist, so goals above 3 light no further ball.
 		Image[] homeBallImages = new Image[]  { homeBalls.transform.Find("Ball1").GetComponent<Image>(),
 												homeBalls.transform.Find("Ball2").GetComponent<Image>(),
 												homeBalls.transform.Find("Ball3").GetComponent<Image>()} ;
@@ -78,13 +78,13 @@ public class MatchEndScreen : MonoBehaviour
 		for(int i=0; i < highestScore; i++)
 		{
 			// display any home balls
-			if(homeScore > i)
+			if(homeScore > i && i < homeBallImages.Length)
 			{
 				homeBallImages[i].color = ballColor;
 			}
 
 			// display any away balls
-			if(awayScore > i)
+			if(awayScore > i && i < awayBallImages.Length)
 			{
 				awayBallImages[i].color = ballColor;
 			}	

@@ -446,11 +446,11 @@ public class MatchInitializer : MonoBehaviour
 		if(gameManager.gameData.mpData.isTraining == false && gameManager.gameData.mpData.isInteractiveTutorial == false)
 		{
 			// Arena levels start at 1 here, so level 1 uses index 0; a level of 0 gives -1, which
-			// passes the length checks and would fail on the array read.
+			// plays no fanfare or music.
 			int arenaLevelIndex = GetHomeClubArenaLevel() - 1;
 
 			// first, play fanfare
-			if(musicController.ArenaFanfare.Length > arenaLevelIndex)
+			if(arenaLevelIndex >= 0 && musicController.ArenaFanfare.Length > arenaLevelIndex)
 			{
 				AudioClip fanfare = musicController.ArenaFanfare[arenaLevelIndex];
 				print("Playing fanfare!");
@@ -462,7 +462,7 @@ public class MatchInitializer : MonoBehaviour
 
 
 			// then, play musicloop
-			if(musicController.ArenaMusic.Length > arenaLevelIndex)
+			if(arenaLevelIndex >= 0 && musicController.ArenaMusic.Length > arenaLevelIndex)
 			{
 				AudioClip musicLoop = musicController.ArenaMusic[arenaLevelIndex];
 				audioSource.clip = musicLoop;

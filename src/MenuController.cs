@@ -54,7 +54,8 @@ public class MenuController : MonoBehaviour {
 		{
 			if(child.tag == "MenuTab") {
 				startPos[i] = child.gameObject.GetComponent<RectTransform>().localPosition;
-				endPos[i] = child.gameObject.GetComponent<RectTransform>().localPosition - new Vector3(moveAmount, 0f, 0f);
+				Vector3 basePos = slideMoving ? endPos[i] : startPos[i];
+				endPos[i] = basePos - new Vector3(moveAmount, 0f, 0f);
 				i++;
 			}
 		}

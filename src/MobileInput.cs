@@ -55,10 +55,12 @@ public class MobileInput : MonoBehaviour {
         touch = Input.GetTouch (0);
         if (touch.phase == TouchPhase.Began) {
                     
-          firstPressCoords = new Vector2 (touch.position.x, touch.position.y);
+          firstPressCoords = new Vector2 ((touch.position.x / screenWidthScale), (touch.position.y / screenHeightScale));
           inputDetected = true;
           lockDirection = CONST_NO_LOCK;
         }
+      } else if (useTouch) {
+        touch = Input.GetTouch (0);
       }
       /***************************************************
       / COMPUTER/WINDOWS SWIPE CALCULATSIONS
@@ -77,7 +79,7 @@ public class MobileInput : MonoBehaviour {
     }
     if (inputDetected) {
       if (useTouch) {
-        thisFramePos = new Vector2 (touch.position.x, touch.position.y);
+        thisFramePos = new Vector2 ((touch.position.x / screenWidthScale), (touch.position.y / screenHeightScale));
       } else {
         thisFramePos = new Vector2 ((Input.mousePosition.x / screenWidthScale), (Input.mousePosition.y / screenHeightScale));
       }
@@ -133,7 +135,7 @@ public class MobileInput : MonoBehaviour {
           }
 
           if (useTouch) {
-            tempPressPosMouse = new Vector2 (touch.position.x, touch.position.y);
+            tempPressPosMouse = new Vector2 ((touch.position.x / screenWidthScale), (touch.position.y / screenHeightScale));
           } else {
             tempPressPosMouse = new Vector2 ((Input.mousePosition.x / screenWidthScale), (Input.mousePosition.y / screenHeightScale));
           }
@@ -185,6 +187,13 @@ public class MobileInput : MonoBehaviour {
       tempPressPosMouse = new Vector2 (touch.position.x, touch.position.y);
       if (touch.phase == TouchPhase.Ended) {
         inputDetected = false;
+        if (uiElementClicked) {
+          buttonNeedsReenabling = true;
+        }
+
+        if (uiDisabled) {
+          uiNeedsReenabling = true;
+        }
         if (lockDirection == CONST_LOCK_VERTICAL) {
           screenController.ScreenReleasedVertical ();
         }

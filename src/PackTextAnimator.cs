@@ -63,6 +63,7 @@ public class PackTextAnimator : MonoBehaviour {
 				doDisplayText = false;
 				textToDisplay = string.Empty;
 			}
+			textObj.GetComponent<Text>().text = textToDisplay;
 		
 		}
 		
@@ -71,7 +72,7 @@ public class PackTextAnimator : MonoBehaviour {
 	public void DisplayText(string text)
 	{
 		doDisplayText = true;
-		// textToDisplay is stored but never assigned to the Text component.
+		// textToDisplay is assigned to the Text component in Update.
 		textToDisplay = text;
 		timeDisplayed = 0.0f;
 		currentColor = startColor;

@@ -202,6 +202,10 @@ public class PitchHoldableButton : MonoBehaviour , IPointerUpHandler, IPointerDo
 
     public void StopHoldingButton()
     {
+        if (!pressed)
+        {
+            return;
+        }
         pressed = false;
         released = true;
 

@@ -31,6 +31,7 @@ public class Player : MonoBehaviour {
 			www.LoadImageIntoTexture(tempTex);
 
 			Sprite tempSprite = Sprite.Create(tempTex, new Rect(new Vector2(0, 0), new Vector2(tempTex.width, tempTex.height)), new Vector2(0.5f, 0.5f));
+			club.GetComponent<Image>().sprite = tempSprite;
 		}
 	}
 

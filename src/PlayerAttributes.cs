@@ -853,7 +853,7 @@ public class PlayerAttributes
 		// The position is checked with an exact comparison to 1. A keeper flag combined with other
 		// position bits falls to the outfield grouping, even though
 		// getPlayerDescriptionFromPosition would still pick the keeper description.
-		if (playerData.positionID == 1)
+		if (((newPlayerData.positionID != 0) ? newPlayerData.positionID : playerData.positionID) == 1)
 		{
 			result = this.groupGKAttributes(playerAttributes);
 		}

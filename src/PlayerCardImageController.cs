@@ -208,41 +208,41 @@ public class PlayerCardImageController : MonoBehaviour {
         int clubX = Mathf.FloorToInt(this.nextTestDPCoordsAvailable.x);
         int clubY = Mathf.FloorToInt(this.nextTestDPCoordsAvailable.y);
 
-        this.clubLogoAtlas.SetPixels(clubX * this.maxLogoPixelSize, clubY * this.maxLogoPixelSize, this.workingClubImage.width, this.workingClubImage.height, pixels);
-        this.clubLogoAtlas.Apply();
+        this.TestDPAtlas.SetPixels(clubX * this.maxTestDPPixelSize, clubY * this.maxTestDPPixelSize, this.workingClubImage.width, this.workingClubImage.height, pixels);
+        this.TestDPAtlas.Apply();
 
-        this.clubLogoCoords[logoID.ToString()] = this.nextClubCoordsAvailable;
-        this.clubLogoSize[logoID.ToString()] = new Vector2(this.workingClubImage.width, this.workingClubImage.height);
+        this.TestDPLogoCoords[logoID.ToString()] = this.nextTestDPCoordsAvailable;
+        this.TestDPLogoSize[logoID.ToString()] = new Vector2(this.workingClubImage.width, this.workingClubImage.height);
 
-        if (clubX > this.numberOfLogosMax - 2)
+        if (clubX > this.numberOfTestDPImg - 2)
         {
-            this.nextClubCoordsAvailable.y += 1;
-            this.nextClubCoordsAvailable.x = 0;
-            if (clubY > this.numberOfLogosMax - 2)
+            this.nextTestDPCoordsAvailable.y += 1;
+            this.nextTestDPCoordsAvailable.x = 0;
+            if (clubY > this.numberOfTestDPImg - 2)
             {
-                Debug.Log("!!!  CLUB LOGO ATLAS IS FULL  !!!");
-                this.nextClubCoordsAvailable.y = 0;
+                Debug.Log("!!!  TEST DP ATLAS IS FULL  !!!");
+                this.nextTestDPCoordsAvailable.y = 0;
             }
         }
         else
         {
-            nextClubCoordsAvailable.x += 1;
+            nextTestDPCoordsAvailable.x += 1;
         }
     }
 
     public Sprite GetImageFromTestDPAtlas(int logoID)
     {
-        Vector2 coords = this.clubLogoCoords[logoID.ToString()];
-        Vector2 size = this.clubLogoSize[logoID.ToString()];
+        Vector2 coords = this.TestDPLogoCoords[logoID.ToString()];
+        Vector2 size = this.TestDPLogoSize[logoID.ToString()];
         Sprite atlasSprite;
-        if (this.clubSprites.ContainsKey(logoID.ToString()))
+        if (this.TestDPSprites.ContainsKey(logoID.ToString()))
         {
-            atlasSprite = this.clubSprites[logoID.ToString()];
+            atlasSprite = this.TestDPSprites[logoID.ToString()];
         }
         else
         {
-            atlasSprite = Sprite.Create(this.clubLogoAtlas, new Rect(coords * this.maxLogoPixelSize, size), new Vector2(0.5f, 0.5f));
-            this.clubSprites[logoID.ToString()] = atlasSprite;
+            atlasSprite = Sprite.Create(this.TestDPAtlas, new Rect(coords * this.maxTestDPPixelSize, size), new Vector2(0.5f, 0.5f));
+            this.TestDPSprites[logoID.ToString()] = atlasSprite;
         }
         atlasSprite.name = logoID.ToString();
         return atlasSprite;

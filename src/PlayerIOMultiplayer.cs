@@ -196,7 +196,7 @@ public class PlayerIOMultiplayer : MonoBehaviour
     {
         System.Random random = new System.Random();
         // A new guest id from 0 to 9999 is drawn on every connection. On an authentication failure
-        // the error is only logged and callOnConnection never runs.
+        // the error is logged, the splash is hidden and callOnConnection never runs.
         string username = "Guest" + random.Next(0, 10000);
 
         Dictionary<string, string> connectionData = new Dictionary<string, string>
@@ -220,6 +220,10 @@ public class PlayerIOMultiplayer : MonoBehaviour
                 if (withLogging) {
                     Debug.Log("Error connecting: " + error.ToString());
                 }
+                if (currentGameType == GameType.Tutorial && tutorialLevel == 0 && !rejoining) {
+                    gameManager.drawInitialScreens();
+                }
+                HideSplashScreen();
             }
         );      
     }
@@ -333,6 +337,10 @@ public class PlayerIOMultiplayer : MonoBehaviour
                                 roomChosen.Id,
                                 joinData,
                                 delegate(Connection connection) {
+                                    if (!findingLadderGame) {
+                                        connection.Disconnect();
+                                        return;
+                                    }
                                     this.connection = connection;
                                     this.connection.OnMessage += HandleMessage;
                                     this.connection.OnDisconnect += OnDisconnect;

@@ -69,10 +69,12 @@ public class SeAttributes
                 { CONST_ATTRIBUTE_AGGRESSION, "aggression" }
                     ,{ CONST_ATTRIBUTE_COMPOSURE, "composure" }
                     ,{ CONST_ATTRIBUTE_CONCENTRATION, "concentration" }
+                    ,{ CONST_ATTRIBUTE_DETERMINATION, "determination" }
                     ,{ CONST_ATTRIBUTE_PACE, "pace" }
                     ,{ CONST_ATTRIBUTE_STRENGTH, "strength" }
                     ,{ CONST_ATTRIBUTE_AERIALABILITY, "aerialAbility" }
                     ,{ CONST_ATTRIBUTE_LEADERSHIP, "leadership" }
+                    ,{ CONST_ATTRIBUTE_LONGTHROWS, "longThrows" }
             } },
             { "outfield", new Dictionary<int, string> { 
                 { CONST_ATTRIBUTE_FLAIR, "flair" }
@@ -92,6 +94,7 @@ public class SeAttributes
                     ,{ CONST_ATTRIBUTE_FREEKICKS, "freekicks" }
                     ,{ CONST_ATTRIBUTE_PENALTIES, "penalties" }
                     ,{ CONST_ATTRIBUTE_STAMINA, "stamina" }
+                    ,{ CONST_ATTRIBUTE_VOLLEYING, "volleying" }
                     ,{ CONST_ATTRIBUTE_WORKRATE, "workrate" }
             } },
             { "keeper", new Dictionary<int, string> {

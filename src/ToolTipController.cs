@@ -90,6 +90,10 @@ public class ToolTipController : MonoBehaviour {
         }
 
         // placed into this calling object as child
+        if (this.currentToolTip != null)
+        {
+            Destroy(this.currentToolTip);
+        }
         this.currentToolTip = (GameObject)Instantiate(toolTip, this.transform, false);
 
         // update position of Tooltip

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -28,6 +29,9 @@ public class HelpAndTipsTests : JobTestBase
 		message.text = "Players?";
 		PostsNothing(send.onClick.Invoke);
 		Assert.Equal(Translation.GetText("support-morewords"), Get<Text>(toolTips, "NewToolTip(Clone)/TTPanel").text);
+		// Sent too short again while the tip shows: one tip stays.
+		PostsNothing(send.onClick.Invoke);
+		Assert.Single(toolTips.transform.Cast<Transform>(), t => t.name == "NewToolTip(Clone)");
 
 		message.text = "My new players do not show in the squad.";
 		Run(send.onClick.Invoke, () => (conversation = GameObject.Find("Conversation")?.transform) != null && conversation.childCount == 1);

@@ -86,13 +86,13 @@ public class TutorialUI : MonoBehaviour {
     private System.Collections.Generic.List<TutorialText> tutorialText = new System.Collections.Generic.List<TutorialText>();
 
     /// <summary>
-    /// Stage 1 jumps to index 15 so the next prompt shown is the shooting-4 text. That skips the
+    /// Stage 1 jumps to index 14 so the next prompt shown is the shooting-4 text. That skips the
     /// welcome, dribbling, passing, early shooting and abilities prompts.
     /// </summary>
     public void SetStage(int stage) {
         switch(stage) {
             case 1:
-                textIndexShown = TUTORIAL_HIDE_BOTH_BUTTONS;
+                textIndexShown = TUTORIAL_HIDE_BOTH_BUTTONS - 1;
                 break;
         }
     }

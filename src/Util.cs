@@ -393,10 +393,9 @@ public class Util {
 	public static int GetPackCardGuaranteeElite (int packLevel, int ArenaLevel)
 	{
 		GameManager gameManager = GameObject.Find ("GameManager").GetComponent<GameManager> ();
-		// 0 means "use the player's current arena", but the result can still be 0 in training and
-		// then the lookup below throws.
+		// 0 means "use the player's current arena"; in training the first arena is used.
 		if (ArenaLevel == 0) {
-			ArenaLevel = GetArenaLevel (gameManager.gameData.clubData.gamePoints);
+			ArenaLevel = Math.Max (1, GetArenaLevel (gameManager.gameData.clubData.gamePoints));
 		}
 		return gameManager.configData.configPackData [packLevel - 1].packCardRewardsGuaranteedElite [ArenaLevel - 1];
 	}
@@ -405,7 +404,7 @@ public class Util {
 	{
 		GameManager gameManager = GameObject.Find ("GameManager").GetComponent<GameManager> ();
 		if (ArenaLevel == 0) {
-			ArenaLevel = GetArenaLevel (gameManager.gameData.clubData.gamePoints);
+			ArenaLevel = Math.Max (1, GetArenaLevel (gameManager.gameData.clubData.gamePoints));
 		}
 		return gameManager.configData.configPackData [packLevel - 1].packCardRewardsGuaranteedSuperb [ArenaLevel - 1];
 	}
@@ -414,7 +413,7 @@ public class Util {
 	{
 		GameManager gameManager = GameObject.Find ("GameManager").GetComponent<GameManager> ();
 		if (ArenaLevel == 0) {
-			ArenaLevel = GetArenaLevel (gameManager.gameData.clubData.gamePoints);
+			ArenaLevel = Math.Max (1, GetArenaLevel (gameManager.gameData.clubData.gamePoints));
 		}
 		return gameManager.configData.configPackData [packLevel - 1].packCardRewardsTotal [ArenaLevel - 1];
 	}
@@ -425,7 +424,7 @@ public class Util {
 	{
 		GameManager gameManager = GameObject.Find ("GameManager").GetComponent<GameManager> ();
 		if (ArenaLevel == 0) {
-			ArenaLevel = GetArenaLevel (gameManager.gameData.clubData.gamePoints);
+			ArenaLevel = Math.Max (1, GetArenaLevel (gameManager.gameData.clubData.gamePoints));
 		}
 		if (higher) {
 			return gameManager.configData.configPackData [packLevel - 1].packCashRewardsHigher [ArenaLevel - 1];

@@ -61,5 +61,6 @@ public class DataTests : UnityTestBase
 		club.gamePoints = 0;
 		club.tutorialWins = 0;
 		Assert.Equal(20, Util.GetBuyPackAmount(3, 0));
+		Assert.Equal(6, Util.GetPackCardTotal(3, 0));
 	}
 }

@@ -991,10 +991,12 @@ public class cPlayer {
             {0, "aggression"},
             {1, "composure"},
             {2, "concentration"},
+            {3, "determination"},
             {4, "pace"},
             {5, "strength"},
             {6, "aerialAbility"},
-            {8, "leadership"}
+            {8, "leadership"},
+            {9, "longThrows"}
         };
 
         System.Collections.Generic.Dictionary<int, string> outfieldTypes = new System.Collections.Generic.Dictionary<int, string>() {
@@ -1016,6 +1018,7 @@ public class cPlayer {
             {23, "freekicks"},
             {24, "penalties"},
             {25, "stamina"},
+            {26, "volleying"},
             {27, "workrate"},
         };
 
@@ -2562,7 +2565,7 @@ public class cPlayer {
         v3d ballPos = this.getPosition(0f);
         v3d newBallPos = v3d.pitchPos(goalDir, ballPos, true);
         
-        if (newBallPos.vx > pitchLength - 30f && UnityEngine.Mathf.Abs(ballPos.vy) > pitchHeight - 20f) {
+        if (newBallPos.vx > pitchLength / 2f - 30f && UnityEngine.Mathf.Abs(ballPos.vy) > pitchHeight / 2f - 20f) {
             System.Collections.Generic.Dictionary<string, object> cross = this.crossBall();
             
             if (cross != null) {
@@ -2583,7 +2586,7 @@ public class cPlayer {
             v3d pos = curPlayer.getPosition(0.6f);
             v3d sub = v3d.sub(pos, ballPos, true);
             pos = v3d.add(ballPos, sub, true);
-            float dist = pitchLength - pos.vx * goalDir;
+            float dist = pitchLength / 2f - pos.vx * goalDir;
 
             if (dist < 50f && dist > 5f) {
                 float check = (dist - 5f) * 0.75f;
@@ -2807,9 +2810,9 @@ public class cPlayer {
             return;
         }
 
-        v3d pos = v3d.sub(vGoalPos, pitchPos, true);
+        v3d pos = v3d.sub(vGoalPos, this.getPosition(0f), true);
         v3d.setLengthXY(pos, 4.5f, false);
-        v3d.add(pos, pitchPos, false);
+        v3d.add(pos, this.getPosition(0f), false);
         close = opponents.GetPlayersInCircle(pos, 4.5f, null);
 
         if (close.Count == 0) {
@@ -4620,7 +4623,8 @@ public class cPlayer {
             if (collInfo.hitBoundary && collInfo.boundaryInfo[0] == 2 && this.teamPos != 1 && this.team.goalDirection * collInfo.pPos.vx < 0f) {
                 // A straight vertical pop-up keeps an outfield player's own-goal-line crossing in
                 // play; the free ball is then re-solved.
-                v3d outPos = new v3d(0f, 4f, 0f);
+                v3d outPos = new v3d(0f, 0f, 4f);
+                match.ball.move(v3d.clone(collInfo.pPos));
                 projectile = this.calcFreeBall(outPos);
                 match.ball.kick(projectile, false, false);
 
@@ -4984,7 +4988,7 @@ public class cPlayer {
             options += 1.5f + this.soccerEngine.rand.Float() * 2f;
         }
 
-        cClosestPlayer options2 = team.firstToPoint(pos, new List<int>() {defender.playerNum});
+        cClosestPlayer options2 = team.firstToPoint(pos, defender != null ? new List<int>() {defender.playerNum} : new List<int>());
 
         if (options2 != null) {
             if (options > options2.time - 0.2f) {

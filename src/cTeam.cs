@@ -194,7 +194,7 @@ public class cTeam
     {
         int numPlayers = squad.totalPlayers;
         cPlayer player = null;
-        cTeamState state = oldState;
+        cTeamState state = oldState ?? new cTeamState();
         // State slot p-1 holds shirt number p. Slots for shirts not on the pitch stay null, and
         // loadState skips them.
         cPlayerState[] playerStates = new cPlayerState[numPlayers];
@@ -674,6 +674,10 @@ public class cTeam
         // firstToPoint can return a null player, for example when every outfielder is independent.
         cClosestPlayer cp = firstToPoint(p2, ignore);
         cPlayer first = cp.player;
+        if (first == null)
+        {
+            return null;
+        }
         first.move(p2, 1, first.maxSpeed(), 0.0f, 0.0f, 1.0f);
         return first;
     }
@@ -2547,7 +2551,7 @@ public class cTeam
                 M.nextPlayerOnBall = result.playerOnBall;
             }
 
-            M.teams["home"].formationsToBallPos(time, new v3d(0f, 0f, 0f));
+            formationsToBallPos(time, new v3d(0f, 0f, 0f));
         }
 
     }
@@ -3522,15 +3526,15 @@ public class cTeam
             ConfigPowerCardData[] PCD = GM.configData.configPowerCards;
             M.seController.GetDetailsController(serial.playerIndex, side).showAbilityToast(PCD[serial.abilityID].abilityName);
         }
-        cPlayer pl1 = this.players[serial.playerIndex];
+        cPlayer pl1 = this.teamPos[serial.playerIndex];
         cPlayer pl2;
         if (serial.otherPlayers.Length == 0)
         {
-            // If there are no targets, the other team's shirt 2 is used.
+            // If there are no targets, the other team's position 2 is used.
             serial.otherPlayers = new int[1];
             serial.otherPlayers[0] = 2;
         }
-        pl2 = getOtherTeam().players[serial.otherPlayers[0]];
+        pl2 = getOtherTeam().teamPos[serial.otherPlayers[0]];
         cTeam other = M.teams[soccerEngine.otherTeam(homeAway)];
         switch (serial.abilityID)
         {

@@ -165,7 +165,7 @@ public class p3d
             {
                 if (fallTime <= 0f || (timeLeft + fallTime) > stop)
                 {
-                    prevSectionPos = dataPlayer.position(stop);
+                    prevSectionPos = dataPlayer.position(stop - timeLeft);
                     newVel = new v3d(0f, 0f, 0f);
                     timeLeft = stop;
                     forces = new v3d(0f, 0f, 0f);
@@ -658,9 +658,10 @@ public class p3d
         else
         {
             float dec = Mathf.Pow(Mathf.Exp(1f), -(airFriction / mass) * t);
-            // Horizontal force is added scaled by the decay factor only, not by elapsed time.
-            vX = cSection.vel.vx * dec + cSection.force.vx * dec;
-            vY = cSection.vel.vy * dec + cSection.force.vy * dec;
+            float displ = (mass / airFriction) * (1f - dec);
+            // Horizontal force is added as the time derivative of its term in position().
+            vX = cSection.vel.vx * dec + cSection.force.vx * displ * dec;
+            vY = cSection.vel.vy * dec + cSection.force.vy * displ * dec;
             vZ = cSection.vel.vz + cSection.force.vz * t;
         }
         return new v3d(vX, vY, vZ);
@@ -947,7 +948,7 @@ public class p3d
                 }
                 else
                 {
-                    v3d impactPos = v3d.add(lastPoint, v3d.scale(v3d.sub(thisPoint, lastPoint, true), collide.ratio, false), false);
+                    v3d impactPos = v3d.add(lastPoint, v3d.scale(v3d.sub(thisPoint, lastPoint, true), collide.ratio, false), true);
                     int sgnVal = 1;
                     if (impactPos.vx < 0f) sgnVal = -1;
                     postY = soccerEngine.goalSize[sgnVal].vy;

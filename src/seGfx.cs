@@ -84,8 +84,8 @@ public class seGfx
 
 		markings.Add ("goal1", new PointData[] {
 			new PointData{ x = 0, y = yPixels / 2 - dims.goal.y * scale / 2 },
-			new PointData{ x = dims.goal.x * scale, y = yPixels / 2 - dims.goal.y * scale / 2 },
-			new PointData{ x = dims.goal.x * scale, y = yPixels / 2 + dims.goal.y * scale / 2 },
+			new PointData{ x = -dims.goal.x * scale, y = yPixels / 2 - dims.goal.y * scale / 2 },
+			new PointData{ x = -dims.goal.x * scale, y = yPixels / 2 + dims.goal.y * scale / 2 },
 			new PointData{ x = 0, y = yPixels / 2 + dims.goal.y * scale / 2 }
 		});
 	
@@ -118,7 +118,7 @@ public class seGfx
 
 		markings.Add ("cornerarc3", new PointData[] {
 			new PointData{ x = xPixels, y = yPixels, radius = dims.penwall.r * scale,
-				startAngle = Convert.ToSingle(Math.PI), endAngle = Convert.ToSingle(Math.PI/2) }
+				startAngle = Convert.ToSingle(Math.PI), endAngle = Convert.ToSingle(Math.PI * 3 / 2) }
 		});
 
 		markings.Add ("cornerarc4", new PointData[] {

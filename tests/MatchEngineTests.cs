@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using PlayerIOClient;
 using UnityEngine;
 using Xunit;
 
@@ -239,5 +241,34 @@ public class MatchEngineTests : UnityTestBase
 		Near(-39.5f, -11.1f, 0f, m.teams["home"].players[2].getPosition(0f));
 		Near(39.5f, 11.1f, 0f, m.teams["away"].players[2].getPosition(0f));
 		Near(52f, 0f, 0f, m.teams["away"].players[1].getPosition(0f));
+	}
+
+	[Fact]
+	public void HeldTackleButton_ReleasedAfterMaxHold_SendsOneTackle()
+	{
+		// The opponent is in play and shirt 3 is picked, so the sliding tackle button (type 3) sends
+		// one UseAction on each release.
+		cSoccerEngine engine = NewEngine();
+		engine.match.teamInPlay = "away";
+		SeController se = new GameObject("PitchHolder").AddComponent<SeController>();
+		se.enabled = false;
+		se.sm = engine;
+		se.barOverridingPlayerNum = 3;
+		PlayerIOMultiplayer mp = new GameObject("Multiplayer").AddComponent<PlayerIOMultiplayer>();
+		List<string> sent = new List<string>();
+		typeof(PlayerIOMultiplayer).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mp, new Connection(m => sent.Add(m.Type)));
+		new GameObject("PitchInput").AddComponent<PitchInputHandler>();
+		PitchHoldableButton button = new GameObject("TackleButton").AddComponent<PitchHoldableButton>();
+		button.buttonType = 3;
+		button.chargable = false;
+		PlayerLoop.Step(0f);
+
+		// Held past the 1 s maximum the tackle fires by itself; the finger lifted later fires nothing more.
+		button.OnPointerDown(null);
+		for (int i = 0; i < 45; i++) PlayerLoop.Step(1f / 30f);
+		Assert.Single(sent);
+		button.OnPointerUp(null);
+		for (int i = 0; i < 15; i++) PlayerLoop.Step(1f / 30f);
+		Assert.Equal(new[] { "UseAction" }, sent);
 	}
 }

@@ -146,14 +146,14 @@ public class DatapackSelectController : MonoBehaviour {
 
             for (int i = 0; i < dataList.Count; i++) {
                 var datum = dataList[i];
-                String clNa = datum["ClanName"];
+                String clanName = datum["ClanName"];
 
                 // Each row copies the prefab after its texts are set, so the prefab itself is used
                 // as a template.
-                int raNum = i + 1;
-                rankText.text = raNum.ToString() + ".";
+                int rank = i + 1;
+                rankText.text = rank.ToString() + ".";
                 nameText.text = (String)((datum["Name"] == null) ? datum["PlatformUsername"] : datum["Name"]);
-                clubText.text = (datum["ClanName"] == null) ? "No club" : clNa;
+                clubText.text = (datum["ClanName"] == null) ? "No club" : clanName;
                 levelText.text = datum["Level"];
                 pointsText.text = datum["GamePoints"];
 
@@ -174,7 +174,7 @@ public class DatapackSelectController : MonoBehaviour {
                 newRow.GetComponent<Image>().color = rowBackgroundColour;
 
                 // Rank 2 keeps the prefab's rank colour; all ranks after 3 are cleared.
-                switch (raNum) {
+                switch (rank) {
                     case 1:
                         newRow.transform.Find("RankPanel").GetComponent<Image>().color = Color.yellow;
                         break;
@@ -242,12 +242,12 @@ public class DatapackSelectController : MonoBehaviour {
 
             for (int i = 0; i < dataList.Count; i++) {
                 var datum = dataList[i];
-                String clNa = datum["ClanName"];
+                String clanName = datum["ClanName"];
 
-                int raNum = i + 1;
-                rankText.text = raNum.ToString() + ".";
+                int rank = i + 1;
+                rankText.text = rank.ToString() + ".";
                 nameText.text = (String)((datum["Name"] == null) ? datum["PlatformUsername"] : datum["Name"]);
-                clubText.text = (datum["ClanName"] == null) ? "No club" : clNa;
+                clubText.text = (datum["ClanName"] == null) ? "No club" : clanName;
                 levelText.text = datum["Level"];
                 pointsText.text = datum["GamePoints"];
 
@@ -263,7 +263,7 @@ public class DatapackSelectController : MonoBehaviour {
                 rowBackgroundColour.a = (i % 2 == 0) ? 1f : 0.8f;
                 newRow.GetComponent<Image>().color = rowBackgroundColour;
 
-                switch (raNum) {
+                switch (rank) {
                     case 1:
                         newRow.transform.Find("RankPanel").GetComponent<Image>().color = Color.yellow;
                         break;

@@ -424,12 +424,12 @@ public class DataPackListController : MonoBehaviour {
 
             }
             else {
-                Button fuch = curPackBtn.GetComponent<Button>();
-                fuch.onClick.AddListener(() => tryOpenEditPanel());
+                Button curPackButton = curPackBtn.GetComponent<Button>();
+                curPackButton.onClick.AddListener(() => tryOpenEditPanel());
             }
             
 
-            String nameyThing = String.Empty;
+            String currentPackName = String.Empty;
 
             // Manually populate with all the datapacks
             if (dataPackList != null) {
@@ -457,10 +457,10 @@ public class DataPackListController : MonoBehaviour {
                     // The current pack goes in the header text and gets no row, so it cannot be
                     // selected again; a DataPackID that is not numeric throws here.
                     if (int.Parse(dpID) == currentPackID) {
-                        nameyThing = n;
+                        currentPackName = n;
 
                         GameObject curPackText = GameObject.Find("DPCurPackText");
-                        string curText = Translation.GetText("j-cp") + ": " + nameyThing;
+                        string curText = Translation.GetText("j-cp") + ": " + currentPackName;
 
                         
                         if(dataPackOwnID == int.Parse(dpID)) {

@@ -1254,15 +1254,15 @@ public class Clan : MonoBehaviour
         clanTabPanel.transform.Find("SocialClubButton").GetComponentInChildren<Text>().text = Translation.GetText("string-friends");
 
         //Set up header part of club chat
-        var heading1 = heading.transform.Find("ClubHeading-Default").gameObject;
-        heading1.transform.Find("Club-TrophiesTitle").GetComponent<Text>().text = Translation.GetText("club-trophies");
-        heading1.transform.Find("Club-OnlineTitle").GetComponent<Text>().text = "Online";
-        LoadClanBadge(gm.gameData.clanData.badgeID,heading1.transform.Find("BadgeImage"));
-        heading1.transform.Find("Club-NameText").GetComponent<Text>().text = gm.gameData.clanData.clanName;
-        heading1.transform.Find("Club-Trophies").GetComponent<Text>().text = gm.gameData.clanData.clanScore.ToString();
-        heading1.transform.Find("Club-OnlineTitle").Find("Club-OnlineText").GetComponent<Text>().text = gm.gameData.clanData.onlineCount.ToString()+ "/" + gm.gameData.clanData.numClanMembers.ToString();
-        heading1.transform.Find("Club-InfoButton").GetComponent<Button>().onClick.RemoveAllListeners();
-        heading1.transform.Find("Club-InfoButton").GetComponent<Button>().onClick.AddListener(() => ModalController.Instance().ShowClanLeaderboardModal(gm.gameData.clanData.clanID));
+        var headingDefault = heading.transform.Find("ClubHeading-Default").gameObject;
+        headingDefault.transform.Find("Club-TrophiesTitle").GetComponent<Text>().text = Translation.GetText("club-trophies");
+        headingDefault.transform.Find("Club-OnlineTitle").GetComponent<Text>().text = "Online";
+        LoadClanBadge(gm.gameData.clanData.badgeID,headingDefault.transform.Find("BadgeImage"));
+        headingDefault.transform.Find("Club-NameText").GetComponent<Text>().text = gm.gameData.clanData.clanName;
+        headingDefault.transform.Find("Club-Trophies").GetComponent<Text>().text = gm.gameData.clanData.clanScore.ToString();
+        headingDefault.transform.Find("Club-OnlineTitle").Find("Club-OnlineText").GetComponent<Text>().text = gm.gameData.clanData.onlineCount.ToString()+ "/" + gm.gameData.clanData.numClanMembers.ToString();
+        headingDefault.transform.Find("Club-InfoButton").GetComponent<Button>().onClick.RemoveAllListeners();
+        headingDefault.transform.Find("Club-InfoButton").GetComponent<Button>().onClick.AddListener(() => ModalController.Instance().ShowClanLeaderboardModal(gm.gameData.clanData.clanID));
 
         //Bottom panel with msg write to club & request players
         chat.transform.Find("Club-MessageButton").GetComponent<Button>().onClick.AddListener(() => WriteClanMessage());
@@ -1339,12 +1339,12 @@ public class Clan : MonoBehaviour
 
     public void SwitchNotInClanTabs(int tabClicked)
     {
-        GameObject notingClubsScreen = GameObject.Find("ClubsScreen").transform.Find("Club-NotInClubScreen").gameObject;
-        GameObject clanTabPanel = notingClubsScreen.transform.Find("Club-Tabs").gameObject;
-        GameObject bestClanPanel = notingClubsScreen.transform.Find("Club-BestClubs").gameObject;
-        GameObject createClanPanel = notingClubsScreen.transform.Find("Club-CreateClub").gameObject;
-        GameObject searchPanel = notingClubsScreen.transform.Find("SearchPanel").gameObject;
-        GameObject socialPanel = notingClubsScreen.transform.Find("SocialPanel").gameObject;
+        GameObject notInClubsScreen = GameObject.Find("ClubsScreen").transform.Find("Club-NotInClubScreen").gameObject;
+        GameObject clanTabPanel = notInClubsScreen.transform.Find("Club-Tabs").gameObject;
+        GameObject bestClanPanel = notInClubsScreen.transform.Find("Club-BestClubs").gameObject;
+        GameObject createClanPanel = notInClubsScreen.transform.Find("Club-CreateClub").gameObject;
+        GameObject searchPanel = notInClubsScreen.transform.Find("SearchPanel").gameObject;
+        GameObject socialPanel = notInClubsScreen.transform.Find("SocialPanel").gameObject;
 
         // Change active color to current one
         clanTabPanel.transform.Find("ClubsTab").GetComponent<Image>().color = tabClicked == CLAN_CLUBS_SCREEN ? activeTabColour : inactiveTabColour;
@@ -1360,10 +1360,10 @@ public class Clan : MonoBehaviour
 
     private void SetUpNotInClanScreenText()
     {
-        GameObject notingClubsScreen = GameObject.Find("ClubsScreen").transform.Find("Club-NotInClubScreen").gameObject;
-        GameObject clanTabPanel = notingClubsScreen.transform.Find("Club-Tabs").gameObject;
-        GameObject createClanPanel = notingClubsScreen.transform.Find("Club-CreateClub").gameObject;
-        GameObject searchPanel = notingClubsScreen.transform.Find("SearchPanel").gameObject;
+        GameObject notInClubsScreen = GameObject.Find("ClubsScreen").transform.Find("Club-NotInClubScreen").gameObject;
+        GameObject clanTabPanel = notInClubsScreen.transform.Find("Club-Tabs").gameObject;
+        GameObject createClanPanel = notInClubsScreen.transform.Find("Club-CreateClub").gameObject;
+        GameObject searchPanel = notInClubsScreen.transform.Find("SearchPanel").gameObject;
 
         //clanTabPanel
         clanTabPanel.transform.Find("ClubsTab").GetComponentInChildren<Text>().text = Translation.GetText("club");
@@ -1372,7 +1372,7 @@ public class Clan : MonoBehaviour
         clanTabPanel.transform.Find("FriendsClubTab").GetComponentInChildren<Text>().text = Translation.GetText("string-friends");
 
         //bestClanPanel
-        GameObject bestClanHeading = notingClubsScreen.transform.Find("Club-BestClubs").gameObject;
+        GameObject bestClanHeading = notInClubsScreen.transform.Find("Club-BestClubs").gameObject;
         bestClanHeading.transform.Find("Club-BestClubHeading").GetComponentInChildren<Text>().text = Translation.GetText("club-heading");
 
         //createClanPanel

@@ -44,9 +44,9 @@ public class PackImageController : MonoBehaviour {
 		GameObject animObj = GameObject.Find("packAnimObj");
 		Destroy(animObj);
 		
-		GameManager animatorEndFunction = gameManager.GetComponent<GameManager>();
+		GameManager gameManagerScript = gameManager.GetComponent<GameManager>();
 		
-		animatorEndFunction.drawPackSlots(0);
+		gameManagerScript.drawPackSlots(0);
 		
 	}
 	

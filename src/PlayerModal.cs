@@ -64,7 +64,7 @@ public class PlayerModal : Player {
 		header.Find("CardTemplate-Type").		GetComponent<Text>().text	= PlayerFunctions.GetPlayerCardName(PlayerData.rating);
 		header.Find("CardTemplate-Type").		GetComponent<Outline>().effectColor = Util.HexToColour(clr);
 
-		GameObject.Find("MenuGlobals").GetComponent<CountryFlagImageController>().LoadAbilityImage(PlayerData.countryDataID, header.Find("CardTemplate-Country"));
+		GameObject.Find("MenuGlobals").GetComponent<CountryFlagImageController>().LoadFlagImage(PlayerData.countryDataID, header.Find("CardTemplate-Country"));
 
 		GameManager gm = GameObject.Find("GameManager").GetComponent<GameManager>();
 		gm.getPlayerImage( PlayerData.playerDataID, gameObject.transform.Find("CardTemplate-Image").gameObject, true, true );

@@ -169,29 +169,29 @@ public class MatchInitializer : MonoBehaviour
 
 			clubPopupDisplayed = true;
 
-			MPClubData mcd = gameManager.gameData.mpData.GetHomeClubData();
+			MPClubData homeClub = gameManager.gameData.mpData.GetHomeClubData();
 
 			Text playerManagerName = playerPanel.transform.Find ("PlayerManagerName").GetComponent<Text>();
-			playerManagerName.text = mcd.clubName;
+			playerManagerName.text = homeClub.clubName;
 
 			Text managerLevel = playerPanel.transform.Find ("ManagerLevel").GetComponentInChildren<Text>();
-			managerLevel.text = mcd.managerLevel.ToString();
+			managerLevel.text = homeClub.managerLevel.ToString();
 
 			Text arenaCash = playerPanel.transform.Find ("TrophiesText").GetComponent<Text>();
-			arenaCash.text = mcd.gamePoints.ToString();
+			arenaCash.text = homeClub.gamePoints.ToString();
 			
 			playerPanel.SetActive(true);
 
-			MPClubData fcd = gameManager.gameData.mpData.GetAwayClubData();
+			MPClubData awayClub = gameManager.gameData.mpData.GetAwayClubData();
 
 			Text oppManagerName = oppPanel.transform.Find ("OppManagerName").GetComponent<Text>();
-			oppManagerName.text = fcd.clubName;
+			oppManagerName.text = awayClub.clubName;
 			
 			Text oppLevel = oppPanel.transform.Find ("ManagerLevel").GetComponentInChildren<Text>();
-			oppLevel.text = fcd.managerLevel.ToString();
+			oppLevel.text = awayClub.managerLevel.ToString();
 
 			Text oppTrophy = oppPanel.transform.Find ("TrophiesText").GetComponent<Text>();
-			oppTrophy.text = fcd.gamePoints.ToString();
+			oppTrophy.text = awayClub.gamePoints.ToString();
 
 			oppPanel.SetActive(true);
 
@@ -250,10 +250,10 @@ public class MatchInitializer : MonoBehaviour
 			Vector3 lPos = Camera.main.transform.parent.localPosition;
 			// The vertical offset is damped towards 0 over about a second; dampedCameraPos carries
 			// SmoothDamp's velocity between frames.
-			float zAxis = Mathf.SmoothDamp( lPos.y , 0 ,ref dampedCameraPos, 1f);
-			Camera.main.transform.parent.localPosition = new Vector3(lPos.x , zAxis ,lPos.z);
+			float yPos = Mathf.SmoothDamp( lPos.y , 0 ,ref dampedCameraPos, 1f);
+			Camera.main.transform.parent.localPosition = new Vector3(lPos.x , yPos ,lPos.z);
 			// Stops only when the damped value reaches exactly 0.
-			if(zAxis == 0)
+			if(yPos == 0)
 			{
 				resetCamera = false;
 			};
@@ -671,8 +671,8 @@ public class MatchInitializer : MonoBehaviour
 		} 
 		else 
 		{
-			MPClubData myData = gameManager.gameData.mpData.GetHomeClubData();
-			int gamePointsCalc = Util.GetArenaLevel (myData.gamePoints);
+			MPClubData homeClub = gameManager.gameData.mpData.GetHomeClubData();
+			int gamePointsCalc = Util.GetArenaLevel (homeClub.gamePoints);
 			arenaLevel = gamePointsCalc;
 		}
 

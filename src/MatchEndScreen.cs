@@ -38,10 +38,10 @@ public class MatchEndScreen : MonoBehaviour
 		homePanel = GameObject.Find ("HomePanel").transform;
 		endX = GameObject.Find ("HomePanel").transform.localPosition.x;
 
-		MPClubData hcd = gameManager.gameData.mpData.GetHomeClubData();
-		MPClubData acd = gameManager.gameData.mpData.GetAwayClubData();
+		MPClubData homeClub = gameManager.gameData.mpData.GetHomeClubData();
+		MPClubData awayClub = gameManager.gameData.mpData.GetAwayClubData();
 
-		StartCoroutine(AnimateMatchEndBalls(hcd.score, acd.score));
+		StartCoroutine(AnimateMatchEndBalls(homeClub.score, awayClub.score));
 	}
 
 	// Update is called once per frame

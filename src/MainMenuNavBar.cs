@@ -195,10 +195,10 @@ public class MainMenuNavBar : MonoBehaviour {
 		RectTransform imagePanel;
 		int numElements = navBarToggles.Length;
 
-		float widthTransp = navBarCanvas.GetComponent<RectTransform> ().rect.width;
+		float width = navBarCanvas.GetComponent<RectTransform> ().rect.width;
 		float height = navBarCanvas.GetComponent<RectTransform> ().rect.height;
 		float heightChange = 5.0f;
-		elementWidth = widthTransp / (numElements+1);
+		elementWidth = width / (numElements+1);
 
 		for (int arrayPos = 0; arrayPos<numElements; arrayPos++){
 			navElement = navBarToggles[arrayPos].GetComponent<RectTransform>();

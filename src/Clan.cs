@@ -370,7 +370,7 @@ public class Clan : MonoBehaviour
                 clubName.text = item["ClanName"];
                 clubPoints.text = item["ClanPoints"];
 
-                GameObject newRow = (GameObject)Instantiate(searchListRow);
+                GameObject newRow = Instantiate(searchListRow);
                 newRow.transform.SetParent(searchListPanel.transform);
                 newRow.transform.localScale = searchListRow.transform.localScale;
                 newRow.GetComponent<Button>().onClick.AddListener(() => ModalController.Instance().ShowClanLeaderboardModal(clanID));
@@ -1439,7 +1439,7 @@ public class Clan : MonoBehaviour
             clubPoints.text = json.clanScore.ToString();
             LoadClanBadge(badgeid, clubBadge);
 
-            GameObject newRow = (GameObject)Instantiate(row);
+            GameObject newRow = Instantiate(row);
             newRow.transform.SetParent(panel.transform);
             newRow.transform.localScale = row.transform.localScale;
             // clanID is a new local on each pass, so every row's listener captures its own clan.
@@ -1541,7 +1541,7 @@ public class Clan : MonoBehaviour
             // The template is chosen by type and sender. It is instantiated into the same Content
             // transform that holds the inactive templates, with worldPositionStays false so it
             // takes the parent's layout.
-            GameObject newMessageBox = (GameObject)Instantiate(GetMessageType((ClanMessageType)messages[i].type, messages[i].customerID), content, false);
+            GameObject newMessageBox = Instantiate(GetMessageType((ClanMessageType)messages[i].type, messages[i].customerID), content, false);
             // Templates are kept inactive inside Content. Clones are switched on here, and
             // clear-up code destroys only active children so the templates survive.
             newMessageBox.SetActive(true);

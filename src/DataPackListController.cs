@@ -473,7 +473,7 @@ public class DataPackListController : MonoBehaviour {
                     else {
 
 
-                        GameObject newRow = (GameObject)Instantiate(rowPrefab, grandPanel.transform, false);
+                        GameObject newRow = Instantiate(rowPrefab, grandPanel.transform, false);
 
                         GameObject name = newRow.transform.FindChild("RowPanel").FindChild("NameText").gameObject;
                         GameObject lvl = newRow.transform.FindChild("RowPanel").FindChild("LevelPanel").FindChild("LevelText").gameObject;

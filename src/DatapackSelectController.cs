@@ -158,7 +158,7 @@ public class DatapackSelectController : MonoBehaviour {
                 pointsText.text = datum["GamePoints"];
 
                 // Spawn a new row
-                GameObject newRow = (GameObject)Instantiate(prefabRow, parentLeaderboardPanel.transform, false);
+                GameObject newRow = Instantiate(prefabRow, parentLeaderboardPanel.transform, false);
 
                 // Re-apply the scale otherwiset it gets lost
                 newRow.transform.localScale = prefabRow.transform.localScale;
@@ -252,7 +252,7 @@ public class DatapackSelectController : MonoBehaviour {
                 pointsText.text = datum["GamePoints"];
 
                 // Spawn a new row
-                GameObject newRow = (GameObject)Instantiate(prefabRow, parentLeaderboardPanel.transform, false);
+                GameObject newRow = Instantiate(prefabRow, parentLeaderboardPanel.transform, false);
 
                 // Re-apply the scale otherwiset it gets lost
                 newRow.transform.localScale = prefabRow.transform.localScale;

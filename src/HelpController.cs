@@ -406,11 +406,11 @@ public class HelpController : MonoBehaviour {
         GameObject supportTicketChat = null;
         string messageName;
         if (supportMessage.isCust) {
-            supportTicketChat = (GameObject) Instantiate(this.supportTicketCustomerMsg.gameObject, this.supportTicketConversation, false);
+            supportTicketChat = Instantiate(this.supportTicketCustomerMsg.gameObject, this.supportTicketConversation, false);
             messageName = customerName;
         }
         else {
-            supportTicketChat = (GameObject) Instantiate(this.supportTicketStaffMsg.gameObject, this.supportTicketConversation, false);
+            supportTicketChat = Instantiate(this.supportTicketStaffMsg.gameObject, this.supportTicketConversation, false);
             messageName = string.Empty;
         }
         supportTicketChat.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);

@@ -63,7 +63,7 @@ public class MatchCardCycler : MonoBehaviour
 		// uses the two-ability prefab, which reads only the first two states.
 		if (states.Length == 1)
 		{
-			card = (GameObject)UnityEngine.Object.Instantiate(powerCardPrefab, base.transform, worldPositionStays: false);
+			card = UnityEngine.Object.Instantiate(powerCardPrefab, base.transform, worldPositionStays: false);
 			Transform backgroundPanel = card.transform.FindChild("BackgroundPanel");
 			backgroundPanel.FindChild("NamePanel").FindChild("NameText").GetComponent<Text>()
 				.text = states[0].name;
@@ -94,7 +94,7 @@ public class MatchCardCycler : MonoBehaviour
 		}
 		else
 		{
-			card = (GameObject)UnityEngine.Object.Instantiate(powerCardPrefabTwo, base.transform, worldPositionStays: false);
+			card = UnityEngine.Object.Instantiate(powerCardPrefabTwo, base.transform, worldPositionStays: false);
 			Transform backgroundPanel = card.transform.FindChild("BackgroundPanel");
 			string levelText = Translation.GetText("card-level-num");
 			levelText = levelText.Replace("{1}", states[0].level.ToString());

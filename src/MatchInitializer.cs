@@ -197,7 +197,7 @@ public class MatchInitializer : MonoBehaviour
 
 			// Replaces the prefab reference with the live instance, so this block must not run
 			// twice; clubPopupDisplayed guards it.
-			matchControllerObj = Instantiate(matchControllerObj) as GameObject;
+			matchControllerObj = Instantiate(matchControllerObj);
 			matchControllerObj.name = "PitchHolder";
 			matchController = matchControllerObj.GetComponent<SeController>();
 
@@ -617,41 +617,41 @@ public class MatchInitializer : MonoBehaviour
 		GameObject pitchObj = null;
 		if (gameManager.gameData.mpData.isTraining || gameManager.gameData.mpData.isInteractiveTutorial) 
 		{
-			pitchObj = Instantiate (trainingPitchPrefab) as GameObject;
+			pitchObj = Instantiate (trainingPitchPrefab);
 		} else {
 
 			int arenaLevel = GetHomeClubArenaLevel();
 
 			switch (arenaLevel) {
 			case 0:
-				pitchObj = Instantiate (trainingPitchPrefab) as GameObject;
+				pitchObj = Instantiate (trainingPitchPrefab);
 				break;
 			case 1:
-				pitchObj = Instantiate (parisPitchPrefab) as GameObject;
+				pitchObj = Instantiate (parisPitchPrefab);
 				break;
 			case 2:
-				pitchObj = Instantiate (cairoPitchPrefab) as GameObject;
+				pitchObj = Instantiate (cairoPitchPrefab);
 				break;
 			case 3:
-				pitchObj = Instantiate (londonPitchPrefab) as GameObject;
+				pitchObj = Instantiate (londonPitchPrefab);
 				break;
 			case 4:
-				pitchObj = Instantiate (rioPitchPrefab) as GameObject;
+				pitchObj = Instantiate (rioPitchPrefab);
 				break;
 			case 5:
-				pitchObj = Instantiate (moscowPitchPrefab) as GameObject;
+				pitchObj = Instantiate (moscowPitchPrefab);
 				break;
 			case 6:
-				pitchObj = Instantiate (shanghaiPitchPrefab) as GameObject;
+				pitchObj = Instantiate (shanghaiPitchPrefab);
 				break;
 			case 7:
-				pitchObj = Instantiate (newYorkPitchPrefab) as GameObject;
+				pitchObj = Instantiate (newYorkPitchPrefab);
 				break;
 			case 8:
-				pitchObj = Instantiate (tokyoPitchPrefab) as GameObject;
+				pitchObj = Instantiate (tokyoPitchPrefab);
 				break;
 			default:
-				pitchObj = Instantiate (romePitchPrefab) as GameObject;
+				pitchObj = Instantiate (romePitchPrefab);
 				break;
 			}
 		}

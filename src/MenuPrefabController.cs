@@ -58,7 +58,7 @@ public class MenuPrefabController : MonoBehaviour {
 		// that name, so later loads of this scene find it here.
 		if (gameManagerClone == null ) 
 		{
-			sceneDictionary ["gameManager"] = (GameObject)GameObject.Instantiate (gameManager);
+			sceneDictionary ["gameManager"] = GameObject.Instantiate (gameManager);
 		}
 		else
 		{
@@ -66,7 +66,7 @@ public class MenuPrefabController : MonoBehaviour {
 		}
 
 		//Adding the General Canvas to the scene
-		GameObject generalCanvasClone = (GameObject)GameObject.Instantiate (generalCanvas);
+		GameObject generalCanvasClone = GameObject.Instantiate (generalCanvas);
 		generalCanvasClone.name = "GeneralCanvas";
 		// The general canvas is not stored in sceneDictionary, so it cannot be fetched by key.
 		generalCanvasClone.GetComponent<Canvas>().worldCamera = GetComponentInChildren<Camera>();
@@ -74,13 +74,13 @@ public class MenuPrefabController : MonoBehaviour {
 
 
 		//Adding the Game Canvas to the scene, this holds the overall canvas that all other prefabs get laid on
-		GameObject gameCanvasClone = (GameObject)GameObject.Instantiate(gameCanvas);
+		GameObject gameCanvasClone = GameObject.Instantiate(gameCanvas);
 		gameCanvasClone.GetComponent<Canvas> ().worldCamera = GetComponentInChildren<Camera> ();
 		sceneDictionary ["gameCanvas"] = gameCanvasClone;
 		gameCanvasClone.name = "GameCanvas";
 
 		//Adding the Overlay Canvas to the scene, this holds the SceneBackground, NavBar, TopBar, and ModalController elements
-		GameObject overlayCanvasClone = (GameObject)GameObject.Instantiate(overlayCanvas);
+		GameObject overlayCanvasClone = GameObject.Instantiate(overlayCanvas);
 		overlayCanvasClone.GetComponent<Canvas>().worldCamera = GetComponentInChildren<Camera>();
 		sceneDictionary ["overlayCanvas"] = overlayCanvasClone;
 		overlayCanvasClone.name = "OverlayCanvas";
@@ -93,7 +93,7 @@ public class MenuPrefabController : MonoBehaviour {
 		if(persistCanvas == null)
 		{
 			//Adding the Persistant Canvas to the scene, it is kept between scene loads
-			GameObject persistantCanvasClone = (GameObject) GameObject.Instantiate(persistantCanvas);
+			GameObject persistantCanvasClone = GameObject.Instantiate(persistantCanvas);
 			persistantCanvasClone.GetComponent<Canvas>().worldCamera = GetComponentInChildren<Camera>();
 			sceneDictionary["persistantCanvas"] = persistantCanvasClone;
 			persistantCanvasClone.name = "PersistantCanvas";
@@ -126,7 +126,7 @@ public class MenuPrefabController : MonoBehaviour {
 		AddToCanvas ("overlayCanvas", challengeOverlay, "ChallengeOverlay");
 
 		//Adding the Startup prefab to the scene
-		sceneDictionary ["startup"] = (GameObject)GameObject.Instantiate(startup);
+		sceneDictionary ["startup"] = GameObject.Instantiate(startup);
 
 		//Setting the gameManager gameCanvas field
 		sceneDictionary ["gameManager"].GetComponent<GameManager> ().gameCanvas = gameCanvasClone;
@@ -170,7 +170,7 @@ public class MenuPrefabController : MonoBehaviour {
 	public void AddToCanvas(string canvasName, GameObject prefabBeingAdded, string arrayElementName)
 	{
 		//Dynamic instantiation from object, parent ->is canvas var instantiated above
-		GameObject clone = (GameObject) GameObject.Instantiate(prefabBeingAdded, sceneDictionary[canvasName].transform, false);
+		GameObject clone = GameObject.Instantiate(prefabBeingAdded, sceneDictionary[canvasName].transform, false);
 		//Add the child element to the dictionary - so it is accessable to us later
 		sceneDictionary[arrayElementName] = clone;
 	}

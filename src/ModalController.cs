@@ -56,7 +56,7 @@ public class ModalController : MonoBehaviour {
 
 	GameObject OpenModal(GameObject template)
 	{
-		GameObject modal = (GameObject)Instantiate(template, this.transform, false);
+		GameObject modal = Instantiate(template, this.transform, false);
 		modal.SetActive(true);
 		openModals.Add(modal);
 
@@ -110,7 +110,7 @@ public class ModalController : MonoBehaviour {
 	static GameObject AddRow(Transform rowTemplate)
 	{
 		rowTemplate.gameObject.SetActive(false);
-		GameObject row = (GameObject)Instantiate(rowTemplate.gameObject, rowTemplate.parent, false);
+		GameObject row = Instantiate(rowTemplate.gameObject, rowTemplate.parent, false);
 		row.SetActive(true);
 		return row;
 	}
@@ -229,7 +229,7 @@ public class ModalController : MonoBehaviour {
 			int index = System.Array.IndexOf(gm.gameData.playerDataIDs, playerDataID);
 			if (index >= 0)
 			{
-				GameObject card = (GameObject)Instantiate(gm.PlayerCard, panel, false);
+				GameObject card = Instantiate(gm.PlayerCard, panel, false);
 				card.GetComponent<PlayerCard>().PlayerData = gm.gameData.playerData[index];
 				card.GetComponent<PlayerCard>().FillPlayerCard(PlayerCardType.PackPlayer);
 			}
@@ -248,7 +248,7 @@ public class ModalController : MonoBehaviour {
 
 		foreach (PlayerData playerData in gm.gameData.playerData)
 		{
-			GameObject card = (GameObject)Instantiate(gm.PlayerCard, panel, false);
+			GameObject card = Instantiate(gm.PlayerCard, panel, false);
 			card.GetComponent<PlayerCard>().PlayerData = playerData;
 			card.GetComponent<PlayerCard>().FillPlayerCard(PlayerCardType.DonationRequest);
 		}

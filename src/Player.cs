@@ -41,7 +41,7 @@ public class Player : MonoBehaviour {
 		var parent = transform.Find ("CardTemplate-ProgressBar");
 		// Goes under the "CardTemplate-ProgressBar" child, keeping local layout
 		// (worldPositionStays false).
-		progressBar = (GameObject) Instantiate(progressBarPrefab,parent,false);
+		progressBar = Instantiate(progressBarPrefab,parent,false);
 
 		progressBar.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f,0f);
 

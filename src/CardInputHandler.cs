@@ -150,7 +150,7 @@ public class CardInputHandler : MonoBehaviour, IPointerUpHandler, IPointerDownHa
 				Vector3 mousePos = Camera.main.ScreenToWorldPoint (cornerPosition);
 				powerUpObject.transform.position = mousePos;
 				
-				((UnityEngine.UI.Graphic)powerUpObject.GetComponent<UnityEngine.UI.Image>()).color = new Color (1f, 0.2f, 0.2f, 0.4f);
+				powerUpObject.GetComponent<UnityEngine.UI.Image>().color = new Color (1f, 0.2f, 0.2f, 0.4f);
 				
 				powerUpObject.GetComponent<ParticleSystem>().startColor = new Color (1f, 0.5f, 0.5f);
 				
@@ -167,7 +167,7 @@ public class CardInputHandler : MonoBehaviour, IPointerUpHandler, IPointerDownHa
 				
 				powerUpText.transform.SetParent(GameObject.Find("MatchCanvas").transform, false);
 				powerUpText.GetComponent<RectTransform>().anchoredPosition = new Vector2(position.x / screenWidthScale, position.y / screenHeightScale);
-				((UnityEngine.UI.Graphic)powerUpText.GetComponent<UnityEngine.UI.Text>()).color = new Color(1f, 0.2f, 0.2f, 0.8f);
+				powerUpText.GetComponent<UnityEngine.UI.Text>().color = new Color(1f, 0.2f, 0.2f, 0.8f);
 				
 				
 				// Effect objects remove themselves after three seconds.
@@ -185,7 +185,7 @@ public class CardInputHandler : MonoBehaviour, IPointerUpHandler, IPointerDownHa
 				
 				powerUpText.transform.SetParent(GameObject.Find("MatchCanvas").transform, false);
 				powerUpText.GetComponent<RectTransform>().anchoredPosition = new Vector2(position.x / screenWidthScale, position.y / screenHeightScale);
-				((UnityEngine.UI.Graphic)powerUpText.GetComponent<UnityEngine.UI.Text>()).color = new Color(1f, 0.2f, 0.2f, 0.8f); 
+				powerUpText.GetComponent<UnityEngine.UI.Text>().color = new Color(1f, 0.2f, 0.2f, 0.8f); 
 				
 				Destroy(powerUpText, 3);
 			}

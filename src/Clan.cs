@@ -153,7 +153,7 @@ public class Clan : MonoBehaviour
         string json = response.text;
         // A full clan snapshot replaces the local one. Chat is redrawn with onResume set so
         // existing rows are cleared first.
-        gm.gameData.clanData = (ClanData)JsonUtility.FromJson<ClanData>(json);
+        gm.gameData.clanData = JsonUtility.FromJson<ClanData>(json);
         DrawClanMessages(gm.gameData.clanData.clanMessages, true);
     }
 
@@ -491,7 +491,7 @@ public class Clan : MonoBehaviour
 
         // The push payload is a GameData-shaped JSON string under "message_data". Only its
         // clanData is used.
-        var pushedClanData = (ClanData)JsonUtility.FromJson<GameData>(dataJson).clanData;
+        var pushedClanData = JsonUtility.FromJson<GameData>(dataJson).clanData;
         gm.gameData.clanData.clanMessages.AddRange(pushedClanData.clanMessages);
 
         DrawClanMessages(pushedClanData.clanMessages, false);
@@ -521,7 +521,7 @@ public class Clan : MonoBehaviour
         var dataJson = pushData["message_data"].ToString();
         Util.DebugLog("Clan.DeleteFriendlyMessage() messageDataJson: " + dataJson);
 
-        var pushedClanData = (ClanData)JsonUtility.FromJson<GameData>(dataJson).clanData;
+        var pushedClanData = JsonUtility.FromJson<GameData>(dataJson).clanData;
         // The first pushed message's customerID identifies which host's friendly rows to delete.
         // An empty list deletes nothing.
         if (pushedClanData.clanMessages.Count > 0)
@@ -581,7 +581,7 @@ public class Clan : MonoBehaviour
         float fill = 1.0f;
 
         // Calculates the percentage based on the maximum xp that can be donated
-        fill = (float)alreadyDonated / (float)donationMax;
+        fill = (float)alreadyDonated / donationMax;
         fill = fill > 1.0f ? 1.0f : fill;
         
         // Set width (sizeDelta value is width for the RectTransform) to

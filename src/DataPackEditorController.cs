@@ -66,7 +66,7 @@ public class DataPackEditorController : MonoBehaviour
 				
 
 				// The search field drives filtering on every keystroke, not on submit.
-				GameObject currentDPNameField = (GameObject) dpecontt.transform.FindChild("SearchPanel").FindChild("DPEPlayerSearchField").gameObject;
+				GameObject currentDPNameField = dpecontt.transform.FindChild("SearchPanel").FindChild("DPEPlayerSearchField").gameObject;
 				InputField ifCDPNameField = currentDPNameField.GetComponent<InputField>();
 
 				ifCDPNameField.onValueChanged.AddListener(delegate
@@ -275,7 +275,7 @@ public class DataPackEditorController : MonoBehaviour
 		Transform dpet = dpecont.transform;
 
 		Transform dpecontt = dpecont.transform;
-		GameObject currentDPNameField = (GameObject) dpecontt.transform.FindChild("SearchPanel").FindChild("DPEPlayerSearchField").gameObject;
+		GameObject currentDPNameField = dpecontt.transform.FindChild("SearchPanel").FindChild("DPEPlayerSearchField").gameObject;
 
 		InputField ifCDPNameField = currentDPNameField.GetComponent<InputField>();
 		

@@ -71,7 +71,7 @@ public class DataPackListController : MonoBehaviour {
         // An empty string counts as no list, so a cleared cache refetches rather than drawing
         // nothing.
         if (dataPackList == null || dataPackList == string.Empty) {
-            AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
+            AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>();
             Dictionary<string, string> postData = new Dictionary<string, string>();
 
             postData.Add("postaction", "getDataPackList");
@@ -149,7 +149,7 @@ public class DataPackListController : MonoBehaviour {
     void GetDatapackData() {
         
         if (dataPackData == null || dataPackData == string.Empty) {
-            AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
+            AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>();
             Dictionary<string, string> postData = new Dictionary<string, string>();
 
             postData.Add("postaction", "getDataPack");
@@ -220,7 +220,7 @@ public class DataPackListController : MonoBehaviour {
     public void selectDataPack(string ID) {
 
         // save it to the data base
-        AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
+        AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>();
         Dictionary<string, string> postData = new Dictionary<string, string>();
 
         postData.Add("postaction", "setDataPack");
@@ -517,7 +517,7 @@ public class DataPackListController : MonoBehaviour {
     public void votePack(int like) {
 
         // save it to the data base
-        AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
+        AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>();
         Dictionary<string, string> postData = new Dictionary<string, string>();
 
         postData.Add("postaction", "voteDataPack");

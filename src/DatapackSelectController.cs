@@ -32,7 +32,7 @@ public class DatapackSelectController : MonoBehaviour {
 
         // Null or an empty string triggers a fetch.
         if (string.IsNullOrEmpty(dataPackList)) {
-            AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
+            AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>();
             Dictionary<string, string> postData = new Dictionary<string, string>();
 
             postData.Add("postaction", "getDataPackList");
@@ -51,7 +51,7 @@ public class DatapackSelectController : MonoBehaviour {
     void GetDatapackData() {
 
         if (string.IsNullOrEmpty(dataPackData)) {
-            AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
+            AjaxRequest ar = this.gameObject.AddComponent<AjaxRequest>();
             Dictionary<string, string> postData = new Dictionary<string, string>();
 
             postData.Add("postaction", "getDataPack");

@@ -32,7 +32,7 @@ public class MainMenuNavBar : MonoBehaviour {
 		navBarImages = new RectTransform[5];
 		Transform navBarImageHolder = this.transform.FindChild ("NavImageLayer");
 		for (int i = 0; i < 5; i++) {
-			navBarImages[i]=((RectTransform)navBarImageHolder.GetChild(i).GetComponent<RectTransform>());
+			navBarImages[i]=navBarImageHolder.GetChild(i).GetComponent<RectTransform>();
 		}
 	}
 

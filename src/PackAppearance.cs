@@ -61,8 +61,8 @@ public class PackAppearance : MonoBehaviour {
                 break;
         }
 
-        ((SkinnedMeshRenderer)transform.GetChild(0).FindChild("CardLeft").GetComponent<SkinnedMeshRenderer>()).material = mat;
-        ((SkinnedMeshRenderer)transform.GetChild(0).FindChild("CardRight").GetComponent<SkinnedMeshRenderer>()).material = mat;
+        transform.GetChild(0).FindChild("CardLeft").GetComponent<SkinnedMeshRenderer>().material = mat;
+        transform.GetChild(0).FindChild("CardRight").GetComponent<SkinnedMeshRenderer>().material = mat;
 
     }
         

@@ -102,7 +102,7 @@ public class PitchActionsHandler : MonoBehaviour {
 		}
 		
         // passReceiver goes in the slot that is 0 for an untargeted pass.
-        playerIO.SendActionMessage(PitchActionsHandler.ACTION_PASS, player, power, (float)endPos.vx, (float)endPos.vy, passReceiver, requestAbility);
+        playerIO.SendActionMessage(PitchActionsHandler.ACTION_PASS, player, power, endPos.vx, endPos.vy, passReceiver, requestAbility);
       
     }
 

@@ -373,7 +373,7 @@ namespace BRITEVEX.Player.PlayerFunctions {
 			foreach(int abilityType in abilityStatTypeArray)
 			{
 
-				string statName = GetAbilityStatName((int)abilityType);
+				string statName = GetAbilityStatName(abilityType);
 				float statValue = 0;
 				int statNumDP = 0;
 				string statUnit = string.Empty;

@@ -11,7 +11,6 @@ public class ArenaImageController : MonoBehaviour
     /// </summary>
     public void LoadArenaImage(int index)
     {
-        int imageIndex = index;
-        GetComponent<Image>().sprite = arenaImages[imageIndex];
+        GetComponent<Image>().sprite = arenaImages[index];
     }
 }

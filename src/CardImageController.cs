@@ -10,15 +10,13 @@ public class CardImageController : MonoBehaviour{
 	/// playerType is used directly as the index, so 0 selects the first sprite.
 	/// </summary>
 	public void LoadCardTypeImage(int playerType){
-		int imageIndex = playerType;
-		this.GetComponent<Image>().sprite = cardImages[imageIndex];
+		this.GetComponent<Image>().sprite = cardImages[playerType];
 	}
 
 	/// <summary>
 	/// Uses the front sprite array with the same index rule as the back.
 	/// </summary>
 	public void LoadCardTypeImageFront(int playerType){
-		int imageIndex = playerType;
-		this.GetComponent<Image>().sprite = cardImagesFront[imageIndex];
+		this.GetComponent<Image>().sprite = cardImagesFront[playerType];
 	}
 }

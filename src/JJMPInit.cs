@@ -10,7 +10,6 @@ public class JJMPInit : MonoBehaviour
         // Deletes these saved keys, marks the account flag as set, then moves to the menu scene;
         // the flag is written before the load so it is stored even if the next scene reads it at
         // once.
-        string str = "ALREADY_CREATED_NEW_ACCOUNT";
         PlayerPrefs.DeleteKey("ASDFLKJASFD2321-S01zk");
         PlayerPrefs.DeleteKey("ASDFLKJASFD2321-S02zk");
         PlayerPrefs.DeleteKey("ASDFLKJASFD2321-S03zk");
@@ -25,7 +24,7 @@ public class JJMPInit : MonoBehaviour
         PlayerPrefs.DeleteKey("ASDFLKJASFD2321-O1000zk");
         PlayerPrefs.DeleteKey("ASDFLKJASFD2321-O2000zk");
         PlayerPrefs.DeleteKey("ASDFLKJASFD2321-O3000zk");
-        PlayerPrefs.SetString(str, "1");
+        PlayerPrefs.SetString("ALREADY_CREATED_NEW_ACCOUNT", "1");
         SceneManager.LoadScene("GeneratedMenu");
     }
 

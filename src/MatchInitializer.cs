@@ -672,8 +672,7 @@ public class MatchInitializer : MonoBehaviour
 		else 
 		{
 			MPClubData homeClub = gameManager.gameData.mpData.GetHomeClubData();
-			int gamePointsCalc = Util.GetArenaLevel (homeClub.gamePoints);
-			arenaLevel = gamePointsCalc;
+			arenaLevel = Util.GetArenaLevel (homeClub.gamePoints);
 		}
 
 		return arenaLevel;

@@ -24,7 +24,7 @@ public class PackImageController : MonoBehaviour {
         int index = packLevel -1;
 
         // Instantiated as a child of this object, so it moves and is destroyed together with it.
-        GameObject a = (GameObject)Instantiate(cardPacks[index],this.transform);
+        Instantiate(cardPacks[index],this.transform);
 
     }
     

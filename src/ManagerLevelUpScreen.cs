@@ -11,8 +11,7 @@ using UnityEngine.UI;
 public class ManagerLevelUpScreen : MonoBehaviour
 {
 	/// <summary>
-	/// The loops and the new int[7] below use the literal 7 rather than these constants, so
-	/// changing them alone changes nothing.
+	/// Perk rows and unlock slots; each slot takes at most maxManagerUnlockPts points.
 	/// </summary>
 	private const int numManagerUnlocks = 7;
 
@@ -91,7 +90,7 @@ public class ManagerLevelUpScreen : MonoBehaviour
 		perksRows = new List<Transform>();
 		// Rows must be named PerksRowPanel1..7 in the prefab; the index here is also the slot in
 		// the unlocks array sent to the server.
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < numManagerUnlocks; i++)
 		{
 			perksRows.Add(perksPanel.Find("PerksRowPanel" + (i + 1)));
 		}
@@ -104,7 +103,7 @@ public class ManagerLevelUpScreen : MonoBehaviour
 		perksRows[4].Find("TitleText").GetComponent<Text>().text = BRITEVEX.Player.PlayerAttributeFunctions.PlayerAttributeFunctions.GetAttributeString(GroupedOutfieldAttributes.Shooting);
 		perksRows[5].Find("TitleText").GetComponent<Text>().text = BRITEVEX.Player.PlayerAttributeFunctions.PlayerAttributeFunctions.GetAttributeString(GroupedOutfieldAttributes.Strength);
 		perksRows[6].Find("TitleText").GetComponent<Text>().text = BRITEVEX.Player.PlayerAttributeFunctions.PlayerAttributeFunctions.GetAttributeString(GroupedOutfieldAttributes.Pace);
-		for (int j = 0; j < 7; j++)
+		for (int j = 0; j < numManagerUnlocks; j++)
 		{
 			// Copied so each listener keeps its own row index.
 			int temp = j;
@@ -184,7 +183,7 @@ public class ManagerLevelUpScreen : MonoBehaviour
 		// index it.
 		if (gameManager.gameData.managerLevelUnlocksData.Length == 0)
 		{
-			gameManager.gameData.managerLevelUnlocksData = new int[7];
+			gameManager.gameData.managerLevelUnlocksData = new int[numManagerUnlocks];
 		}
 		// Same array instance as the game data, so clicks change the stored unlocks directly.
 		managerLevelUnlocks = gameManager.gameData.managerLevelUnlocksData;
@@ -196,7 +195,7 @@ public class ManagerLevelUpScreen : MonoBehaviour
 	private void SetManagerUnlockPts(int type)
 	{
 		// Does nothing once points run out or this perk is at its cap of 5.
-		if (availablePts > 0 && managerLevelUnlocks[type] < 5)
+		if (availablePts > 0 && managerLevelUnlocks[type] < maxManagerUnlockPts)
 		{
 			perksRows[type].GetComponent<Animator>().SetTrigger("startbounce");
 			availablePts--;
@@ -215,7 +214,7 @@ public class ManagerLevelUpScreen : MonoBehaviour
 		ptsPanel.transform.Find("PtsResetButton").GetComponent<Animator>().SetTrigger("startbounce");
 		maxAvailablePts = (gameManager.gameData.clubData.level - 1) * 2 + 1;
 		availablePts = (gameManager.gameData.clubData.level - 1) * 2 + 1;
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < numManagerUnlocks; i++)
 		{
 			managerLevelUnlocks[i] = 0;
 		}
@@ -246,7 +245,7 @@ public class ManagerLevelUpScreen : MonoBehaviour
 	{
 		ptsPanel.transform.Find("PtsTotal").GetComponent<Text>().text = availablePts + " / " + maxAvailablePts;
 		int[] managerLevelUnlocksData = GameManager.instance.gameData.managerLevelUnlocksData;
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < numManagerUnlocks; i++)
 		{
 			int boost = 0;
 			switch (i)
@@ -274,7 +273,7 @@ public class ManagerLevelUpScreen : MonoBehaviour
 				break;
 			}
 			// The cap of 5 in the label matches the limit checked in SetManagerUnlockPts.
-			perksRows[i].Find("TotalOuter").GetComponentInChildren<Text>().text = boost + " / " + 5;
+			perksRows[i].Find("TotalOuter").GetComponentInChildren<Text>().text = boost + " / " + maxManagerUnlockPts;
 			if (boost > 0)
 			{
 				perksRows[i].Find("ImageActive").gameObject.SetActive(value: true);

@@ -54,7 +54,7 @@ public class InfoBox : MonoBehaviour
             GameObject leftButton = container.transform.transform.FindChild("ButtonLeft").gameObject;
             leftButton.transform.transform.FindChild("ButtonLeftText").gameObject.GetComponent<Text>().text = Translation.GetText("string-close");
             leftButton.GetComponent<Button>().onClick.RemoveAllListeners();
-            leftButton.GetComponent<Button>().onClick.AddListener(() => Close(0));
+            leftButton.GetComponent<Button>().onClick.AddListener(() => Close(InfoBoxButton.ACTION_CLOSE));
         }
 
         container.transform.transform.FindChild("ButtonCloseX").gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
@@ -63,7 +63,7 @@ public class InfoBox : MonoBehaviour
         if (buttons != null && buttons.Length == 1)
             container.transform.transform.FindChild("ButtonCloseX").gameObject.GetComponent<Button>().onClick.AddListener(() => Close(buttons[0].Action));
         else
-            container.transform.transform.FindChild("ButtonCloseX").gameObject.GetComponent<Button>().onClick.AddListener(() => Close(0));
+            container.transform.transform.FindChild("ButtonCloseX").gameObject.GetComponent<Button>().onClick.AddListener(() => Close(InfoBoxButton.ACTION_CLOSE));
         
         // The right button is shown only for exactly two buttons; entries past the second are
         // ignored.
@@ -78,7 +78,7 @@ public class InfoBox : MonoBehaviour
         {
             EventTrigger eventTrigger = imageObject.AddComponent<EventTrigger>();
             EventTrigger.Entry pointerClickEntry = new EventTrigger.Entry {eventID = EventTriggerType.PointerClick};
-            pointerClickEntry.callback.AddListener(eventData => Close(0));
+            pointerClickEntry.callback.AddListener(eventData => Close(InfoBoxButton.ACTION_CLOSE));
             eventTrigger.triggers.Add(pointerClickEntry);
         }
     }
@@ -92,7 +92,7 @@ public class InfoBox : MonoBehaviour
         bool result = false;
         if (GameObject.Find("GeneralCanvas").transform.transform.FindChild("InfoBox").gameObject.activeSelf)
         {
-            Close(0);
+            Close(InfoBoxButton.ACTION_CLOSE);
             result = true;
         }
         return result;
@@ -107,21 +107,21 @@ public class InfoBox : MonoBehaviour
         GameObject.Find("GeneralCanvas").transform.transform.FindChild("InfoBox").gameObject.SetActive(false);
         switch (closeAction)
         {
-            case 0:
+            case InfoBoxButton.ACTION_CLOSE:
                 Debug.Log("###InfoBox.Close - no action");
                 break;
-            case 1:
+            case InfoBoxButton.ACTION_RELOAD_SCENE:
                 Debug.Log("###InfoBox.Close - reload scene.");
                 // The game manager is destroyed before the reload so the reloaded scene does not
                 // end up with a second one.
                 Destroy(GameObject.Find("GameManager"));
                 SceneManager.LoadScene(SceneManager.GetActiveScene().name);
                 break;
-            case 2:
+            case InfoBoxButton.ACTION_EXIT_GAME:
                 Debug.Log("###InfoBox.Close - exit game.");
                 Application.Quit();
                 break;
-            case 3:
+            case InfoBoxButton.ACTION_SHOW_APP_STORE:
                 Debug.Log("###InfoBox.Close - show app store.");
                 // On other platforms action 3 only hides the dialog.
                 if(Application.platform == RuntimePlatform.Android)
@@ -130,7 +130,7 @@ public class InfoBox : MonoBehaviour
                     Application.Quit();
                 }
                 break;
-            case 4:
+            case InfoBoxButton.ACTION_RECONNECT_MATCH:
                 Debug.Log("###InfoBox.Close - reconnectmatch.");
                 var gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
                 gameManager.RejoinMatch();

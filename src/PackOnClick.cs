@@ -63,9 +63,9 @@ public class PackOnClick : MonoBehaviour {
 			else if (script.goalPackState == GoalPackState.NeedMoreGoals)
 			{
 				string toastMsg = Translation.GetText("string-goalpack-numbergoals");
-				// The goal count 20 and the wait of 24 below are hardcoded in the client, so they
+				// The goal count and the wait of 24 below are hardcoded in the client, so they
 				// must match the rules that set goalPackState.
-				toastMsg = toastMsg.Replace("{n}","20");
+				toastMsg = toastMsg.Replace("{n}",Constants.GOAL_PACK_GOALS_REQ.ToString());
 				script.ShowToast(toastMsg);	
 			}
 			else if (script.goalPackState == GoalPackState.WaitForNextPack)

@@ -457,11 +457,11 @@ namespace BRITEVEX.Player.PlayerFunctions {
 		public static string GetAbilityAffectedString(int affected){
 			switch (affected)
 			{
-			case 1: 
+			case Constants.ABILITY_AFFECTS_PLAYER: 
 				return Translation.GetText("ability-thisply");
-			case 2:
+			case Constants.ABILITY_AFFECTS_TEAM_PLAYERS:
 				return Translation.GetText("ability-yourply");
-			case 3:
+			case Constants.ABILITY_AFFECTS_OPP_PLAYERS:
 				return Translation.GetText("ability-theirply");
 			default:
 				return string.Empty;
@@ -625,11 +625,11 @@ namespace BRITEVEX.Player.PlayerFunctions {
 			switch(GetPlayerCardType(playerRating)){
 			case 0:
 			default:
-				return "43830F";
+				return Constants.PLAYER_CARD_STANDARD_COLOR;
 			case 1:
-				return "0683dd";
+				return Constants.PLAYER_CARD_SUPERB_COLOR;
 			case 2:
-				return "740092";
+				return Constants.PLAYER_CARD_ELITE_COLOR;
 			}
 		}
 
@@ -761,8 +761,8 @@ namespace BRITEVEX.Player.PlayerFunctions {
 
 			// Power cards borrow the player upgrade tables by using a fixed rating of 80, so they
 			// use whichever tier 80 falls in.
-			if(IsUpgradeAvailable(level, 80, levelProgress)){
-				int tempCost = GetLevelUpgradeCost(level, 80);
+			if(IsUpgradeAvailable(level, Constants.POWERCARD_RATING, levelProgress)){
+				int tempCost = GetLevelUpgradeCost(level, Constants.POWERCARD_RATING);
 				if(gameData.clubData.cash >= tempCost){
 					ModalController.Instance().closeAllModals();
 				}

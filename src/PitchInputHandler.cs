@@ -120,7 +120,7 @@ public class PitchInputHandler : MonoBehaviour {
 
 		// A stored ability goes with the pass only when it is a pass-button ability (type 2) and
 		// is ready. Otherwise -1 is sent.
-		if(abilitySet != null && abilityType == 2 && abilitySet.Ready()){
+		if(abilitySet != null && abilityType == AbilityCatalogue.PASS_BUTTON && abilitySet.Ready()){
 			abilityPlayed = abilitySet.GetAbilityID();
 		}
 
@@ -159,7 +159,7 @@ public class PitchInputHandler : MonoBehaviour {
 
 		int abilityPlayed = -1;
 
-		if(abilitySet != null && abilityType == 1 && abilitySet.Ready()){
+		if(abilitySet != null && abilityType == AbilityCatalogue.SHOOT_BUTTON && abilitySet.Ready()){
 			abilityPlayed = abilitySet.GetAbilityID();
 		}
 
@@ -182,7 +182,7 @@ public class PitchInputHandler : MonoBehaviour {
 		
 		int abilityPlayed = -1;
 
-		if(abilitySet != null && abilityType == 3 && abilitySet.Ready()){
+		if(abilitySet != null && abilityType == AbilityCatalogue.TACKLE_BUTTON && abilitySet.Ready()){
 			abilityPlayed = abilitySet.GetAbilityID();
 		}
 
@@ -210,7 +210,7 @@ public class PitchInputHandler : MonoBehaviour {
 	void SpecialButtonLogic(){
 		int abilityPlayed = -1;
 
-		if(abilitySet != null && abilityType == 4 && abilitySet.Ready()){
+		if(abilitySet != null && abilityType == AbilityCatalogue.SPECIAL_BUTTON && abilitySet.Ready()){
 			abilityPlayed = abilitySet.GetAbilityID();
 		}
 				
@@ -226,7 +226,7 @@ public class PitchInputHandler : MonoBehaviour {
 		
 		int abilityPlayed = -1;
 
-		if(abilitySet != null && abilityType == 7 && abilitySet.Ready()){
+		if(abilitySet != null && abilityType == AbilityCatalogue.STANDING_TACKLE_BUTTON && abilitySet.Ready()){
 			abilityPlayed = abilitySet.GetAbilityID();
 		}
 
@@ -378,7 +378,7 @@ public class PitchInputHandler : MonoBehaviour {
 
 					if(seController.sm.match.teamInPlay == userTeam){
 						if(abilitySet != null){
-							if(abilityType == 5 || abilityType == 6){
+							if(abilityType == AbilityCatalogue.DRIBBLE_BUTTON || abilityType == AbilityCatalogue.RUN_BUTTON){
 								if(abilitySet.Ready()){
 									abilityPlayed = abilitySet.GetAbilityID();
 								}
@@ -695,16 +695,16 @@ public class PitchInputHandler : MonoBehaviour {
 				if(playerObject.abilitiesRecharge.Length > i && playerObject.abilitiesRecharge[i]<0.01f){
 					string triggerButton = string.Empty;
 					switch(abilityType){
-					case 1:
+					case AbilityCatalogue.SHOOT_BUTTON:
 						triggerButton = "ShootButton";
 						break;
-					case 2:
+					case AbilityCatalogue.PASS_BUTTON:
 						triggerButton = "PassButton";
 						break;
-					case 3:
+					case AbilityCatalogue.TACKLE_BUTTON:
 						triggerButton = "TackleButton";
 						break;
-					case 7:
+					case AbilityCatalogue.STANDING_TACKLE_BUTTON:
 						triggerButton = "StandingTackleButton";
 						break;
 					}

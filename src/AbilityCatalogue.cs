@@ -71,60 +71,59 @@ public static class AbilityCatalogue
     public const int KEEPER_CHARGE_BUTTON = 8;
 
     /// <summary>
-    /// Returns the button that fires an ability, or UNKNOWN_BUTTON for unlisted IDs. The cases are
-    /// literal numbers, so a renumbered constant also needs changing here.
+    /// Returns the button that fires an ability, or UNKNOWN_BUTTON for unlisted IDs.
     /// </summary>
     public static int GetAbilityTriggerButton(int abilityID)
     {
         switch (abilityID)
         {
-            case 1:
-            case 4:
-            case 14:
-            case 19:
-            case 20:
-            case 25:
-            case 30:
-            case 31:
-            case 32:
+            case POWER_SHOT:
+            case ACCURATE_SHOT:
+            case SUPER_POWER_SHOT:
+            case ULTIMATE_POWER_SHOT:
+            case ROCKET_SHOT:
+            case SUPER_ACCURATE_SHOT:
+            case ULTIMATE_ACCURATE_SHOT:
+            case SUPER_ROCKET_SHOT:
+            case ULTIMATE_ROCKET_SHOT:
                 return SHOOT_BUTTON;
-            case 10:
-            case 17:
-            case 22:
-            case 23:
-            case 27:
-            case 28:
+            case SUPER_PASS:
+            case QUICK_LONG_PASS:
+            case QUICK_PASS:
+            case ULTIMATE_PASS:
+            case SUPER_LONG_PASS:
+            case ULTIMATE_LONG_PASS:
                 return PASS_BUTTON;
-            case 8:
-            case 12:
-            case 15:
+            case STRONG_TACKLE:
+            case CRUNCHING_TACKLE:
+            case TOUGH_TACKLE:
                 return TACKLE_BUTTON;
             // ULTIMATE_RAGE has the value 0, the same as UNKNOWN_BUTTON, but it is an ability ID
             // and maps to the standing tackle button.
-            case 0:
-            case 3:
-            case 7:
-            case 9:
-            case 11:
-            case 13:
+            case ULTIMATE_RAGE:
+            case QUICK_TACKLE:
+            case SUPER_RAGE:
+            case SUPER_TACKLE:
+            case ULTIMATE_TACKLE:
+            case RAGE:
                 return STANDING_TACKLE_BUTTON;
             // Pace, strength and stamina abilities share the dribble button.
-            case 5:
-            case 6:
-            case 18:
-            case 24:
-            case 26:
-            case 29:
-            case 33:
-            case 34:
-            case 35:
-            case 36:
-            case 37:
-            case 38:
+            case ULTIMATE_DRIBBLE:
+            case SUPER_DRIBBLE:
+            case SUPER_PACE:
+            case QUICK_DRIBBLE:
+            case QUICK_PACE:
+            case ULTIMATE_PACE:
+            case STRENGTH:
+            case SUPER_STRENGTH:
+            case ULTIMATE_STRENGTH:
+            case STAMINA:
+            case SUPER_STAMINA:
+            case ULTIMATE_STAMINA:
                 return DRIBBLE_BUTTON;
-            case 39:
-            case 40:
-            case 41:
+            case KEEPER_CHARGE:
+            case SUPER_KEEPER_CHARGE:
+            case ULTIMATE_KEEPER_CHARGE:
                 return KEEPER_CHARGE_BUTTON;
             default:
                 return UNKNOWN_BUTTON;

@@ -54,8 +54,8 @@ public class MenuPrefabController : MonoBehaviour {
 		//Adding the Game Manager prefab to the scene
 		GameObject gameManagerClone = GameObject.Find("GameManager");
 
-		// A GameManager found by name is reused rather than duplicated. Line 128 gives new clones
-		// that name, so later loads of this scene find it here.
+		// A GameManager found by name is reused rather than duplicated. The renaming at the end of
+		// this method gives new clones that name, so later loads of this scene find it here.
 		if (gameManagerClone == null ) 
 		{
 			sceneDictionary ["gameManager"] = GameObject.Instantiate (gameManager);
@@ -88,8 +88,8 @@ public class MenuPrefabController : MonoBehaviour {
 
 		//Added check not to recreate persistant canvas if already created.
 		GameObject persistCanvas = GameObject.Find("PersistantCanvas");
-		// Relies on the name set at line 92. When the canvas already exists, no "persistantCanvas"
-		// key is added, and looking that key up throws KeyNotFoundException.
+		// Relies on the name set below. When the canvas already exists, no "persistantCanvas" key
+		// is added, and looking that key up throws KeyNotFoundException.
 		if(persistCanvas == null)
 		{
 			//Adding the Persistant Canvas to the scene, it is kept between scene loads
@@ -140,7 +140,7 @@ public class MenuPrefabController : MonoBehaviour {
 		sceneDictionary["shopScreen"].name = "ShopScreenScroll";
 		sceneDictionary["mainScreen"].name = "MainScreen";
 		sceneDictionary["clubsScreen"].name = "ClubsScreen";
-		// The key "ClubOverlay" is capitalised to match line 115.
+		// The key "ClubOverlay" is capitalised to match its AddToCanvas call above.
 		sceneDictionary["ClubOverlay"].name = "ClubOverlay";
 			
 		sceneDictionary["navBar"].name = "NavigationBarSlide";

@@ -83,8 +83,8 @@ public class DataPackEditorController : MonoBehaviour
 				btnCDPConfBtn.onClick.AddListener(delegate {
 					savePack();
 				});
-				Text cdpcbc = currentDPConfBtn.GetComponentInChildren<Text>();
-				cdpcbc.text = Translation.GetText("dp-conf");
+				Text txtCDPConfBtn = currentDPConfBtn.GetComponentInChildren<Text>();
+				txtCDPConfBtn.text = Translation.GetText("dp-conf");
 				
 				
 				GameObject currentDPCanBtn = GameObject.Find("DPECancelBtn");
@@ -92,8 +92,8 @@ public class DataPackEditorController : MonoBehaviour
 				btnCDPCanBtn.onClick.AddListener(delegate {
 					hideSaveConf();
 				});
-				Text cdpccb = currentDPCanBtn.GetComponentInChildren<Text>();
-				cdpccb.text = Translation.GetText("dp-canc");
+				Text txtCDPCanBtn = currentDPCanBtn.GetComponentInChildren<Text>();
+				txtCDPCanBtn.text = Translation.GetText("dp-canc");
 				
 				GameObject desc = GameObject.Find("DPDesc");
 				Text txtdesc = desc.GetComponent<Text>();
@@ -111,8 +111,8 @@ public class DataPackEditorController : MonoBehaviour
 				btnDPEIConfBtn.onClick.AddListener(delegate {
 					updateImage();
 				});
-				Text tdpeicb = currentDPEIConfBtn.transform.FindChild ("Text").GetComponent<Text> ();
-				tdpeicb.text = Translation.GetText ("dp-conf");
+				Text txtDPEIConfBtn = currentDPEIConfBtn.transform.FindChild ("Text").GetComponent<Text> ();
+				txtDPEIConfBtn.text = Translation.GetText ("dp-conf");
 				
 				
 				GameObject currentDPEICanBtn = GameObject.Find("DPEICancelBtn");
@@ -120,16 +120,16 @@ public class DataPackEditorController : MonoBehaviour
 				btnDPEICBtn.onClick.AddListener(delegate {
 					hideImgEdit();
 				});
-				Text tcdpeicb = currentDPEICanBtn.transform.FindChild ("Text").GetComponent<Text> ();
-				tcdpeicb.text = Translation.GetText ("dp-canc");
+				Text txtDPEICanBtn = currentDPEICanBtn.transform.FindChild ("Text").GetComponent<Text> ();
+				txtDPEICanBtn.text = Translation.GetText ("dp-canc");
 				
 				GameObject currentDPDPEICheckBtnAction = GameObject.Find("DPEICheckBtnAction");
 				Button btnCDPDPEICheckBtnAction = currentDPDPEICheckBtnAction.GetComponent<Button>();
 				btnCDPDPEICheckBtnAction.onClick.AddListener(delegate {
 					checkImgAction();
 				});
-				Text tcdpeicbb = currentDPDPEICheckBtnAction.transform.FindChild ("Text").GetComponent<Text> ();
-				tcdpeicbb.text = Translation.GetText ("dp-icheck");
+				Text txtCDPDPEICheckBtnAction = currentDPDPEICheckBtnAction.transform.FindChild ("Text").GetComponent<Text> ();
+				txtCDPDPEICheckBtnAction.text = Translation.GetText ("dp-icheck");
 
 				dpEIPanel = GameObject.Find("DataPackEditImgPanel");
 				// Hidden only after its buttons are wired, for the same reason.

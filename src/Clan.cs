@@ -1327,12 +1327,12 @@ public class Clan : MonoBehaviour
     private void HostFriendlyGame()
     {
         ToggleClubScreenHostingFriendly(true);
-        List<ClanMessages> dataCM = new List<ClanMessages>();
+        List<ClanMessages> messages = new List<ClanMessages>();
         // The date is UTC seconds since 1970, cast to int to match the message date field.
-        ClanMessages cmTmp = new ClanMessages(String.Empty, int.Parse(PlayerPrefs.GetString("ASDFLKJASFD2321-S01zk")), 0, gm.gameData.clubData.clubName, (int)(System.DateTime.UtcNow - epochStart).TotalSeconds, (int)ClanMessageType.FriendlyRequestedMessage, null);
-        cmTmp.gamePoints = gm.gameData.clubData.gamePoints;
-        dataCM.Add(cmTmp);
-        DrawClanMessages(dataCM, false);
+        ClanMessages friendlyRequest = new ClanMessages(String.Empty, int.Parse(PlayerPrefs.GetString("ASDFLKJASFD2321-S01zk")), 0, gm.gameData.clubData.clubName, (int)(System.DateTime.UtcNow - epochStart).TotalSeconds, (int)ClanMessageType.FriendlyRequestedMessage, null);
+        friendlyRequest.gamePoints = gm.gameData.clubData.gamePoints;
+        messages.Add(friendlyRequest);
+        DrawClanMessages(messages, false);
         gm.clanPageHostingFriendly.SetActive(true);
         GameObject.Find("Multiplayer").GetComponent<PlayerIOMultiplayer>().HostFriendlyGame();
     }

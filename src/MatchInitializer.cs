@@ -177,8 +177,8 @@ public class MatchInitializer : MonoBehaviour
 			Text managerLevel = playerPanel.transform.Find ("ManagerLevel").GetComponentInChildren<Text>();
 			managerLevel.text = homeClub.managerLevel.ToString();
 
-			Text arenaCash = playerPanel.transform.Find ("TrophiesText").GetComponent<Text>();
-			arenaCash.text = homeClub.gamePoints.ToString();
+			Text playerTrophy = playerPanel.transform.Find ("TrophiesText").GetComponent<Text>();
+			playerTrophy.text = homeClub.gamePoints.ToString();
 			
 			playerPanel.SetActive(true);
 

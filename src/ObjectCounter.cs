@@ -13,8 +13,8 @@ public class ObjectCounter : MonoBehaviour, IPointerUpHandler{
     {
         // FindObjectsOfTypeAll also counts inactive objects and loaded assets, so it is usually
         // larger than the active count below.
-        GameObject[] numOfObjects = Resources.FindObjectsOfTypeAll(typeof(GameObject)) as GameObject[];
-        print("GameObjects in scene: " + numOfObjects.Length);
+        GameObject[] allObjects = Resources.FindObjectsOfTypeAll(typeof(GameObject)) as GameObject[];
+        print("GameObjects in scene: " + allObjects.Length);
 
 
         GameObject[] objects = FindObjectsOfType<GameObject>();

@@ -464,22 +464,21 @@ public class cPlayer {
             if (maxSpeed * time >= dist0) {
                 float dist1 = 0f;
                 float dist2 = 0f;
-                // acc holds the current velocity component toward the target, in m/s, despite its
-                // name.
-                float acc = v3d.dot(s, vel0) / dist0;
+                // The current velocity component toward the target, in m/s.
+                float closingSpeed = v3d.dot(s, vel0) / dist0;
                 
-                if (acc > maxSpeed) {
-                    acc = maxSpeed;
+                if (closingSpeed > maxSpeed) {
+                    closingSpeed = maxSpeed;
                 }
 
                 // Time to reach maxSpeed from the current closing speed at full acceleration.
                 // Distance covered is the accelerating part plus cruising for the remainder.
-                float t = (maxSpeed - acc) / accel;
+                float t = (maxSpeed - closingSpeed) / accel;
                 
                 if (t >= time) {
-                    dist2 = acc * time + 0.5f * accel * time * time;
+                    dist2 = closingSpeed * time + 0.5f * accel * time * time;
                 } else {
-                    dist2 = acc * t + 0.5f * accel * t * t + (time - t) * (acc + accel * t);
+                    dist2 = closingSpeed * t + 0.5f * accel * t * t + (time - t) * (closingSpeed + accel * t);
                 }
 
                 // Tolerance grows with the sample index, so later samples are accepted more
@@ -487,13 +486,13 @@ public class cPlayer {
                 if (dist2 + tolerance * idx > dist0) {
                     // When moving away, dist1 is the distance still covered away from the target
                     // before turning. The target must lie beyond it.
-                    if (acc < 0f) {
-                        t = (maxSpeed + acc) / accel;
+                    if (closingSpeed < 0f) {
+                        t = (maxSpeed + closingSpeed) / accel;
                         
                         if (t >= time) {
-                            dist1 = acc * time - 0.5f * accel * time * time;
+                            dist1 = closingSpeed * time - 0.5f * accel * time * time;
                         } else {
-                            dist1 = acc * t - 0.5f * accel * t * t + (time - t) * (acc - accel * t);
+                            dist1 = closingSpeed * t - 0.5f * accel * t * t + (time - t) * (closingSpeed - accel * t);
                         }
                     }
 

@@ -5064,8 +5064,7 @@ public class cPlayer {
     /// Chooses the aim point, kick speed and error for a shot. Low balls become tap-ins when close
     /// and in line with the goal, placed shots within maxDistPlaced, and drives otherwise; headers
     /// use the head range. The side is chosen from blocker counts (selectShotSide). Error is scaled
-    /// by a skill average and consumes single-use cards 4 or 7 and 6. The local named speed holds
-    /// the target y coordinate until shotPos is built; the kick speed is returned in kickMin.
+    /// by a skill average and consumes single-use cards 4 or 7 and 6.
     /// </summary>
     public cShotAimRes selectShotAim(v3d ballPos, v3d ballVel, int goalDirection, v3d vToGoal, float distToGoal, int shotType, int specialType)
     {
@@ -5077,7 +5076,7 @@ public class cPlayer {
         float backPlacedHead = 0.7f;
 
         float tapInFactor = 1f;
-        float speed = 0f;
+        float aimY = 0f;
         float outPostTapIn = 0f;
 
         bool onTarget = false;
@@ -5086,7 +5085,7 @@ public class cPlayer {
         System.Collections.Generic.Dictionary<string, float> aiDefines = cMatchSetup.aiDefines;
         cTeam team = this.team;
         cTeam oppTeam = team.getOtherTeam();
-        float kickMin = kickType.strike.min;
+        float kickSpeed = kickType.strike.min;
         // postIndex is 0 for direction -1 and 1 for direction +1.
         int postIndex = (int)UnityEngine.Mathf.Floor((goalDirection + 1) * 0.5f);
         cMatchSetup.cDimensions cDimensions = this.soccerEngine.matchSetup.dimensions;
@@ -5190,26 +5189,26 @@ public class cPlayer {
 
                     if (outPostTapIn < aiDefines["inPostAimTapIn"]) {
                         if (ballPos.vy < goalPos.vy) {
-                            speed = postFront.vy + aiDefines["inPostAimTapIn"];
+                            aimY = postFront.vy + aiDefines["inPostAimTapIn"];
                         } else {
-                            speed = postBack.vy - aiDefines["inPostAimTapIn"];
+                            aimY = postBack.vy - aiDefines["inPostAimTapIn"];
                         }
                     } else {
-                        speed = ballPos.vy;
+                        aimY = ballPos.vy;
                     }
 
                     shotType = 2;
-                    kickMin = kickType.strike.min + mult * (kickType.strike.max - kickType.strike.min);
+                    kickSpeed = kickType.strike.min + mult * (kickType.strike.max - kickType.strike.min);
                 }
             }
             
             if (!onTarget) {
                 if (distToGoal <= aiDefines["maxDistPlaced"]) {
                     shotType = 2;
-                    kickMin = kickType.strike.min + mult * (kickType.strike.max - kickType.strike.min);
+                    kickSpeed = kickType.strike.min + mult * (kickType.strike.max - kickType.strike.min);
                 } else {
                     shotType = 3;
-                    kickMin = kickType.drive.min + mult * (kickType.drive.max - kickType.drive.min);
+                    kickSpeed = kickType.drive.min + mult * (kickType.drive.max - kickType.drive.min);
                 }
             }
 
@@ -5219,7 +5218,7 @@ public class cPlayer {
         } else if (shotType == 4) {
             startHeight = 0.1f;
             tapInFactor = 2f;
-            kickMin = kickType.head.max - (kickType.head.max - kickType.head.min) * this.soccerEngine.rand.Float();
+            kickSpeed = kickType.head.max - (kickType.head.max - kickType.head.min) * this.soccerEngine.rand.Float();
             errH = aiDefines["maxShotErrH"] * startHeight;
             errV = aiDefines["maxHeadedShotErrV"] * startHeight;
         }
@@ -5229,7 +5228,7 @@ public class cPlayer {
         
         // With no tap-in aim set, the shot goes toward the chosen side, 0.9 m inside the post
         // width or at the centre for side 1. The side is mirrored for positive goal direction.
-        if (speed == 0f) {
+        if (aimY == 0f) {
             if (offPost == 0f) {
                 offHeight = goalWidth - goalKeeperGap;
             } else if (offPost == 2f) {
@@ -5240,13 +5239,13 @@ public class cPlayer {
                 offHeight = -offHeight;
             }
 
-            speed = goalPos.vy + offHeight;
+            aimY = goalPos.vy + offHeight;
         }
 
         float eachPostHeight = goalHeight / 3.0f;
         // Aim height is a random point within the chosen third of the goal height.
         float maxDiveHeight = eachPostHeight * tapInFactor + this.soccerEngine.rand.minMax(0f, eachPostHeight);
-        shotPos = new v3d(goalPos.vx, speed, maxDiveHeight);
+        shotPos = new v3d(goalPos.vx, aimY, maxDiveHeight);
         v3d shotDir = v3d.sub(shotPos, ballPos, true);
 
         if (this.soccerEngine.rand.Float() > 0.5f) {
@@ -5268,12 +5267,12 @@ public class cPlayer {
             skillType = 1;
             weightMin = fwrdDrive;
             weightMax = backDrive;
-            kickMin = kickMin * 1.2f;
+            kickSpeed = kickSpeed * 1.2f;
         } else if (specialType == 2) {
             forcedSkill = 1;
             weightMin = fwrdPlacedHead;
             weightMax = backPlacedHead;
-            kickMin = kickMin * 1.1f;
+            kickSpeed = kickSpeed * 1.1f;
         } else {
             placedSkill = 1;
 
@@ -5308,10 +5307,10 @@ public class cPlayer {
         // Within 20 m of goal, card slot 4 scales power; further out, slot 7 does. Each is removed
         // once used.
         if (cornerDist < 20f) {
-            kickMin = kickMin * this.cards[4].scale;
+            kickSpeed = kickSpeed * this.cards[4].scale;
             this.cards[4].remove();
         } else {
-            kickMin = kickMin * this.cards[7].scale;
+            kickSpeed = kickSpeed * this.cards[7].scale;
             this.cards[7].remove();
         }
 
@@ -5331,7 +5330,7 @@ public class cPlayer {
 
         return new cShotAimRes() {
             pos = shotPos,
-            speed = kickMin,
+            speed = kickSpeed,
             shotType = shotType,
             aimPos = shotDir,
             errorH = errH * attractiveness,

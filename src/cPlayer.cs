@@ -4953,7 +4953,7 @@ public class cPlayer {
         cBall ball = match.ball;
         float inc = 0.0666666f;
 
-        float options = (float)info["time"];
+        float waitTime = (float)info["time"];
         v3d pos = (v3d)info["pos"];
         this.move(pos, 1, 0f, 0f, 0f, 1f);
 
@@ -4964,12 +4964,12 @@ public class cPlayer {
         if (ballPos.vz > 0.05f) {
             grav = 0.8f;
         }
-        if (options < 0.1f) {
-            options = 0.1f;
+        if (waitTime < 0.1f) {
+            waitTime = 0.1f;
         }
 
         float friction = grav / ball.movement.mass;
-        float aem = (1f - UnityEngine.Mathf.Pow(UnityEngine.Mathf.Exp(1f), -friction * options)) / friction;
+        float aem = (1f - UnityEngine.Mathf.Pow(UnityEngine.Mathf.Exp(1f), -friction * waitTime)) / friction;
         v3d difference = v3d.sub(pos, ballPos, true);
         float sqrtx2y2z2 = v3d.length(difference);
         float speedForce = sqrtx2y2z2 / aem;
@@ -4980,25 +4980,25 @@ public class cPlayer {
 
         p3d projectile = this.calcKick(pos, new cRange(speedForce, speedForce), 0f, grav, grav);
         ball.kick(projectile, false, false);
-        float speed = v3d.length(ball.getVelocity(options));
+        float speed = v3d.length(ball.getVelocity(waitTime));
         cPlayer defender = team.standoffDefend(pos, (List<cPlayer>)info["defenders"]);
 
         if (speed < 1f && defender != null) {
-            options += 1.5f + this.soccerEngine.rand.Float() * 2f;
+            waitTime += 1.5f + this.soccerEngine.rand.Float() * 2f;
         }
 
-        cClosestPlayer options2 = team.firstToPoint(pos, defender != null ? new List<int>() {defender.playerNum} : new List<int>());
+        cClosestPlayer firstOpponent = team.firstToPoint(pos, defender != null ? new List<int>() {defender.playerNum} : new List<int>());
 
-        if (options2 != null) {
-            if (options > options2.time - 0.2f) {
-                options = options2.time - 0.2f;
+        if (firstOpponent != null) {
+            if (waitTime > firstOpponent.time - 0.2f) {
+                waitTime = firstOpponent.time - 0.2f;
             }
-            if (options < 0.1f) {
-                options = 0.1f;
+            if (waitTime < 0.1f) {
+                waitTime = 0.1f;
             }
         }
 
-        float stopTime = options;
+        float stopTime = waitTime;
         v3d[] points = projectile.genPoints(ball, stopTime, inc, false);
         cCollisionInfo collInfo = p3d.collidePoints(points, ball, ball.posListLength, this.soccerEngine, true, inc, 0f);
 
@@ -5014,7 +5014,7 @@ public class cPlayer {
             return engineData;
         }
 
-        engineData.t = options;
+        engineData.t = waitTime;
         engineData.engineState = 1;
         engineData.engineStateInfo = null;
         engineData.teamInPlay = this.team.homeAway;

@@ -319,10 +319,10 @@ public class p3d
                         usedFriction = newFriction;
                     }
                     float xyVel = v3d.getLengthXY(dataPlayer.vInitVelocity);
-                    // This is the horizontal distance to the hit, although the name suggests a
-                    // time. It is turned into a time by inverting d = v(1 - e^(-k·t))/k.
-                    float timeToBounce = v3d.getLengthXY(v3d.sub(dataPlayer.vInitPosition, intersection, true));
-                    float u = 1f - ((timeToBounce * usedFriction) / xyVel);
+                    // The horizontal distance to the hit. It is turned into a time by inverting
+                    // d = v(1 - e^(-k·t))/k.
+                    float distToBounce = v3d.getLengthXY(v3d.sub(dataPlayer.vInitPosition, intersection, true));
+                    float u = 1f - ((distToBounce * usedFriction) / xyVel);
                     // If u is at or below zero the decaying speed never covers the distance, so
                     // the hit is dropped and a normal ground bounce is used.
                     if (u > 0.00001f)

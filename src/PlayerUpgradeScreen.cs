@@ -293,17 +293,15 @@ public class PlayerUpgradeScreen : MonoBehaviour
             ConfigPowerCardData ability = GameManager.instance.configData.configPowerCards[abilityId];
             Transform parentOfAbility = abilitiesOuter[traversIndex].FindChild("Upgrade-Attribute1");
             Transform attrTrans = Instantiate(abilityTemplate, parentOfAbility, false);
-            // The two names are swapped: nameTransform points at the image and imgTransform at the
-            // text, and the calls below use them that way.
-            Transform nameTransform = attrTrans.FindChild("AbilityImage");
-            Transform imgTransform = attrTrans.FindChild("AbilityName");
+            Transform imgTransform = attrTrans.FindChild("AbilityImage");
+            Transform nameTransform = attrTrans.FindChild("AbilityName");
 
             //get sprite file name and load img for player ability
             PlayerAbilityImageController components = GameObject.Find("MenuGlobals").GetComponent<PlayerAbilityImageController>();
-            components.LoadAbilityImage(abilityId, nameTransform);
+            components.LoadAbilityImage(abilityId, imgTransform);
 
             // update ability name
-            imgTransform.GetComponent<Text>().text = ability.abilityName;
+            nameTransform.GetComponent<Text>().text = ability.abilityName;
 
             // attach the modified prefab
             attrTrans.SetParent(parentOfAbility);

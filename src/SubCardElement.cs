@@ -13,7 +13,7 @@ public class SubCardElement : MonoBehaviour, IPointerUpHandler, IPointerDownHand
 	private PitchCardController pitchCardController;
 	private Image fitnessBar;
 	private float currentFitness;
-	private float storedFitness;
+	private float fitnessVelocity;
 	private float targetFitness = 1f;
 
 	// Use this for initialization
@@ -24,10 +24,10 @@ public class SubCardElement : MonoBehaviour, IPointerUpHandler, IPointerDownHand
 	}
 
 	void Update() {
-		// SmoothDamp eases toward the target over about half a second; storedFitness holds its
-		// velocity between frames.
+		// SmoothDamp eases toward the target over about half a second, keeping its velocity in
+		// fitnessVelocity between frames.
 		if (currentFitness != targetFitness) {
-			currentFitness = Mathf.SmoothDamp (currentFitness, targetFitness, ref storedFitness, 0.5f);
+			currentFitness = Mathf.SmoothDamp (currentFitness, targetFitness, ref fitnessVelocity, 0.5f);
 			fitnessBar.fillAmount = currentFitness;
 		}
 	}

@@ -46,7 +46,7 @@ public class PlayerIOMultiplayer : MonoBehaviour
     int interactiveTutorialStage = 0;
     int challengeId = -1;
 
-    int successfulFindRoomAttempts = 0;
+    int emptyFindRoomAttempts = 0;
     int findRoomAttemptsTotal = 0;
     bool setupCompleteSent = false;
     bool splashScreenHidden = false;
@@ -287,7 +287,7 @@ public class PlayerIOMultiplayer : MonoBehaviour
         findRoomAttemptsTotal++;
         // The band shifts by the number of empty searches so far. For 500 points the own band is
         // 2, so the first search uses 2, the second uses 3 and the third uses 1.
-        int searchValue = GenerateLadderSearchValue(successfulFindRoomAttempts);
+        int searchValue = GenerateLadderSearchValue(emptyFindRoomAttempts);
 
         searchCriteria.Add("searchValue", searchValue.ToString());
         searchCriteria.Add("gameType", ((int) GameType.Ladder).ToString());
@@ -306,9 +306,9 @@ public class PlayerIOMultiplayer : MonoBehaviour
                 // comes first, and then hosts a visible ladder room instead. Every retry counts
                 // toward the total, including retries after a failed join, a thrown join or
                 // MatchAlreadyStarted.
-                if (findRoomAttemptsTotal < 6 && successfulFindRoomAttempts < 3) {
+                if (findRoomAttemptsTotal < 6 && emptyFindRoomAttempts < 3) {
                     if (rooms.Length == 0) {
-                        successfulFindRoomAttempts++;
+                        emptyFindRoomAttempts++;
                         Debug.Log("No ladder games found, searching at different points level");
                         FindLadderGameCallBack();
                         return;
@@ -728,7 +728,7 @@ public class PlayerIOMultiplayer : MonoBehaviour
                 MatchResult result = (MatchResult) m.GetInt(0);
                 int gamePointsWon = m.GetInt(1);
                 int packLevelWon = m.GetInt(2);
-                int type = m.GetInt(3);
+                int packSlot = m.GetInt(3);
                 int cashWon = m.GetInt(4);
                 int finalHomeScore = m.GetInt(5);
                 int finalAwayScore = m.GetInt(6);
@@ -738,7 +738,7 @@ public class PlayerIOMultiplayer : MonoBehaviour
                 gameManager.gameData.mpData.result = result;
                 gameManager.gameData.mpData.gamePointsWon = gamePointsWon;
                 gameManager.gameData.mpData.packLevelWon = packLevelWon;
-                gameManager.gameData.mpData.packSlot = type;
+                gameManager.gameData.mpData.packSlot = packSlot;
                 gameManager.gameData.mpData.cashWon = cashWon;
                 gameManager.gameData.mpData.finalHomeScore = finalHomeScore;
                 gameManager.gameData.mpData.finalAwayScore = finalAwayScore;
@@ -887,7 +887,7 @@ public class PlayerIOMultiplayer : MonoBehaviour
         spectating = false;
         setupCompleteSent = false;
         findRoomAttemptsTotal = 0;
-        successfulFindRoomAttempts = 0;
+        emptyFindRoomAttempts = 0;
         splashScreenHidden = false;
         friendlyJoinClubId = 0;
         challengeId = -1;

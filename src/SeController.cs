@@ -1791,18 +1791,18 @@ public class SeController : MonoBehaviour
 
 				float s1 = player.getSpeed(liveTime);
                 float s2 = player.getSpeed(liveTime + epsilon);
-                float rotSpeed;
-                float rotSpeedDamped;
+                float dampedSpeed;
+                float dampedRotation;
 
                 if (teamString == "home")
                 {
-                    rotSpeed = Mathf.SmoothDamp(s1, s2, ref team1PlayerSpeeds[player.playerNum - 1], epsilon / 2);
-                    rotSpeedDamped = Mathf.SmoothDamp(rotTarg1, rotTarg2, ref team1PlayerRotations[player.playerNum - 1], epsilon / 2);
+                    dampedSpeed = Mathf.SmoothDamp(s1, s2, ref team1PlayerSpeeds[player.playerNum - 1], epsilon / 2);
+                    dampedRotation = Mathf.SmoothDamp(rotTarg1, rotTarg2, ref team1PlayerRotations[player.playerNum - 1], epsilon / 2);
                 }
                 else
                 {
-                    rotSpeed = Mathf.SmoothDamp(s1, s2, ref team2PlayerSpeeds[player.playerNum - 1], epsilon / 2);
-                    rotSpeedDamped = Mathf.SmoothDamp(rotTarg1, rotTarg2, ref team2PlayerRotations[player.playerNum - 1], epsilon / 2);
+                    dampedSpeed = Mathf.SmoothDamp(s1, s2, ref team2PlayerSpeeds[player.playerNum - 1], epsilon / 2);
+                    dampedRotation = Mathf.SmoothDamp(rotTarg1, rotTarg2, ref team2PlayerRotations[player.playerNum - 1], epsilon / 2);
                 }
 
                 //CHECK THE ROTATION VALUE
@@ -1810,7 +1810,7 @@ public class SeController : MonoBehaviour
                 float animationSpeed = 16;
                 // The run cycle plays at 16 when the player is at full speed, scaling linearly.
                 // For example, half of max speed gives 8.
-                float calculatedAnimSpeed = animationSpeed * (rotSpeed / maximumSpeed);
+                float calculatedAnimSpeed = animationSpeed * (dampedSpeed / maximumSpeed);
 
                 //do a speed conversion
                 if (playerPos.vy > -50.0f)
@@ -1964,7 +1964,7 @@ public class SeController : MonoBehaviour
 				Vector3 rotVec3 = playerAnimator.transform.localEulerAngles;
 				// The engine gives facing in radians. 57.29578 is 180 / pi, converting it for the
 				// Y euler angle.
-				playerAnimator.transform.localEulerAngles = new Vector3(rotVec3.x, rotSpeedDamped * 57.29578f, rotVec3.z);
+				playerAnimator.transform.localEulerAngles = new Vector3(rotVec3.x, dampedRotation * 57.29578f, rotVec3.z);
 
 				//Update players location
 				playerAnimator.SetFloat("Speed", calculatedAnimSpeed);
@@ -2611,7 +2611,7 @@ public class SeController : MonoBehaviour
 			ParticleSystem ps = go.GetComponent<ParticleSystem> ();
 			ps.startColor = new Color(0.3f, 0.7f, 1f);
 
-			string locainsed = Translation.GetText("m-" + cardName);
+			string localised = Translation.GetText("m-" + cardName);
 
 			playCard(slotNumber, cardNamePrev, cardIDPrev, cardID, cardName, vPos, 1, cost);
 
@@ -2620,7 +2620,7 @@ public class SeController : MonoBehaviour
 
 			GameObject go2 = (GameObject)Instantiate(powerUpTextPrefab);
 			Text goText = go2.GetComponent<Text>();
-			goText.text = locainsed;
+			goText.text = localised;
 			go2.transform.SetParent( GameObject.Find("MatchCanvas").transform, false);
 
             RectTransform rt = go2.GetComponent<RectTransform>();

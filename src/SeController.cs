@@ -308,7 +308,7 @@ public class SeController : MonoBehaviour
         gm.startMatch();
 
         //Set the initial clock variable for seeing when the clock has changed
-        prevClock = 180;
+        prevClock = INIT_MATCH_TIME_SECS;
         //AudioListener
         ap = GameObject.Find("AudioPlayer");
         asource = ap.GetComponent<AudioSource>();

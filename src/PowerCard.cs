@@ -26,10 +26,10 @@ public class PowerCard : MonoBehaviour
         progressBar.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
 
         // Power cards always use a rating of 80 for the level-progress target.
-        int targetLevelProgress = PlayerFunctions.GetLevelProgressTarget(level, 80);
+        int targetLevelProgress = PlayerFunctions.GetLevelProgressTarget(level, Constants.POWERCARD_RATING);
         int startLevelProgress = levelProgress;
 
-        progressBar.transform.FindChild("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>().fillProgressBar(level, 80, levelProgress);
+        progressBar.transform.FindChild("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>().fillProgressBar(level, Constants.POWERCARD_RATING, levelProgress);
         // Start and current values are equal, so the bar moves from levelProgress toward the
         // target over 2 seconds.
         progressBar.transform.FindChild("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>().startProgressBarTransition(startLevelProgress, startLevelProgress, targetLevelProgress, 2);

@@ -103,12 +103,11 @@ public class PowerCardDropDownController : MonoBehaviour {
 		//set which dropdown to pick
 		int level = powerCardSelected.GetComponent<PowerCard>().level;
 		int levelProgress = powerCardSelected.GetComponent<PowerCard>().levelProgress;
-		// Fixed value passed as squadID. The modal and upgrade screen pass the same 80 in their
-		// level calls, so all three screens agree on whether an upgrade is available.
-		int squadID = 80;
+		// The modal and upgrade screen pass the same fixed rating in their level calls, so all
+		// three screens agree on whether an upgrade is available.
 
 		//check if upgrade is available
-		if (BRITEVEX.Player.PlayerFunctions.PlayerFunctions.IsUpgradeAvailable (level, squadID, levelProgress)) {
+		if (BRITEVEX.Player.PlayerFunctions.PlayerFunctions.IsUpgradeAvailable (level, Constants.POWERCARD_RATING, levelProgress)) {
 			if (cardType == PowerCardType.SquadPowerCard) {
 				dropDownOpts = dropDownSquadUpgrade;
 			} else {

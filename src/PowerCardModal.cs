@@ -58,9 +58,9 @@ public class PowerCardModal : MonoBehaviour {
 
 		// The bar starts at levelProgress and animates over 2 seconds, from levelProgress toward
 		// the level's target.
-		int levelProgressTarget = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelProgressTarget (level, 80);
+		int levelProgressTarget = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelProgressTarget (level, Constants.POWERCARD_RATING);
 
-		((ProgressBarController)progressBarInstance.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>()).fillProgressBar (level, 80, levelProgress);
+		((ProgressBarController)progressBarInstance.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>()).fillProgressBar (level, Constants.POWERCARD_RATING, levelProgress);
 
 		((ProgressBarController)progressBarInstance.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController> ()).startProgressBarTransition (levelProgress, levelProgress, levelProgressTarget, 2.0f);
 
@@ -101,7 +101,7 @@ public class PowerCardModal : MonoBehaviour {
 		
 		powerInfoInstance.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (0, 0);
 
-		if (BRITEVEX.Player.PlayerFunctions.PlayerFunctions.IsUpgradeAvailable (level, 80, levelProgress)) {
+		if (BRITEVEX.Player.PlayerFunctions.PlayerFunctions.IsUpgradeAvailable (level, Constants.POWERCARD_RATING, levelProgress)) {
 			// Adds a new Animator on every fill. It only highlights the duration box when an
 			// upgrade is available.
 			container.gameObject.AddComponent<Animator> ();
@@ -123,14 +123,14 @@ public class PowerCardModal : MonoBehaviour {
 
 	protected void AddFooter(){
 
-		if (BRITEVEX.Player.PlayerFunctions.PlayerFunctions.IsUpgradeAvailable (level, 80, levelProgress)==true) {
+		if (BRITEVEX.Player.PlayerFunctions.PlayerFunctions.IsUpgradeAvailable (level, Constants.POWERCARD_RATING, levelProgress)==true) {
 			Transform footerContainer = transform.Find ("CardTemplate-Footer").transform;
 			//add the footer
 			footer = (GameObject) Instantiate(upgradePlayerFooter, footerContainer, false);
 			
-			int upgradeReward = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelUpgradeXPGained(level,80);
+			int upgradeReward = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelUpgradeXPGained(level,Constants.POWERCARD_RATING);
 			
-			int upgradeCost = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelUpgradeCost(level,80);
+			int upgradeCost = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelUpgradeCost(level,Constants.POWERCARD_RATING);
 			
 			footer.transform.Find("ButtonPanel").Find("PlayerModal-ReleaseBtn").gameObject.SetActive(false);
 			

@@ -41,9 +41,9 @@ public class PowerCardUpgradeScreen : MonoBehaviour {
 
 		progressBar.GetComponent<RectTransform>().anchoredPosition = new Vector2(0,0);
 
-		int levelProgressTarget = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelProgressTarget (level, 80);
+		int levelProgressTarget = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelProgressTarget (level, Constants.POWERCARD_RATING);
 		
-		((ProgressBarController)progressBar.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>()).fillProgressBar (level, 80, levelProgress);
+		((ProgressBarController)progressBar.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>()).fillProgressBar (level, Constants.POWERCARD_RATING, levelProgress);
 		
 		((ProgressBarController)progressBar.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController> ()).startProgressBarTransition (levelProgress, 0, levelProgressTarget, 5.0f);
 		

@@ -30,7 +30,7 @@ public class PowerCardController : MonoBehaviour
         cardSlots = GetComponentsInChildren<PowerCardElement>();
         // Assumes at most four PowerCardElement children; more would go past the end of this
         // array.
-        Transform[] temp = new Transform[4];
+        Transform[] temp = new Transform[totalCards];
         for (int i = 0; i < cardSlots.Length; i++)
         {
             temp[i] = cardSlots[i].transform;

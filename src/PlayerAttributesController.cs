@@ -66,7 +66,7 @@ public class PlayerAttributesController : MonoBehaviour
 
 	public Transform getAttributeGameObject(GroupedGKAttributes attribute)
 	{
-		switch((GroupedGKAttributes)attribute)
+		switch(attribute)
 		{
 		case GroupedGKAttributes.Goalkeeping:
 			return transform.Find("PlayerModal-GoalkeepingOutter");
@@ -87,7 +87,7 @@ public class PlayerAttributesController : MonoBehaviour
 
 	public Transform getAttributeGameObject(GroupedOutfieldAttributes attribute)
 	{      
-		switch((GroupedOutfieldAttributes)attribute)
+		switch(attribute)
 		{
 		case GroupedOutfieldAttributes.Tackling:
 			return transform.Find("PlayerModal-TacklingOutter");

@@ -60,9 +60,9 @@ public class PowerCardModal : MonoBehaviour {
 		// the level's target.
 		int levelProgressTarget = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelProgressTarget (level, Constants.POWERCARD_RATING);
 
-		((ProgressBarController)progressBarInstance.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>()).fillProgressBar (level, Constants.POWERCARD_RATING, levelProgress);
+		progressBarInstance.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>().fillProgressBar (level, Constants.POWERCARD_RATING, levelProgress);
 
-		((ProgressBarController)progressBarInstance.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController> ()).startProgressBarTransition (levelProgress, levelProgress, levelProgressTarget, 2.0f);
+		progressBarInstance.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController> ().startProgressBarTransition (levelProgress, levelProgress, levelProgressTarget, 2.0f);
 
 
 	}

@@ -43,9 +43,9 @@ public class PowerCardUpgradeScreen : MonoBehaviour {
 
 		int levelProgressTarget = BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetLevelProgressTarget (level, Constants.POWERCARD_RATING);
 		
-		((ProgressBarController)progressBar.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>()).fillProgressBar (level, Constants.POWERCARD_RATING, levelProgress);
+		progressBar.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>().fillProgressBar (level, Constants.POWERCARD_RATING, levelProgress);
 		
-		((ProgressBarController)progressBar.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController> ()).startProgressBarTransition (levelProgress, 0, levelProgressTarget, 5.0f);
+		progressBar.transform.FindChild ("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController> ().startProgressBarTransition (levelProgress, 0, levelProgressTarget, 5.0f);
 		
 
 

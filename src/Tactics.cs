@@ -259,7 +259,7 @@ public class Tactics : MonoBehaviour {
         squadCard.transform.SetParent(GameObject.Find("SwapBox").transform, false);
 
         // Position card in he top lrft of the movable box
-        RectTransform squadCardRect = (RectTransform)squadCard.transform.GetComponent<RectTransform>();
+        RectTransform squadCardRect = squadCard.transform.GetComponent<RectTransform>();
         // Offsets by half the card size so its centre sits inside the box's top-left corner; a
         // 200x300 card lands at (100, -150).
         squadCardRect.anchoredPosition = new Vector2(squadCardRect.rect.width / 2, -squadCardRect.rect.height / 2);

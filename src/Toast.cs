@@ -12,7 +12,7 @@ public class Toast : MonoBehaviour {
 
 	public void ShowTop(string toast)
     {
-        Text panelText = (Text)this.gameObject.transform.Find("TopToastText").GetComponent<Text>();
+        Text panelText = this.gameObject.transform.Find("TopToastText").GetComponent<Text>();
         // While the banner is showing, new messages are dropped, not queued or replaced.
         if (!this.gameObject.activeSelf) {
             panelText.text = toast;
@@ -37,7 +37,7 @@ public class Toast : MonoBehaviour {
     public void Show(string toast=null) {
         
 		
-		GameObject go = Instantiate( (GameObject)this.gameObject) ;
+		GameObject go = Instantiate( this.gameObject) ;
 		go.transform.SetParent (this.transform.parent);
 		go.transform.localScale = this.transform.localScale;
 		go.transform.position = this.transform.position;

@@ -1605,12 +1605,12 @@ public class cPlayer {
             if (this.team.forceAction == 2) {
                 v3d direction2 = v3d.sub(this.team.forceActionPos, this.getPosition(0f), false);
                 if ((double)v3d.length(direction2) < 5.0) {
-                    match.print((object)"RUN ARRIVED");
+                    match.print("RUN ARRIVED");
                     this.team.forceAction = 0;
                 }
                 else {
                     v3d.normalize(direction2, false);
-                    match.print((object)("RUN TO " + (object)direction2));
+                    match.print("RUN TO " + direction2);
 
                     System.Collections.Generic.Dictionary<string, object> dict20 = new System.Collections.Generic.Dictionary<string, object>();
                     dict20.Add("action", 2);
@@ -1625,20 +1625,20 @@ public class cPlayer {
                     // A forced shot is taken only in the attacking half; otherwise it becomes a
                     // clearance to x = ±27 with a 7 m scatter.
                     if ((double)pos.vx * (double)this.team.goalDirection > 0.0) {
-                        match.print((object)"SHOT");
+                        match.print("SHOT");
 
                         System.Collections.Generic.Dictionary<string, object> dict21 = new System.Collections.Generic.Dictionary<string, object>();
                         dict21.Add("action", 5);
                         return dict21;
                     }
 
-                    match.print((object)"CLEAR");
+                    match.print("CLEAR");
 
                     System.Collections.Generic.Dictionary<string, object> dict22 = new System.Collections.Generic.Dictionary<string, object>();
                     dict22.Add("action", 10);
-                    dict22.Add("passPos", (object)new v3d((float)team.goalDirection * 27f, 0f, 0f));
-                    dict22.Add("angle", (object)-1f);
-                    dict22.Add("radius", (object)7f);
+                    dict22.Add("passPos", new v3d((float)team.goalDirection * 27f, 0f, 0f));
+                    dict22.Add("angle", -1f);
+                    dict22.Add("radius", 7f);
                     return dict22;
                 }
                 if (this.team.forceAction == 4) {
@@ -1647,12 +1647,12 @@ public class cPlayer {
                     // any teammate is in range.
                     this.getBestPassScore(decisionScores, highScore, - 1000f, 100f);
                     if (decisionScores.Count > 0 && decisionScores[0].options != null) {
-                        match.print((object)("QUICK PASS to " + (object)((cPlayer)decisionScores[0].options["kickReceiver"]).playerNum));
-                        decisionScores[0].options["alongGround"] = (object)false;
+                        match.print("QUICK PASS to " + ((cPlayer)decisionScores[0].options["kickReceiver"]).playerNum);
+                        decisionScores[0].options["alongGround"] = false;
                         return decisionScores[0].options;
                     }
                     this.getBestPassScore(decisionScores, highScore, - 1000f, 100f);
-                    match.print((object)"MISSED PASS");
+                    match.print("MISSED PASS");
                 }
                 else if (this.team.forceAction == 1) {
                     // Target 0 means a pass to a point 65% of the way toward forceActionPos rather
@@ -1663,7 +1663,7 @@ public class cPlayer {
                         v3d direction = v3d.sub(this.team.forceActionPos, pos1, true);
                         v3d.scale(direction, 0.65f, false);
                         v3d.add(direction, pos1, false);
-                        match.print((object)("PASS to " + (object)direction.vx + " " + (object)direction.vy));
+                        match.print("PASS to " + direction.vx + " " + direction.vy);
 
                         System.Collections.Generic.Dictionary<string, object> dict23 = new System.Collections.Generic.Dictionary<string, object>();
                         dict23.Add("action", 10);
@@ -1679,7 +1679,7 @@ public class cPlayer {
                         cPlayer kickReceiver = this.team.players[this.team.forceActionTargetPlayer];
                         v3d passPos = kickReceiver.receiveBall(this.getPosition(0f), cRange.min, cRange.max, null);
 
-                        match.print((object)("PASS to " + (object)this.team.forceActionTargetPlayer));
+                        match.print("PASS to " + this.team.forceActionTargetPlayer);
 
                         System.Collections.Generic.Dictionary<string, object> dict24 = new System.Collections.Generic.Dictionary<string, object>();
                         dict24.Add("action", 1);
@@ -1718,7 +1718,7 @@ public class cPlayer {
        
                 System.Collections.Generic.Dictionary<string, object> dict26 = new System.Collections.Generic.Dictionary<string, object>();
                 dict26.Add("action", 12);
-                dict26.Add("pos", (object)targetPos);
+                dict26.Add("pos", targetPos);
                 dict26.Add("time", 0.5f);
                 dict26.Add("block", null);
                 return dict26;
@@ -1809,7 +1809,7 @@ public class cPlayer {
             // 1 adds none. Scores are in the thousands, so this noise only reorders near-ties.
             int min = 0;
             float scale = 3f;
-            float range = scale - (scale - min) * (float)this.currentAttributes[2];
+            float range = scale - (scale - min) * this.currentAttributes[2];
             int length = decisionScores.Count;
 
             for (int key = 0; key < length; key++) {
@@ -2267,9 +2267,9 @@ public class cPlayer {
         if (upfieldPlayer != null) {
             System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
             dict.Add("action", 1);
-            dict.Add("kickReceiver", (object)upfieldPlayer);
-            dict.Add("passPos", (object)receivePos);
-            dict.Add("kickType", (object)cRange);
+            dict.Add("kickReceiver", upfieldPlayer);
+            dict.Add("passPos", receivePos);
+            dict.Add("kickType", cRange);
             dict.Add("alongGround", true);
             dict.Add("success", true);
             System.Collections.Generic.Dictionary<string, object> cReceiver = dict;
@@ -2361,9 +2361,9 @@ public class cPlayer {
         if (backPoser != null) {
             System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
             dict.Add("action", 1);
-            dict.Add("kickReceiver", (object)backPoser);
-            dict.Add("passPos", (object)receivePos);
-            dict.Add("kickType", (object)passDist);
+            dict.Add("kickReceiver", backPoser);
+            dict.Add("passPos", receivePos);
+            dict.Add("kickType", passDist);
             dict.Add("alongGround", true);
             dict.Add("success", true);
             dict.Add("backpass", true);
@@ -2448,8 +2448,8 @@ public class cPlayer {
 
         if (player != null) {
             System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
-            dict.Add("player", (object)player);
-            dict.Add(" pos", (object)receivePos);
+            dict.Add("player", player);
+            dict.Add(" pos", receivePos);
             return dict;
         }
 
@@ -2522,7 +2522,7 @@ public class cPlayer {
             bestZonePos.vx = bestZonePos.vx + move;
             System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
             dict.Add("action", 10);
-            dict.Add("passPos", (object)v3d.pitchPos(goalDir, bestZonePos, false));
+            dict.Add("passPos", v3d.pitchPos(goalDir, bestZonePos, false));
             dict.Add("radius", radius);
             dict.Add("subAction", 16);
             return dict;
@@ -2545,7 +2545,7 @@ public class cPlayer {
 
         System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
         dict.Add("action", 10);
-        dict.Add("passPos", (object)vec19Target);
+        dict.Add("passPos", vec19Target);
         dict.Add("radius", 0);
         System.Collections.Generic.Dictionary<string, object> pass = dict;
         decisionScores.Add(new cDecisionScore(10000f, pass));
@@ -2598,7 +2598,7 @@ public class cPlayer {
 
             System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
             dict.Add("action", 10);
-            dict.Add("passPos", (object)pos);
+            dict.Add("passPos", pos);
             dict.Add("kickReceiver", res["player"]);
             dict.Add("radius", (float)res["errorRadius"]);
             dict.Add("distLimit", 55f);
@@ -2647,8 +2647,8 @@ public class cPlayer {
                             score = (float)spaceScore[i]["score"];
                             System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
                             dict.Add("action", 14);
-                            dict.Add("passPos", (object)target);
-                            dict.Add("radius", (object)spaceScore[i]["error"]);
+                            dict.Add("passPos", target);
+                            dict.Add("radius", spaceScore[i]["error"]);
                             var spaceAction = dict;
                             float sc = (float)spaceScore[i]["score"];
                             decisionScores.Add(new cDecisionScore(sc, spaceAction));
@@ -2732,9 +2732,9 @@ public class cPlayer {
 
         System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
         dict.Add("action", 11);
-        dict.Add("pos", (object)holdPos);
-        dict.Add("time", (object)t);
-        dict.Add("block", (object)block);
+        dict.Add("pos", holdPos);
+        dict.Add("time", t);
+        dict.Add("block", block);
         var holdAction = dict;
 
         maxHoldScore = maxHoldScore * 20000f;
@@ -2820,9 +2820,9 @@ public class cPlayer {
 
         System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
         dict.Add("action", 15);
-        dict.Add("pos", (object)holdPos);
-        dict.Add("time", (object)t);
-        dict.Add("defenders", (object)close);
+        dict.Add("pos", holdPos);
+        dict.Add("time", t);
+        dict.Add("defenders", close);
         System.Collections.Generic.Dictionary<string, object> holdAction = dict;
 
         maxScore = maxScore * 1500f;
@@ -2895,8 +2895,8 @@ public class cPlayer {
         v3d pPos = v3d.clone(collInfo.pPos);
 
         info.Add("type", "deadBall");
-        info.Add("pVel", (object)collInfo.pVel);
-        info.Add("pPos", (object)pPos);
+        info.Add("pVel", collInfo.pVel);
+        info.Add("pPos", pPos);
         info.Add("boundaryInfo", collInfo.boundaryInfo);
         info.Add("post", collInfo.postIndex);
 
@@ -3374,22 +3374,22 @@ public class cPlayer {
         }
 
         // These keys are added unconditionally, so one options dictionary cannot be passed twice.
-        options.Add("ballPos", (object)ballPos);
-        options.Add("ballVel", (object)ballVel);
-        options.Add("direction", (object)this.team.goalDirection);
-        options.Add("vToGoal", (object)vToGoal);
-        options.Add("distToGoal", (object)distToGoal);
+        options.Add("ballPos", ballPos);
+        options.Add("ballVel", ballVel);
+        options.Add("direction", this.team.goalDirection);
+        options.Add("vToGoal", vToGoal);
+        options.Add("distToGoal", distToGoal);
 
         int shotType = this.selectShotType();
-        options.Add("shotType", (object)shotType);
+        options.Add("shotType", shotType);
 
         cPlayer.cShotAimRes aimRes = this.selectShotAim(ballPos, ballVel, this.team.goalDirection, vToGoal, distToGoal, shotType, specialType);
         v3d shotPos = aimRes.pos;
         float speed = aimRes.speed;
         shotType = aimRes.shotType;
 
-        engineStateInfo["aimPos"] = (object)aimRes.aimPos;
-        engineStateInfo["shotType"] = (object)shotType;
+        engineStateInfo["aimPos"] = aimRes.aimPos;
+        engineStateInfo["shotType"] = shotType;
         match.engineStateInfo = engineStateInfo;
         v3d shotVec = v3d.sub(shotPos, ballPos, true);
         // Loft angle toward the aim point, limited to 0.01-0.55 rad so the kick always rises a
@@ -3463,14 +3463,14 @@ public class cPlayer {
                 };
 
                 keeperEngineState.Add(
-                    "players", (object)players
+                    "players", players
                 );
             } else {
                 engineState = 13;
 
                 keeperEngineState["type"] = "tackle";
-                keeperEngineState["interceptVel"] = (object)new v3d(0f, 0f, 0f);
-                keeperEngineState["interceptDist"] = (object)10;
+                keeperEngineState["interceptVel"] = new v3d(0f, 0f, 0f);
+                keeperEngineState["interceptDist"] = 10;
             }
         } else {
             if (shotCrossed != null) {
@@ -3574,7 +3574,7 @@ public class cPlayer {
                             engineState = 62;
                             cPlayerID[] players = new cPlayerID[] {new cPlayerID(match.playerOnBall, match.teamInPlay), new cPlayerID(match.prevPlayerOnBall, match.prevTeamInPlay)};
 
-                            keeperEngineState.Add("players", (object)players);
+                            keeperEngineState.Add("players", players);
                             keeperEngineState.Add("saveMethod", 3);
                         }
                     }
@@ -3595,14 +3595,14 @@ public class cPlayer {
                     keeperEngineState = eventInfo;
                 } else {
                     result = this.interceptFreeBallNew(projectile, 0.0333333f, string.Empty, true, null, false);
-                    result.engineStateInfo.Add("shotOnTarget", (object)shotOnTarget);
-                    result.engineStateInfo.Add("countAsShot", (object)countAsShot);
+                    result.engineStateInfo.Add("shotOnTarget", shotOnTarget);
+                    result.engineStateInfo.Add("countAsShot", countAsShot);
                     return result;
                 }
             }
         }
-        keeperEngineState.Add("shotOnTarget", (object)shotOnTarget);
-        keeperEngineState.Add("countAsShot", (object)countAsShot);
+        keeperEngineState.Add("shotOnTarget", shotOnTarget);
+        keeperEngineState.Add("countAsShot", countAsShot);
 
         result.t = time;
         result.engineState = engineState;
@@ -3624,7 +3624,7 @@ public class cPlayer {
                 match.engineStateInfo.Add("type", "effect");
             }
 
-            match.engineStateInfo.Add("abilityEffect", (int)this.cards[cardType].add - 1);
+            match.engineStateInfo.Add("abilityEffect", this.cards[cardType].add - 1);
         }
     }
 
@@ -3807,14 +3807,14 @@ public class cPlayer {
                 action = 4;
 
                 System.Collections.Generic.Dictionary<string, object> dict2 = new System.Collections.Generic.Dictionary<string, object>();
-                dict2.Add("type", (object)"tackle");
+                dict2.Add("type", "tackle");
                 dict2.Add("interceptVel", new v3d(0f, 0f, 0f));
-                dict2.Add("interceptDist", (object)10);
+                dict2.Add("interceptDist", 10);
                 
                 dict2.Add("checkFoul", true);
-                dict2.Add("foulTackler", (int)ballCollide.playerNum);
-                dict2.Add("foulTackled", (int)this.playerNum);
-                dict2.Add("fouledTeam", (object)this.team.homeAway);
+                dict2.Add("foulTackler", ballCollide.playerNum);
+                dict2.Add("foulTackled", this.playerNum);
+                dict2.Add("fouledTeam", this.team.homeAway);
                 engineStateInfo = dict2;
             }
         } else {
@@ -3910,7 +3910,7 @@ public class cPlayer {
 
         float toGoalStart = v3d.dist(ballPos, vGoalPos);
         // Chance of skipping control is √composure. For example, 0.25 gives a 50% chance.
-        if (toGoalStart < 16f && UnityEngine.Mathf.Pow((float)this.currentAttributes[1], 0.5f) > this.soccerEngine.rand.Float()) {
+        if (toGoalStart < 16f && UnityEngine.Mathf.Pow(this.currentAttributes[1], 0.5f) > this.soccerEngine.rand.Float()) {
             return null;
         }
 
@@ -4415,14 +4415,14 @@ public class cPlayer {
                 engineState = 4;
 
                 System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
-                dict.Add("type", (object)"tackle");
+                dict.Add("type", "tackle");
                 dict.Add("interceptVel", new v3d(0f, 0f, 0f));
-                dict.Add("interceptDist", (object)10);
+                dict.Add("interceptDist", 10);
 
                 dict.Add("checkFoul", true);
-                dict.Add("foulTackler", (object)ballCollide.playerNum);
-                dict.Add("foulTackled", (object)this.playerNum);
-                dict.Add("fouledTeam", (object)this.team.homeAway);
+                dict.Add("foulTackler", ballCollide.playerNum);
+                dict.Add("foulTackled", this.playerNum);
+                dict.Add("fouledTeam", this.team.homeAway);
                 engineStateInfo = dict;
             }
         }
@@ -4579,9 +4579,9 @@ public class cPlayer {
             }
 
             System.Collections.Generic.Dictionary<string, object> dict2 = new System.Collections.Generic.Dictionary<string, object>();
-            dict2.Add("type", (object)"tackle");
+            dict2.Add("type", "tackle");
             dict2.Add("interceptVel", new v3d(0f, 0f, 0f));
-            dict2.Add("interceptDist", (object)10);
+            dict2.Add("interceptDist", 10);
 
             System.Collections.Generic.Dictionary<string, object> tackleInfo = dict2;
 
@@ -4739,7 +4739,7 @@ public class cPlayer {
             newAction = engineState;
             engineStateInfo.Add("type", "foul");
             engineStateInfo.Add("t", match.time);
-            engineStateInfo.Add("foulPos", (object)interceptPos);
+            engineStateInfo.Add("foulPos", interceptPos);
 
             engineData.engineState = newAction;
             engineData.engineStateInfo = engineStateInfo;
@@ -4829,13 +4829,13 @@ public class cPlayer {
         } else if (type == 10) {
             this.team.ghostPass = false;
             // Own teammates are ignored while a long ball is still rising.
-            action.Add("pruneUp", (object)this.team.homeAway);
+            action.Add("pruneUp", this.team.homeAway);
             engineData = this.longBall(action);
             this.addAbilityEffect(5);
         } else if (type == 16) {
             engineData = this.longBall(action);
         } else if (type == 14) {
-            action.Add("pruneUp", (object)this.team.homeAway);
+            action.Add("pruneUp", this.team.homeAway);
             engineData = this.longBall(action);
         } else if (type == 11) {
             engineData = this.holdBall(action);
@@ -5408,7 +5408,7 @@ public class cPlayer {
             }
 
             System.Collections.Generic.Dictionary<string, object> dict = new System.Collections.Generic.Dictionary<string, object>();
-            dict.Add("action", (object)5);
+            dict.Add("action", 5);
             System.Collections.Generic.Dictionary<string, object> shotAction = dict;
             
             decisionScores.Add(new cDecisionScore(score, shotAction));

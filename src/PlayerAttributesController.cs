@@ -125,7 +125,6 @@ public class PlayerAttributesController : MonoBehaviour
 
     public void setAttributeColour(Transform attribute, int value)
     {
-        Color colour = getAttributeDisplayColour(value);
         attribute.Find("PlayerModal-Attr").GetComponent<Image>().color = getAttributeDisplayColour(value);
     }
 

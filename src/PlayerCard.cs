@@ -200,7 +200,6 @@ public class PlayerCard: Player
 			HexColorSM = "9d7701";
 			break;
 		}
-		Color ColSM = Util.HexToColour (colorString);
-		return ColSM;
+		return Util.HexToColour (colorString);
 	}
 }

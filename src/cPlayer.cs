@@ -2474,8 +2474,8 @@ public class cPlayer {
         List<cPlayer> foundPlayers = new List<cPlayer>();
         float maxPitchXSearch = halfPitchLength;
         float minPitchXSearch = halfPitchLength - 20f;
-        float maxPitchYSearch = -15f;
-        float minPitchYSearch = 15f;
+        float minPitchYSearch = -15f;
+        float maxPitchYSearch = 15f;
         System.Collections.Generic.Dictionary<int, cPlayer>.Enumerator tmas = team.players.GetEnumerator();
 
         while (tmas.MoveNext()) {
@@ -2483,7 +2483,7 @@ public class cPlayer {
             cPlayer player = entry.Value;
             v3d playerPosPitched = v3d.pitchPos(goalDir, player.getPosition(0f), true);
             if (playerPosPitched.vx > minPitchXSearch && playerPosPitched.vx < maxPitchXSearch &&
-                playerPosPitched.vy > maxPitchYSearch && playerPosPitched.vy < minPitchYSearch) {
+                playerPosPitched.vy > minPitchYSearch && playerPosPitched.vy < maxPitchYSearch) {
                 foundPlayers.Add(player);
             }
         }
@@ -2491,15 +2491,15 @@ public class cPlayer {
         int length = foundPlayers.Count;
         if (length > 0) {
             v3d tRef = new v3d(halfPitchLength - 6f, 0f, 0f);
-            float max = 100000f;
+            float minDist = 100000f;
             v3d bestZonePos = new v3d(0f, 0f, 0f);
 
             for (int i = 0; i < length; i++) {
                 cPlayer player = foundPlayers[i];
                 v3d pos = v3d.pitchPos(goalDir, player.getPosition(0.5f), false);
                 float dist = v3d.distSquared(pos, tRef);
-                if (dist < max) {
-                    max = dist;
+                if (dist < minDist) {
+                    minDist = dist;
                     bestZonePos = pos;
                 }
             }

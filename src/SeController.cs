@@ -1973,8 +1973,8 @@ public class SeController : MonoBehaviour
                 if (player.justSubbed == true)
                 {
                     //Add visual effect
-                    PitchEffects ets = GameObject.Find("EffectsController").GetComponent<PitchEffects>();
-                    ets.AddEffectToGameObject(playerAnimator.gameObject, ets.subTPEffect, 1.2f);
+                    PitchEffects pitchEffects = GameObject.Find("EffectsController").GetComponent<PitchEffects>();
+                    pitchEffects.AddEffectToGameObject(playerAnimator.gameObject, pitchEffects.subTPEffect, 1.2f);
 
                     player.justSubbed = false;
                 }

@@ -3672,9 +3672,9 @@ public class cPlayer {
         // touch is taken.
         if (dot < 0f) {
             v3d.normalize(velocity, false);
-            v3d noi = v3d.add(velocity, dir, false);
+            v3d halfway = v3d.add(velocity, dir, false);
 
-            dir = v3d.normalize(noi, true);
+            dir = v3d.normalize(halfway, true);
             nMinusMVec = v3d.scale(dir, 0.5f, true);
             mag = 0.5f;
         } else {
@@ -3770,18 +3770,18 @@ public class cPlayer {
                     teamTactics = this.soccerEngine.match.getTeamTactics(ballCollide.team.homeAway, true);
                     tactic = teamTactics.inst;
                     tacticId = tactic.tacklingstyle;
-                    float deff = affectScore[tacticId];
+                    float defenderAffect = affectScore[tacticId];
 
                     attackerAffect += this.currentAttributes[16];
 
                     if (ballCollide.teamPos != 1) {
-                        deff += ballCollide.currentAttributes[11];
+                        defenderAffect += ballCollide.currentAttributes[11];
                     } else {
-                        deff = 0.2f + ballCollide.currentAttributes[13];
+                        defenderAffect = 0.2f + ballCollide.currentAttributes[13];
                         attackerAffect *= 0.2f;
                     }
 
-                    float difference = deff - attackerAffect;
+                    float difference = defenderAffect - attackerAffect;
 
                     difference = (difference + 1f) * 0.5f;
                     difference = UnityEngine.Mathf.Pow(difference, 0.125f);

@@ -1383,7 +1383,7 @@ public class cTeam
         v2d[] ownHalf = this.formationToOwnHalf(formationMetres);
         v3d centre = new v3d(0.0f, 0.0f, 0.0f);
         float dist = 1000.0f;
-        cPlayer klosest = null;
+        cPlayer closest = null;
         int p;
         cPlayer player;
         List<int> selected = eachPlayer();
@@ -1397,10 +1397,10 @@ public class cTeam
             if (mdist < dist)
             {
                 dist = mdist;
-                klosest = player;
+                closest = player;
             }
         }
-        return klosest;
+        return closest;
     }
 
     ///-------------------------------------------------------

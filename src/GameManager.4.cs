@@ -539,7 +539,7 @@ public void updateslotPackCountDown(int date_now)
 
         // Twenty goals unlock the goal pack. Below that, the pack shows either progress or a
         // countdown.
-        if (goalPackLevel < 20)
+        if (goalPackLevel < Constants.GOAL_PACK_GOALS_REQ)
         {
             // Any goal progress, or an expired timer, shows the goal bar. The countdown appears
             // only when the live level is 0 and the timer is still running. This test reads the
@@ -642,14 +642,14 @@ public void updateslotPackCountDown(int date_now)
     public void setGoalPackProgress(int goalPackLevel)
     {
 
-        gpNextIn.GetComponent<Text>().text = goalPackLevel + " / " + 20;
+        gpNextIn.GetComponent<Text>().text = goalPackLevel + " / " + Constants.GOAL_PACK_GOALS_REQ;
 
         float progressGridBarWidth = gpProgressGrid.GetComponent<RectTransform>().rect.width - 1;
         float progressGridBarHeight = gpProgressGrid.GetComponent<RectTransform>().rect.height - 1;
 
         // The bar fills in proportion to goals out of 20. For example, 5 goals fills a quarter of
         // the grid width.
-        progressGridBarWidth *= (((float)goalPackLevel) / 20f);
+        progressGridBarWidth *= (((float)goalPackLevel) / Constants.GOAL_PACK_GOALS_REQ);
 
         gpProgressInner.GetComponent<RectTransform>().sizeDelta = new Vector2(progressGridBarWidth, progressGridBarHeight);
 

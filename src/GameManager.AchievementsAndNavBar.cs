@@ -108,47 +108,47 @@ public partial class GameManager : MonoBehaviour {
 				}
 			}
 
-			GameObject AchievementRow = GameObject.Find ("AchievementsPanel").transform.Find ("Achievement" + ((int)entry.Key).ToString ()).gameObject;
+			GameObject entryRow = GameObject.Find ("AchievementsPanel").transform.Find ("Achievement" + ((int)entry.Key).ToString ()).gameObject;
 
 			// Three star pairs per row; gold marks claimed steps. A single-child achievement uses
 			// only the middle pair so its star sits centred.
 			if(entry.Value.ChildrenNumber == 1)
 			{
 				//If there is only one then, we want to display one gold white star, it will be claimed so white
-				AchievementRow.transform.Find ("StarGold1").gameObject.SetActive (false);
-				AchievementRow.transform.Find ("StarWhite1").gameObject.SetActive (false);
-				AchievementRow.transform.Find ("StarGold2").gameObject.SetActive (entry.Value.Claimed);
-				AchievementRow.transform.Find ("StarWhite2").gameObject.SetActive (!entry.Value.Claimed);
-				AchievementRow.transform.Find ("StarGold3").gameObject.SetActive (false);
-				AchievementRow.transform.Find ("StarWhite3").gameObject.SetActive (false);
+				entryRow.transform.Find ("StarGold1").gameObject.SetActive (false);
+				entryRow.transform.Find ("StarWhite1").gameObject.SetActive (false);
+				entryRow.transform.Find ("StarGold2").gameObject.SetActive (entry.Value.Claimed);
+				entryRow.transform.Find ("StarWhite2").gameObject.SetActive (!entry.Value.Claimed);
+				entryRow.transform.Find ("StarGold3").gameObject.SetActive (false);
+				entryRow.transform.Find ("StarWhite3").gameObject.SetActive (false);
 			}
 			else
 			{
 				//If there are multiple then display the gold ones for the child number
 				switch (entry.Value.ParentOrder) {
 				case 1:
-					AchievementRow.transform.Find ("StarGold1").gameObject.SetActive (entry.Value.Claimed);
-					AchievementRow.transform.Find ("StarWhite1").gameObject.SetActive (!entry.Value.Claimed);
-					AchievementRow.transform.Find ("StarGold2").gameObject.SetActive (false);
-					AchievementRow.transform.Find ("StarWhite2").gameObject.SetActive (true);
-					AchievementRow.transform.Find ("StarGold3").gameObject.SetActive (false);
-					AchievementRow.transform.Find ("StarWhite3").gameObject.SetActive (true);
+					entryRow.transform.Find ("StarGold1").gameObject.SetActive (entry.Value.Claimed);
+					entryRow.transform.Find ("StarWhite1").gameObject.SetActive (!entry.Value.Claimed);
+					entryRow.transform.Find ("StarGold2").gameObject.SetActive (false);
+					entryRow.transform.Find ("StarWhite2").gameObject.SetActive (true);
+					entryRow.transform.Find ("StarGold3").gameObject.SetActive (false);
+					entryRow.transform.Find ("StarWhite3").gameObject.SetActive (true);
 					break;
 				case 2:
-					AchievementRow.transform.Find ("StarGold1").gameObject.SetActive (true);
-					AchievementRow.transform.Find ("StarWhite1").gameObject.SetActive (false);
-					AchievementRow.transform.Find ("StarGold2").gameObject.SetActive (entry.Value.Claimed);
-					AchievementRow.transform.Find ("StarWhite2").gameObject.SetActive (!entry.Value.Claimed);
-					AchievementRow.transform.Find ("StarGold3").gameObject.SetActive (false);
-					AchievementRow.transform.Find ("StarWhite3").gameObject.SetActive (true);
+					entryRow.transform.Find ("StarGold1").gameObject.SetActive (true);
+					entryRow.transform.Find ("StarWhite1").gameObject.SetActive (false);
+					entryRow.transform.Find ("StarGold2").gameObject.SetActive (entry.Value.Claimed);
+					entryRow.transform.Find ("StarWhite2").gameObject.SetActive (!entry.Value.Claimed);
+					entryRow.transform.Find ("StarGold3").gameObject.SetActive (false);
+					entryRow.transform.Find ("StarWhite3").gameObject.SetActive (true);
 					break;
 				case 3:
-					AchievementRow.transform.Find ("StarGold1").gameObject.SetActive (true);
-					AchievementRow.transform.Find ("StarWhite1").gameObject.SetActive (false);
-					AchievementRow.transform.Find ("StarGold2").gameObject.SetActive (true);
-					AchievementRow.transform.Find ("StarWhite2").gameObject.SetActive (false);
-					AchievementRow.transform.Find ("StarGold3").gameObject.SetActive (entry.Value.Claimed);
-					AchievementRow.transform.Find ("StarWhite3").gameObject.SetActive (!entry.Value.Claimed);
+					entryRow.transform.Find ("StarGold1").gameObject.SetActive (true);
+					entryRow.transform.Find ("StarWhite1").gameObject.SetActive (false);
+					entryRow.transform.Find ("StarGold2").gameObject.SetActive (true);
+					entryRow.transform.Find ("StarWhite2").gameObject.SetActive (false);
+					entryRow.transform.Find ("StarGold3").gameObject.SetActive (entry.Value.Claimed);
+					entryRow.transform.Find ("StarWhite3").gameObject.SetActive (!entry.Value.Claimed);
 					break;
 				default:
 					break;
@@ -161,19 +161,19 @@ public partial class GameManager : MonoBehaviour {
 			// displayed and get the bounce and reward text.
 			if(!display)
 			{
-				AchievementRow.SetActive (false);
+				entryRow.SetActive (false);
 			}
-			else if(!AchievementRow.activeSelf)
+			else if(!entryRow.activeSelf)
 			{
 				Util.DebugLog ("newly displayed ROW!!!");
 				newlyDisplayedOne = true;
 
-				AchievementRow.SetActive (true);
-				AchievementRow.GetComponent<Animator> ().SetTrigger ("startbounce");
+				entryRow.SetActive (true);
+				entryRow.GetComponent<Animator> ().SetTrigger ("startbounce");
 
-				achievementRow = AchievementRow;
+				achievementRow = entryRow;
 
-				Transform panel = AchievementRow.transform.Find ("RewardsPanel");
+				Transform panel = entryRow.transform.Find ("RewardsPanel");
 
 				Text credits = panel.Find ("CreditsTextToast").GetComponent<Text> ();
 				// Toast shows the claimed achievement's reward even on a different row, such as

@@ -527,11 +527,11 @@ public partial class GameManager : MonoBehaviour
             {
                 // The higher score is counted on a win and the lower on any other result, e.g. a
                 // 3-1 loss counts 1 goal.
-                int totalScore = (score1 > score2) ? score1 : score2;
+                int winScore = (score1 > score2) ? score1 : score2;
                 int loseScore = (score1 > score2) ? score2 : score1;
                 if (gameData.mpData.result == MatchResult.Win)
                 {
-                    goalsJustScored = totalScore;
+                    goalsJustScored = winScore;
                 }
                 else
                 {

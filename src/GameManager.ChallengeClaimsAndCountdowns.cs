@@ -352,22 +352,22 @@ public partial class GameManager : MonoBehaviour
 
     public void GetChallengeClaimedCallback(WWW response)
     {
-        string rHTML = response.text;
+        string json = response.text;
 
         Util.DebugLog("###GetChallengeClaimedCallback: " + response.text);
 
        
         // A negative success from the server leaves local data unchanged and shows no feedback.
-        if (JsonUtility.FromJson<GameData>(rHTML).success >= 0)
+        if (JsonUtility.FromJson<GameData>(json).success >= 0)
         {
             Util.DebugLog("###GetChallengeClaimedCallback: data OK");
             // Balances are taken before the server data replaces them, so the deltas below show
             // what this claim actually granted.
             int startingCredits = gameData.clubData.credits;
             int startingMp = gameData.clubData.managerPoints;
-            gameData.challengeData = JsonUtility.FromJson<GameData>(rHTML).challengeData;
-            gameData.clubData = JsonUtility.FromJson<GameData>(rHTML).clubData;
-            int success = JsonUtility.FromJson<GameData>(rHTML).success;
+            gameData.challengeData = JsonUtility.FromJson<GameData>(json).challengeData;
+            gameData.clubData = JsonUtility.FromJson<GameData>(json).clubData;
+            int success = JsonUtility.FromJson<GameData>(json).success;
 
             int currentarenaLevel = 1;
             if (success > 0)
@@ -465,9 +465,9 @@ public void updateslotPackCountDown(int date_now)
                 // example, 3725 s shows "01:02.05".
                 float delta1 = Mathf.Abs((float)(date_now - slotPackTimer1));
 
-                // Adj10 is the total number of whole minutes left and drives the price for opening
+                // minsLeft is the total number of whole minutes left and drives the price for opening
                 // early.
-                float Adj10 = Mathf.Floor(delta1 / 60);
+                float minsLeft = Mathf.Floor(delta1 / 60);
 
                 float days = Mathf.Floor(delta1 / 86400);
                 delta1 -= days * 86400;
@@ -489,7 +489,7 @@ public void updateslotPackCountDown(int date_now)
                 if (slotPackLevel != 1)
                 {
                     // update the credit cost
-                    float creditCost = Mathf.Ceil(Adj10 / 10);
+                    float creditCost = Mathf.Ceil(minsLeft / 10);
 
                     if (creditCost < 1)
                     {

@@ -372,10 +372,10 @@ public partial class GameManager : MonoBehaviour
 
 
             spawnedTransferCards[i].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
-            RectTransform transform = spawnedTransferCards[i].transform.GetComponent<RectTransform>();
+            RectTransform cardRect = spawnedTransferCards[i].transform.GetComponent<RectTransform>();
             // Moves the card by half its size, which centres it if its pivot is at the top left of
             // the slot.
-            transform.anchoredPosition = new Vector2(transform.rect.width / 2, -transform.rect.height / 2);
+            cardRect.anchoredPosition = new Vector2(cardRect.rect.width / 2, -cardRect.rect.height / 2);
         }
     }
 

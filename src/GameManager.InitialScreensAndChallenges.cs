@@ -334,11 +334,11 @@ public partial class GameManager : MonoBehaviour {
                 }
                 PlayerCard playerdisplay = player.GetComponentInChildren<PlayerCard>();
                 // Each tagged card must have a PlayerCard with PlayerData set, or this throws.
-                int pcpID = playerdisplay.PlayerData.playerDataID;
+                int playerDataID = playerdisplay.PlayerData.playerDataID;
                 Transform ptext = playerdisplay.transform.FindChild("CardTemplate-Name");
                 GameObject text = ptext.gameObject;
                 Text textObj = text.GetComponent<Text>();
-                textObj.text = man.getPlayerName(pcpID, string.Empty);
+                textObj.text = man.getPlayerName(playerDataID, string.Empty);
                 if(!wasActive) {
                     player.SetActive(false);
                 }           
@@ -347,7 +347,7 @@ public partial class GameManager : MonoBehaviour {
                 GameObject image = pimage.gameObject;
                 // The image is fetched after the card's original visibility has been restored, so
                 // hidden cards get their image while still inactive.
-                man.getPlayerImage(pcpID, image, true, false);
+                man.getPlayerImage(playerDataID, image, true, false);
             }
         }
     }

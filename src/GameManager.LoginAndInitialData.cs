@@ -455,15 +455,15 @@ public partial class GameManager : MonoBehaviour {
 		GameObject tutorialPanel = GameObject.Find("TutorialPanel");
 		tutorialPanel.transform.Find("TutorialProgressText").GetComponent<Text>().text = Translation.GetText("tutorial-title");
 		tutorialPanel.transform.Find("TutorialMultiplayerText").GetComponent<Text>().text = Translation.GetText("tutorial-info");
-		RectTransform tutorialProgressInnerRectTransform = tutorialPanel.transform.Find("TutorialProgressBar").GetComponent<RectTransform>();
-		RectTransform tutorialProgressInnerInnerRectTransform = tutorialPanel.transform.Find("TutorialProgressBar").Find("Tutorial-ProgressInner").GetComponent<RectTransform>();
-		float maxWidth = tutorialProgressInnerRectTransform.GetComponent<RectTransform>().rect.width;
+		RectTransform tutorialProgressBarRectTransform = tutorialPanel.transform.Find("TutorialProgressBar").GetComponent<RectTransform>();
+		RectTransform tutorialProgressInnerRectTransform = tutorialPanel.transform.Find("TutorialProgressBar").Find("Tutorial-ProgressInner").GetComponent<RectTransform>();
+		float maxWidth = tutorialProgressBarRectTransform.GetComponent<RectTransform>().rect.width;
 		float progressScale = 1;
 		// Two tutorial wins fill the bar. The scale is capped at 1, so 3 wins still show a full
 		// bar, while the text reads "3 / 2".
 		progressScale =  gameData.clubData.tutorialWins / 2f;
 		progressScale = progressScale > 1f ? 1 : progressScale;
-		tutorialProgressInnerInnerRectTransform.sizeDelta = new Vector2(maxWidth * progressScale, tutorialProgressInnerInnerRectTransform.sizeDelta.y);
+		tutorialProgressInnerRectTransform.sizeDelta = new Vector2(maxWidth * progressScale, tutorialProgressInnerRectTransform.sizeDelta.y);
 		tutorialPanel.transform.Find("TutorialProgressBar").Find("Tutorial-ProgressText").GetComponent<Text>().text = gameData.clubData.tutorialWins + " / " + 2;
 
 		GameObject.Find("PlayerCardsSection").SetActive(false);

@@ -152,8 +152,8 @@ public partial class GameManager : MonoBehaviour
                         gameData.packData.levelProgressPlayersNum--;
                         // The player is found by ID in playerDataIDs. This assumes the ID is
                         // present; if IndexOf returns -1, the playerData lookup throws.
-                        int pddK = Array.IndexOf(gameData.playerDataIDs, gameData.packData.levelProgressPlayers[gameData.packData.levelProgressPlayersNum]);
-                        PlayerData squadPd = gameData.playerData[pddK];
+                        int playerIndex = Array.IndexOf(gameData.playerDataIDs, gameData.packData.levelProgressPlayers[gameData.packData.levelProgressPlayersNum]);
+                        PlayerData squadPd = gameData.playerData[playerIndex];
                         GameObject cardClone = (GameObject)Instantiate(PlayerCard, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
                         GameObject templateClone = cardClone;
                         RectTransform cloneRect = cardClone.transform.GetComponent<RectTransform>();
@@ -163,13 +163,13 @@ public partial class GameManager : MonoBehaviour
                         cardClone.transform.Find("CardTemplate-ProgressBar").gameObject.SetActive(false);
 
 
-                        string playerColour = PlayerFunctions.GetPlayerCardColour(gameData.playerData[pddK].rating);
+                        string playerColour = PlayerFunctions.GetPlayerCardColour(gameData.playerData[playerIndex].rating);
                         Color playerColourObj = Util.HexToColour(playerColour);
 
                         infoHolderTransform.FindChild("OpenPackScreen-Upgrade").GetComponent<Text>().text = "+ " + gameData.packData.levelProgressPlayersCount[gameData.packData.levelProgressPlayersNum].ToString() + Translation.GetText("string-xp");
                         infoHolderTransform.FindChild("OpenPackScreen-TypeHolder").GetComponent<Text>().color = playerColourObj;
-                        infoHolderTransform.FindChild("OpenPackScreen-TitleHolder").GetComponent<Text>().text = GameObject.Find("GameManager").GetComponent<GameManager>().getPlayerName(gameData.playerData[pddK].playerDataID, string.Empty);
-                        infoHolderTransform.FindChild("OpenPackScreen-TypeHolder").GetComponent<Text>().text = PlayerFunctions.GetPlayerCardName(gameData.playerData[pddK].rating);
+                        infoHolderTransform.FindChild("OpenPackScreen-TitleHolder").GetComponent<Text>().text = GameObject.Find("GameManager").GetComponent<GameManager>().getPlayerName(gameData.playerData[playerIndex].playerDataID, string.Empty);
+                        infoHolderTransform.FindChild("OpenPackScreen-TypeHolder").GetComponent<Text>().text = PlayerFunctions.GetPlayerCardName(gameData.playerData[playerIndex].rating);
                         // The fireflies are stopped first so a colour left over from the previous
                         // reward does not carry into this card.
                         openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("ParticlesFireflies").GetComponent<ParticleSystem>().Stop();
@@ -205,9 +205,9 @@ public partial class GameManager : MonoBehaviour
                         int progressBarCurLPBefore = squadPd.levelProgress - gameData.packData.levelProgressPlayersCount[gameData.packData.levelProgressPlayersNum];
                         progressBar.fillProgressBar(squadPd.level, squadPd.rating, progressBarCurLPBefore);
                         progressBar.startProgressBarTransition(progressBarCurLPBefore, squadPd.levelProgress, pdPlayerLPTarget, 2f);
-                        string key = "squad" + gameData.playerData[pddK].playerDataID.ToString();
+                        string key = "squad" + gameData.playerData[playerIndex].playerDataID.ToString();
                         Util.DebugLog("found: " + key);
-                        Util.DebugLog("addPlayerToSpawnedArray key: " + pddK);
+                        Util.DebugLog("addPlayerToSpawnedArray key: " + playerIndex);
                         // The squad and tactics views are updated in place so they show the new
                         // progress without being redrawn. Using the same index i in both lists
                         // assumes spawnedTacticsCards is kept parallel to spawnedPlayerCards.
@@ -216,10 +216,10 @@ public partial class GameManager : MonoBehaviour
                             if (spawnedPlayerCards[i].name == key)
                             {
                                 Util.DebugLog("updating: " + spawnedPlayerCards[i].name + "==" + key);
-                                spawnedPlayerCards[i].transform.Find("CardTemplate-ProgressBar").Find("CardTemplateProgressBar(Clone)").FindChild("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>().fillProgressBar(gameData.playerData[pddK].level, gameData.playerData[pddK].rating, gameData.playerData[pddK].levelProgress);
-                                spawnedTacticsCards[i].transform.Find("CardTemplate-ProgressBar").Find("CardTemplateProgressBarSmall(Clone)").FindChild("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>().fillProgressBar(gameData.playerData[pddK].level, gameData.playerData[pddK].rating, gameData.playerData[pddK].levelProgress);
-                                spawnedTacticsCards[i].GetComponent<PlayerCard>().PlayerData = gameData.playerData[pddK];
-                                spawnedPlayerCards[i].GetComponent<PlayerCard>().PlayerData = gameData.playerData[pddK];
+                                spawnedPlayerCards[i].transform.Find("CardTemplate-ProgressBar").Find("CardTemplateProgressBar(Clone)").FindChild("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>().fillProgressBar(gameData.playerData[playerIndex].level, gameData.playerData[playerIndex].rating, gameData.playerData[playerIndex].levelProgress);
+                                spawnedTacticsCards[i].transform.Find("CardTemplate-ProgressBar").Find("CardTemplateProgressBarSmall(Clone)").FindChild("CardTemplate-LevelOutterImage").GetComponent<ProgressBarController>().fillProgressBar(gameData.playerData[playerIndex].level, gameData.playerData[playerIndex].rating, gameData.playerData[playerIndex].levelProgress);
+                                spawnedTacticsCards[i].GetComponent<PlayerCard>().PlayerData = gameData.playerData[playerIndex];
+                                spawnedPlayerCards[i].GetComponent<PlayerCard>().PlayerData = gameData.playerData[playerIndex];
                             }
                         }
                         Util.DebugLog("addPlayerToSpawnedArray done");
@@ -228,8 +228,8 @@ public partial class GameManager : MonoBehaviour
                     else if (gameData.packData.addedPlayersNum > 0)
                     {
                         gameData.packData.addedPlayersNum--;
-                        int pddK = Array.IndexOf(gameData.playerDataIDs, gameData.packData.addedPlayers[gameData.packData.addedPlayersNum]);
-                        PlayerData squadPd = gameData.playerData[pddK];
+                        int playerIndex = Array.IndexOf(gameData.playerDataIDs, gameData.packData.addedPlayers[gameData.packData.addedPlayersNum]);
+                        PlayerData squadPd = gameData.playerData[playerIndex];
                         GameObject cardClone = (GameObject)Instantiate(PlayerCard, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
                         RectTransform cloneRect = cardClone.transform.GetComponent<RectTransform>();
                         cloneRect.anchoredPosition = new Vector2(cloneRect.rect.width / 2, -cloneRect.rect.height / 2);
@@ -238,7 +238,7 @@ public partial class GameManager : MonoBehaviour
                         cardClone.transform.Find("CardTemplate-ProgressBar").gameObject.SetActive(false);
 
 
-                        string playerColour = PlayerFunctions.GetPlayerCardColour(gameData.playerData[pddK].rating);
+                        string playerColour = PlayerFunctions.GetPlayerCardColour(gameData.playerData[playerIndex].rating);
                         Color playerColourObj = Util.HexToColour(playerColour);
 
                         openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("ParticlesFireflies").GetComponent<ParticleSystem>().Stop();
@@ -267,8 +267,8 @@ public partial class GameManager : MonoBehaviour
 
                         infoHolderTransform.FindChild("OpenPackScreen-Upgrade").GetComponent<Text>().text = Translation.GetText("string-new");
                         infoHolderTransform.FindChild("OpenPackScreen-TypeHolder").GetComponent<Text>().color = playerColourObj;
-                        infoHolderTransform.FindChild("OpenPackScreen-TitleHolder").GetComponent<Text>().text = GameObject.Find("GameManager").GetComponent<GameManager>().getPlayerName(gameData.playerData[pddK].playerDataID, string.Empty);
-                        infoHolderTransform.FindChild("OpenPackScreen-TypeHolder").GetComponent<Text>().text = PlayerFunctions.GetPlayerCardName(gameData.playerData[pddK].rating);
+                        infoHolderTransform.FindChild("OpenPackScreen-TitleHolder").GetComponent<Text>().text = GameObject.Find("GameManager").GetComponent<GameManager>().getPlayerName(gameData.playerData[playerIndex].playerDataID, string.Empty);
+                        infoHolderTransform.FindChild("OpenPackScreen-TypeHolder").GetComponent<Text>().text = PlayerFunctions.GetPlayerCardName(gameData.playerData[playerIndex].rating);
 
 
                         GameObject OpenPackScreenLevelOutterClone = Instantiate(OpenPackScreenLevelOutter);
@@ -282,7 +282,7 @@ public partial class GameManager : MonoBehaviour
                         progressBar.fillProgressBar(squadPd.level, squadPd.rating, squadPd.levelProgress);
                         // The new card is added to the spawned lists here. The whole squad is only
                         // rebuilt when the pack closes.
-                        addPlayerToSpawnedArray(pddK, -1);
+                        addPlayerToSpawnedArray(playerIndex, -1);
                         packReady = true;
                     }
                 }

@@ -349,11 +349,11 @@ public partial class GameManager : MonoBehaviour {
 		for(int i = 0; i<squadPlayers.Length; i++) 
 		{
 			//doing tactics squad cards first
-			int inLinepups = Array.IndexOf(gameData.tacticsData.lineup,squadPlayers[i].playerDataID);
+			int lineupIndex = Array.IndexOf(gameData.tacticsData.lineup,squadPlayers[i].playerDataID);
 			// A player in the lineup shows only the tactics card, placed in the formation box with
 			// the same index as their lineup position; all others show only the squad card in the
 			// grid.
-			if(inLinepups >= 0)//if player is in lineup destroy card in squad grid
+			if(lineupIndex >= 0)//if player is in lineup destroy card in squad grid
 			{
 				//deactivate normal squad card
 				spawnedPlayerCards[i].SetActive(false);
@@ -364,7 +364,7 @@ public partial class GameManager : MonoBehaviour {
 				gm.getPlayerImage(spawnedTacticsCards[i].transform.GetComponent<PlayerCard>().PlayerData.playerDataID,spawnedTacticsCards[i].transform.Find("CardTemplate-Image").gameObject,true,false);
 				
 				//place player card in right slot
-				spawnedTacticsCards[i].transform.SetParent(TacticsPitchTemplate.FindChild("Formation"+currentFormation).FindChild("box"+inLinepups),false);
+				spawnedTacticsCards[i].transform.SetParent(TacticsPitchTemplate.FindChild("Formation"+currentFormation).FindChild("box"+lineupIndex),false);
 				spawnedTacticsCards[i].transform.GetComponent<Button>().enabled = true;
 				
 				rPlayerCard = spawnedTacticsCards[i].transform.GetComponent<RectTransform>();

@@ -49,8 +49,8 @@ public partial class GameManager : MonoBehaviour {
 					Destroy(openPackScreenTemp);
 					gameData.packData.rewardCount = 0;
 					packReady = false;
-					PlayerIOMultiplayer PlayerIO = GameObject.Find("Multiplayer").GetComponent<PlayerIOMultiplayer>();
-					PlayerIO.StartTutorialGame(0, gameData.clubData.tutorialStage);
+					PlayerIOMultiplayer mp = GameObject.Find("Multiplayer").GetComponent<PlayerIOMultiplayer>();
+					mp.StartTutorialGame(0, gameData.clubData.tutorialStage);
 				}
 				else {
 					PlayClip(mac.Upgrade_02, true);

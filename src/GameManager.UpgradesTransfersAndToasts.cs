@@ -47,12 +47,12 @@ public partial class GameManager : MonoBehaviour {
     }
 
     private void SetParticleEmission(ParticleSystem ps, int particleCount) {
-        ParticleSystem.MinMaxCurve maxY = new ParticleSystem.MinMaxCurve();
-        maxY.constantMax = particleCount / ps.duration;
-        maxY.constantMax += maxY.constantMax / 8;
+        ParticleSystem.MinMaxCurve emissionRate = new ParticleSystem.MinMaxCurve();
+        emissionRate.constantMax = particleCount / ps.duration;
+        emissionRate.constantMax += emissionRate.constantMax / 8;
 
         ParticleSystem.EmissionModule em = ps.emission;
-        em.rate = maxY;
+        em.rate = emissionRate;
     }
 
     public void UpdateLevelPointsFeedback(int points, int newPoints, GameObject eventSource = null) {

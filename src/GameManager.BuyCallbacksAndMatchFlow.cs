@@ -214,27 +214,27 @@ public partial class GameManager : MonoBehaviour
         RectTransform canvasTransform = (RectTransform)GameObject.Find("MatchCanvas").transform;
         // The end-of-stage screen is a child of MatchCanvas and is stretched to the canvas size
         // below, so it covers the whole match view.
-        this.endTutorialStageScreenObj = (GameObject)Instantiate(this.endTutorialStageScreen, canvasTransform, false);
+        this.endTutorialStageScreenObj = Instantiate(this.endTutorialStageScreen, canvasTransform, false);
 
         // Setting the size of the popup box to the size of the parent transform and setting the position relative
         // to the parent transform
-        RectTransform t1 = ((Component)this.endTutorialStageScreenObj.transform).GetComponent<RectTransform>();
+        RectTransform t1 = this.endTutorialStageScreenObj.transform.GetComponent<RectTransform>();
         // Stretches the stage-end popup to fill the match canvas.
         t1.sizeDelta = new Vector2(canvasTransform.rect.width, canvasTransform.rect.height);
-        ((Component)this.endTutorialStageScreenObj.transform).GetComponent<RectTransform>().anchoredPosition =  new Vector2(0, 0);
+        this.endTutorialStageScreenObj.transform.GetComponent<RectTransform>().anchoredPosition =  new Vector2(0, 0);
 
         // Setting the continue button text
-        ((Component)this.endTutorialStageScreenObj.transform.Find("ContinueButton").Find("Text")).GetComponent<Text>().text = Translation.GetText("match-continue");
+        this.endTutorialStageScreenObj.transform.Find("ContinueButton").Find("Text").GetComponent<Text>().text = Translation.GetText("match-continue");
         // Add continue button listener
-        ((Component)this.endTutorialStageScreenObj.transform.Find("ContinueButton")).GetComponent<Button>().onClick.AddListener(() => EndTutorialStageContinue(tutorialComplete));
+        this.endTutorialStageScreenObj.transform.Find("ContinueButton").GetComponent<Button>().onClick.AddListener(() => EndTutorialStageContinue(tutorialComplete));
 
-        GameObject progressBar = ((Component)this.endTutorialStageScreenObj.transform.Find("TutorialProgressBar")).gameObject;
+        GameObject progressBar = this.endTutorialStageScreenObj.transform.Find("TutorialProgressBar").gameObject;
         RectTransform progressOuterBar = progressBar.GetComponent<RectTransform>();
-        RectTransform progressInnerBar = ((Component)progressBar.transform.Find("Tutorial-ProgressInner")).GetComponent<RectTransform>();
+        RectTransform progressInnerBar = progressBar.transform.Find("Tutorial-ProgressInner").GetComponent<RectTransform>();
 
         // The outer bar's width is read after the screen has been resized, so the inner bar scales
         // to the final layout.
-        float totalWidth = ((Component) progressOuterBar).GetComponent<RectTransform>().rect.width;
+        float totalWidth = progressOuterBar.GetComponent<RectTransform>().rect.width;
         float barWidth = 1;
 
         // progress = 0, 1, 2
@@ -247,7 +247,7 @@ public partial class GameManager : MonoBehaviour
         progressInnerBar.sizeDelta = new Vector2(totalWidth * barWidth - 8, progressInnerBar.sizeDelta.y);
 
         // Pointer text
-        ((Component)progressBar.transform.Find("Tutorial-ProgressText")).GetComponent<Text>().text = progress + " / " + 2;
+        progressBar.transform.Find("Tutorial-ProgressText").GetComponent<Text>().text = progress + " / " + 2;
 
         // Start showing all of the stars from the progress bar after delayTime
         StartCoroutine(this.updateTutorialStars(0.5f, "TutStar1"));
@@ -262,13 +262,13 @@ public partial class GameManager : MonoBehaviour
             param.Add("Completed", true);
             UnityEngine.Analytics.Analytics.CustomEvent(ge, param);
 
-            ((Component)this.endTutorialStageScreenObj.transform.Find("MainText")).GetComponent<Text>().text = Translation.GetText("tutorial-heading-stage4");
+            this.endTutorialStageScreenObj.transform.Find("MainText").GetComponent<Text>().text = Translation.GetText("tutorial-heading-stage4");
             // The stage-4 description is shown only while the club still has tutorialComplete at
             // 0; otherwise the description is left empty.
             if (gameData.clubData.tutorialComplete == 0) {
-                ((Component)this.endTutorialStageScreenObj.transform.Find("DescriptionText")).GetComponent<Text>().text = Translation.GetText("tutorial-desc-stage4");
+                this.endTutorialStageScreenObj.transform.Find("DescriptionText").GetComponent<Text>().text = Translation.GetText("tutorial-desc-stage4");
             } else {
-                ((Component)this.endTutorialStageScreenObj.transform.Find("DescriptionText")).GetComponent<Text>().text = string.Empty;
+                this.endTutorialStageScreenObj.transform.Find("DescriptionText").GetComponent<Text>().text = string.Empty;
             }
         } else
         {
@@ -278,16 +278,16 @@ public partial class GameManager : MonoBehaviour
                 // Progress 1 pairs the stage-3 heading with the stage-2 description; any progress
                 // outside 1 to 3 leaves the prefab's text unchanged.
                 case 1:
-                    ((Component)this.endTutorialStageScreenObj.transform.Find("MainText")).GetComponent<Text>().text = Translation.GetText("tutorial-heading-stage3");
-                    ((Component)this.endTutorialStageScreenObj.transform.Find("DescriptionText")).GetComponent<Text>().text = Translation.GetText("tutorial-desc-stage2");
+                    this.endTutorialStageScreenObj.transform.Find("MainText").GetComponent<Text>().text = Translation.GetText("tutorial-heading-stage3");
+                    this.endTutorialStageScreenObj.transform.Find("DescriptionText").GetComponent<Text>().text = Translation.GetText("tutorial-desc-stage2");
                     break;
                 case 2:
-                    ((Component)this.endTutorialStageScreenObj.transform.Find("MainText")).GetComponent<Text>().text = Translation.GetText("tutorial-heading-stage2");
-                    ((Component)this.endTutorialStageScreenObj.transform.Find("DescriptionText")).GetComponent<Text>().text = Translation.GetText("tutorial-desc-stage2");
+                    this.endTutorialStageScreenObj.transform.Find("MainText").GetComponent<Text>().text = Translation.GetText("tutorial-heading-stage2");
+                    this.endTutorialStageScreenObj.transform.Find("DescriptionText").GetComponent<Text>().text = Translation.GetText("tutorial-desc-stage2");
                     break;
                 case 3:
-                    ((Component)this.endTutorialStageScreenObj.transform.Find("MainText")).GetComponent<Text>().text = Translation.GetText("tutorial-heading-stage1");
-                    ((Component)this.endTutorialStageScreenObj.transform.Find("DescriptionText")).GetComponent<Text>().text = Translation.GetText("tutorial-desc-stage3");
+                    this.endTutorialStageScreenObj.transform.Find("MainText").GetComponent<Text>().text = Translation.GetText("tutorial-heading-stage1");
+                    this.endTutorialStageScreenObj.transform.Find("DescriptionText").GetComponent<Text>().text = Translation.GetText("tutorial-desc-stage3");
                     break;
             }
         }
@@ -299,9 +299,9 @@ public partial class GameManager : MonoBehaviour
         yield return new WaitForSeconds(delayTime);
 
         // Activate game object
-        ((Component)this.endTutorialStageScreenObj.transform.Find(objectName)).gameObject.SetActive(true);
+        this.endTutorialStageScreenObj.transform.Find(objectName).gameObject.SetActive(true);
         // Display the star and apply the star bounce animation using Animator.SetTrigger
-        ((Component)this.endTutorialStageScreenObj.transform.Find(objectName)).GetComponent<Animator>().SetTrigger("startbounce");
+        this.endTutorialStageScreenObj.transform.Find(objectName).GetComponent<Animator>().SetTrigger("startbounce");
     }
 
 
@@ -334,43 +334,43 @@ public partial class GameManager : MonoBehaviour
         // Setting a reference for the parent element of the E-O-S popup/box
         RectTransform canvasTransform = (RectTransform)GameObject.Find("MatchCanvas").transform;
         // Instantiate the E-O-M screen
-		GameObject endMatchObj = (GameObject) Instantiate(this.endMatchScreen, canvasTransform, false);
+		GameObject endMatchObj = Instantiate(this.endMatchScreen, canvasTransform, false);
        
         // Setting the size of the popup box to the size of the parent transform and setting the position relative
         // to the parent transform
-        ((Component)endMatchObj.transform).GetComponent<RectTransform>().sizeDelta = new Vector2(canvasTransform.rect.width, canvasTransform.rect.height);
-        ((Component)endMatchObj.transform).GetComponent<RectTransform>().anchoredPosition =  new Vector2(0,0);
+        endMatchObj.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(canvasTransform.rect.width, canvasTransform.rect.height);
+        endMatchObj.transform.GetComponent<RectTransform>().anchoredPosition =  new Vector2(0,0);
 
         // All of the game object references need created AFTER the endMatchScreen object has been instantiated
-        GameObject challengePanel = (GameObject)((Component)endMatchObj.transform.Find("ChallengePanel")).gameObject;
-        ((Component)endMatchObj.transform.Find("ChallengePanel").Find("Challenge")).GetComponent<Text>().text = Translation.GetText("match-challenge");
+        GameObject challengePanel = endMatchObj.transform.Find("ChallengePanel").gameObject;
+        endMatchObj.transform.Find("ChallengePanel").Find("Challenge").GetComponent<Text>().text = Translation.GetText("match-challenge");
         // The challenge panel starts hidden and is shown again only for challenge matches further
         // down.
         challengePanel.SetActive(false);
 
         // Setting the continue button text
-        ((Component)endMatchObj.transform.Find("ContinueButton").Find("Text")).GetComponent<Text>().text = Translation.GetText("match-continue");
+        endMatchObj.transform.Find("ContinueButton").Find("Text").GetComponent<Text>().text = Translation.GetText("match-continue");
 
-        ((Component)endMatchObj.transform.Find("TrophiesPanel").Find("Trophies")).GetComponent<Text>().text = Translation.GetText("match-trophies");
+        endMatchObj.transform.Find("TrophiesPanel").Find("Trophies").GetComponent<Text>().text = Translation.GetText("match-trophies");
 
-        GameObject rewardPanel = ((Component)endMatchObj.transform.Find("RewardPanel")).gameObject;
-        ((Component)rewardPanel.transform.Find("Reward")).GetComponent<Text>().text = Translation.GetText("match-reward");
+        GameObject rewardPanel = endMatchObj.transform.Find("RewardPanel").gameObject;
+        rewardPanel.transform.Find("Reward").GetComponent<Text>().text = Translation.GetText("match-reward");
 
         Transform homePanel = endMatchObj.transform.Find("HomePanel");
         Transform awayPanel = endMatchObj.transform.Find("AwayPanel");
 
-        GameObject homeWinner = (GameObject) ((Component) ((Component) homePanel).transform.Find("HomeWinner")).gameObject;
-        ((Component)homeWinner.transform).GetComponent<Text>().text = Translation.GetText("match-winner");
+        GameObject homeWinner = homePanel.transform.Find("HomeWinner").gameObject;
+        homeWinner.transform.GetComponent<Text>().text = Translation.GetText("match-winner");
 
-        GameObject awayWinner =(GameObject) ((Component) ((Component) awayPanel).transform.Find("AwayWinner")).gameObject;
-        ((Component)awayWinner.transform).GetComponent<Text>().text = Translation.GetText("match-winner");
+        GameObject awayWinner = awayPanel.transform.Find("AwayWinner").gameObject;
+        awayWinner.transform.GetComponent<Text>().text = Translation.GetText("match-winner");
 
-        GameObject drawText = ((Component) endMatchObj.transform.Find("DrawText")).gameObject;
-        ((Component)drawText.transform).GetComponent<Text>().text = Translation.GetText("match-draw");
+        GameObject drawText = endMatchObj.transform.Find("DrawText").gameObject;
+        drawText.transform.GetComponent<Text>().text = Translation.GetText("match-draw");
 
-        GameObject packWon = (GameObject)((Component)rewardPanel.transform.Find("PackWon")).gameObject;
+        GameObject packWon = rewardPanel.transform.Find("PackWon").gameObject;
         Transform packImage = packWon.transform.Find("PackImage");
-        PackImageController packImageController = ((Component)packImage).GetComponent<PackImageController>();
+        PackImageController packImageController = packImage.GetComponent<PackImageController>();
 
 
         MPClubData homeData = gameData.mpData.GetHomeClubData();
@@ -401,13 +401,13 @@ public partial class GameManager : MonoBehaviour
 
         // Set the scores using the text element we just got from the endMatchScreen GO.
         // Also set the clubnames in there
-        ((Component) ((Component) homePanel).transform.Find("HomeScore")).GetComponent<Text>().text = score1.ToString();
-        ((Component) ((Component) awayPanel).transform.Find("AwayScore")).GetComponent<Text>().text = score2.ToString();
-        ((Component) ((Component) homePanel).transform.Find("HomeName")).GetComponent<Text>().text = homeData.clubName;
-        ((Component) ((Component) awayPanel).transform.Find("AwayName")).GetComponent<Text>().text = awayData.clubName;
+        homePanel.transform.Find("HomeScore").GetComponent<Text>().text = score1.ToString();
+        awayPanel.transform.Find("AwayScore").GetComponent<Text>().text = score2.ToString();
+        homePanel.transform.Find("HomeName").GetComponent<Text>().text = homeData.clubName;
+        awayPanel.transform.Find("AwayName").GetComponent<Text>().text = awayData.clubName;
 
         // Load the ad panel but dont enable it - change the form button text
-        GameObject adPanel = (GameObject) ((Component)endMatchObj.transform.Find("AdsButton")).gameObject;
+        GameObject adPanel = endMatchObj.transform.Find("AdsButton").gameObject;
 
         // If the match was a challenge
         if (gameData.mpData.isChallenge)
@@ -440,7 +440,7 @@ public partial class GameManager : MonoBehaviour
                     text = Translation.GetText("match-complete");
                     break;
             }
-            ((Component) challengePanel.transform.Find("ChallengeText")).GetComponent<Text>().text = text;
+            challengePanel.transform.Find("ChallengeText").GetComponent<Text>().text = text;
         }
         // Match was not a challenge
         else
@@ -450,7 +450,7 @@ public partial class GameManager : MonoBehaviour
             {
                 // Only display the ad button if tutorial is complete.
                 if(gameData.clubData.tutorialComplete == 1) {
-                    ((Component) adPanel.transform.Find("Text")).GetComponent<Text>().text = Translation.GetText("match-adstext");
+                    adPanel.transform.Find("Text").GetComponent<Text>().text = Translation.GetText("match-adstext");
                     // The ad button slides in only after the tutorial is complete; before that it
                     // stays hidden even on a win.
                     adPanel.GetComponent<PanelSlideAnimator>().StartAnimation();
@@ -467,23 +467,23 @@ public partial class GameManager : MonoBehaviour
                     // Load a random pack image based upon the referenced pack level
                     packImageController.LoadPackImage(gameData.mpData.packLevelWon);
                     // Set the no pack overlay to false (removes red X overlay)
-                    GameObject noPackOverlay = (GameObject) ((Component) rewardPanel.transform.Find("NoPackOverlay")).gameObject;
+                    GameObject noPackOverlay = rewardPanel.transform.Find("NoPackOverlay").gameObject;
                     noPackOverlay.SetActive(false);
                     // Set the reward text to packname
-                    ((Component) rewardPanel.transform.Find("PackText")).GetComponent<Text>().text = Util.GetPackName(gameData.mpData.packLevelWon, false);
+                    rewardPanel.transform.Find("PackText").GetComponent<Text>().text = Util.GetPackName(gameData.mpData.packLevelWon, false);
                 }
                 // There was no pack to win, set the reward text without any pack name
                 else
                 {
-                    ((Component) rewardPanel.transform.Find("PackText")).GetComponent<Text>().text = Translation.GetText("match-nopack");
+                    rewardPanel.transform.Find("PackText").GetComponent<Text>().text = Translation.GetText("match-nopack");
                     // With no pack won, the level-1 pack image still loads behind the no-pack
                     // overlay, which stays active.
                     packImageController.LoadPackImage(1);
                 }
 
-                GameObject cashWonPanel = (GameObject) ((Component) rewardPanel.transform.Find("CashWonPanel")).gameObject;
-                Transform cashWonText = (Transform) cashWonPanel.transform.Find("CashWonText");
-                ((Component) cashWonText).GetComponent<Text>().text = "+" + gameData.mpData.cashWon;
+                GameObject cashWonPanel = rewardPanel.transform.Find("CashWonPanel").gameObject;
+                Transform cashWonText = cashWonPanel.transform.Find("CashWonText");
+                cashWonText.GetComponent<Text>().text = "+" + gameData.mpData.cashWon;
             }
             // Match was a friendly, training or spectate game -- hide the pack panel
             // Also hide the ad button panel if the player didn't win
@@ -493,13 +493,13 @@ public partial class GameManager : MonoBehaviour
                 adPanel.SetActive(false);
             }
         }
-        GameObject contButton = (GameObject) ((Component)endMatchObj.transform.Find("ContinueButton")).gameObject;
+        GameObject contButton = endMatchObj.transform.Find("ContinueButton").gameObject;
         contButton.GetComponent<PanelSlideAnimator>().StartAnimation();
         // Add listener for continue button
-        ((Component)contButton.transform).GetComponent<Button>().onClick.AddListener(() => EndMatchContinue());
+        contButton.transform.GetComponent<Button>().onClick.AddListener(() => EndMatchContinue());
 
-        GameObject trophiesPanel =(GameObject) ((Component)endMatchObj.transform.Find("TrophiesPanel")).gameObject;
-        Transform trophiesText = (Transform) trophiesPanel.transform.Find("TrophiesText");
+        GameObject trophiesPanel = endMatchObj.transform.Find("TrophiesPanel").gameObject;
+        Transform trophiesText = trophiesPanel.transform.Find("TrophiesText");
         // Hide the trophies panel for all cases other than a normal match
         if (gameData.mpData.isFriendly || gameData.mpData.isSpectating || gameData.mpData.isChallenge || gameData.mpData.isTraining || gameData.clubData.tutorialComplete == 0)
         {
@@ -510,7 +510,7 @@ public partial class GameManager : MonoBehaviour
             string plus = string.Empty;
             if (gameData.mpData.gamePointsWon > 0)
                 plus = "+";
-            ((Component) trophiesText).GetComponent<Text>().text = plus + gameData.mpData.gamePointsWon.ToString();
+            trophiesText.GetComponent<Text>().text = plus + gameData.mpData.gamePointsWon.ToString();
 
             // Check if our trophies won would take us to a new level
             int gamePointsArenaLevel = Util.GetArenaLevel(gameData.clubData.gamePoints);

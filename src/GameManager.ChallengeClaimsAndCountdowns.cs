@@ -70,7 +70,7 @@ public partial class GameManager : MonoBehaviour
         {
             // The third argument, false, keeps the prefab's local layout under the scroll panel
             // instead of its world position.
-            GameObject obj = (GameObject)Instantiate(challengeRowPanel, rowPanel, false);
+            GameObject obj = Instantiate(challengeRowPanel, rowPanel, false);
             obj.name = "Challenge" + rowNo;
             // Each row adds 100 to totalY, so six rows give 600. That total sets the drag limit at
             // the end of this method.

@@ -327,7 +327,7 @@ public partial class GameManager : MonoBehaviour
 
         spawnedTransferCards = new GameObject[transferPlayers.Length];
         for(int i=0;i<transferPlayers.Length;i++){
-            spawnedTransferCards[i] = Instantiate(PlayerCard) as GameObject;
+            spawnedTransferCards[i] = Instantiate(PlayerCard);
             spawnedTransferCards[i].transform.name = "PlayerCard";
             spawnedTransferCards[i].GetComponent<PlayerCard>().PlayerData = transferPlayers[i];
 
@@ -450,7 +450,7 @@ public partial class GameManager : MonoBehaviour
 				}
 
 				Util.DebugLog(packSlotText + "ready to open ");
-				GameObject openPack = Instantiate(packSlotOpen) as GameObject;
+				GameObject openPack = Instantiate(packSlotOpen);
 				openPack.transform.GetComponent<ShopBuyPack>().packLevel = temppackLevel;
 				// Slots are numbered from 1 for the buy logic, so index i maps to slot i + 1.
 				openPack.transform.GetComponent<ShopBuyPack>().packSlot = i + 1;

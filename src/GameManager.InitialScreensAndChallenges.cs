@@ -255,7 +255,7 @@ public partial class GameManager : MonoBehaviour {
 		// The help overlay is created only once and kept hidden. The null check stops a second
 		// call to this method from adding a duplicate.
 		if (helpScreen == null) {
-			helpScreen = Instantiate (helpScreenPrefab, GameObject.Find ("OverlayCanvas").transform, false) as GameObject;
+			helpScreen = Instantiate (helpScreenPrefab, GameObject.Find ("OverlayCanvas").transform, false);
 			helpScreen.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (0, 0);
 			helpScreen.gameObject.SetActive (false);
 		}

@@ -100,8 +100,8 @@ public partial class GameManager : MonoBehaviour
                     // appears at most once. Each player list is used up by decrementing its count.
                     if (gameData.packData.CashBonus > 0)
                     {
-                        GameObject cashOutterClone = (GameObject)Instantiate(OpenPackScreenCashOutter, infoHolderTransform.FindChild("OpenPackScreen-InfoHolder"), false);
-                        GameObject cashCardClone = (GameObject)Instantiate(CashCardTemplate, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
+                        GameObject cashOutterClone = Instantiate(OpenPackScreenCashOutter, infoHolderTransform.FindChild("OpenPackScreen-InfoHolder"), false);
+                        GameObject cashCardClone = Instantiate(CashCardTemplate, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
 
                         cashOutterClone.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
                         // The club totals already include the bonus, so subtracting it gives the
@@ -125,8 +125,8 @@ public partial class GameManager : MonoBehaviour
                     else if (gameData.packData.CreditBonus > 0)
                     {
 
-                        GameObject creditOutterClone = (GameObject)Instantiate(OpenPackScreenCreditOutter, infoHolderTransform.FindChild("OpenPackScreen-InfoHolder"), false);
-                        GameObject resourceClone = (GameObject)Instantiate(CreditCardTemplate, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
+                        GameObject creditOutterClone = Instantiate(OpenPackScreenCreditOutter, infoHolderTransform.FindChild("OpenPackScreen-InfoHolder"), false);
+                        GameObject resourceClone = Instantiate(CreditCardTemplate, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
 
                         creditOutterClone.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
                         creditOutterClone.transform.Find("OpenPackScreen-CreditText").GetComponent<Text>().text = Util.NumberFormatter(gameData.clubData.credits - gameData.packData.CreditBonus);
@@ -154,8 +154,7 @@ public partial class GameManager : MonoBehaviour
                         // present; if IndexOf returns -1, the playerData lookup throws.
                         int playerIndex = Array.IndexOf(gameData.playerDataIDs, gameData.packData.levelProgressPlayers[gameData.packData.levelProgressPlayersNum]);
                         PlayerData squadPd = gameData.playerData[playerIndex];
-                        GameObject cardClone = (GameObject)Instantiate(PlayerCard, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
-                        GameObject templateClone = cardClone;
+                        GameObject cardClone = Instantiate(PlayerCard, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
                         RectTransform cloneRect = cardClone.transform.GetComponent<RectTransform>();
                         cloneRect.anchoredPosition = new Vector2(cloneRect.rect.width / 2, -cloneRect.rect.height / 2);
                         cardClone.GetComponent<PlayerCard>().PlayerData = squadPd;
@@ -230,7 +229,7 @@ public partial class GameManager : MonoBehaviour
                         gameData.packData.addedPlayersNum--;
                         int playerIndex = Array.IndexOf(gameData.playerDataIDs, gameData.packData.addedPlayers[gameData.packData.addedPlayersNum]);
                         PlayerData squadPd = gameData.playerData[playerIndex];
-                        GameObject cardClone = (GameObject)Instantiate(PlayerCard, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
+                        GameObject cardClone = Instantiate(PlayerCard, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
                         RectTransform cloneRect = cardClone.transform.GetComponent<RectTransform>();
                         cloneRect.anchoredPosition = new Vector2(cloneRect.rect.width / 2, -cloneRect.rect.height / 2);
                         cardClone.GetComponent<PlayerCard>().PlayerData = squadPd;
@@ -302,7 +301,7 @@ public partial class GameManager : MonoBehaviour
         // and flags are set.
         packReady = false;
 
-        openPackScreenTemp = (GameObject)Instantiate(openPackScreen, GameObject.Find("OverlayCanvas").transform, false);
+        openPackScreenTemp = Instantiate(openPackScreen, GameObject.Find("OverlayCanvas").transform, false);
         openPackScreenTemp.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         openPackScreenTemp.transform.FindChild("PackOpenModel").GetComponent<PackAppearance>().LoadPackMaterial(packId);
         // The controller is flagged so it can treat this pack as the starter pack.

@@ -102,7 +102,7 @@ public partial class GameManager : MonoBehaviour {
 					if(packDateVar <= date_now)	
 					{
 						Util.DebugLog(packSlotString+"ready to open ");
-						packSlotPacks[currentPack] = (GameObject)Instantiate(packSlotOpen,gameCanvas.transform.FindChild("ScreenScroller").FindChild("MainScreen").FindChild("CardSlots").FindChild(packSlotString),false);
+						packSlotPacks[currentPack] = Instantiate(packSlotOpen,gameCanvas.transform.FindChild("ScreenScroller").FindChild("MainScreen").FindChild("CardSlots").FindChild(packSlotString),false);
 						
 						packSlotPacks[currentPack].transform.GetComponent<ShopBuyPack>().packLevel = packLevelVar;
 						packSlotPacks[currentPack].transform.GetComponent<ShopBuyPack>().packSlot = currentPack+1;
@@ -114,7 +114,7 @@ public partial class GameManager : MonoBehaviour {
 					else 
 					{
 						Util.DebugLog(packSlotString+"counting down pack ");
-						packSlotPacks[currentPack] = (GameObject)Instantiate(packSlotCountDown,gameCanvas.transform.FindChild("ScreenScroller").FindChild("MainScreen").FindChild("CardSlots").FindChild(packSlotString),false);
+						packSlotPacks[currentPack] = Instantiate(packSlotCountDown,gameCanvas.transform.FindChild("ScreenScroller").FindChild("MainScreen").FindChild("CardSlots").FindChild(packSlotString),false);
 						packSlotPacks[currentPack].transform.FindChild("OpenNowText").GetComponent<Text>().text =  Translation.GetText("pack-open-now");
 						
 						packSlotPacks[currentPack].transform.Find("Pack-Timer-Hour-Outter").Find("Pack-Timer-Hour-letter").GetComponent<Text>().text = Translation.GetText("string-time-H");
@@ -208,7 +208,7 @@ public partial class GameManager : MonoBehaviour {
 					if(packsAllLocked == true) //start testing unlock ready
 					{
 						Util.DebugLog(packSlotString+"not started opening yet packsAllLocked==true");
-						packSlotPacks[currentPack] = (GameObject)Instantiate(packSlotUnlock,gameCanvas.transform.FindChild("ScreenScroller").FindChild("MainScreen").FindChild("CardSlots").FindChild(packSlotString),false);
+						packSlotPacks[currentPack] = Instantiate(packSlotUnlock,gameCanvas.transform.FindChild("ScreenScroller").FindChild("MainScreen").FindChild("CardSlots").FindChild(packSlotString),false);
 						packSlotPacks[currentPack].transform.GetComponent<PackModalController>().packSlot = currentPack+1;
 						packSlotPacks[currentPack].transform.GetComponent<PackModalController>().packLevel = packLevelVar;
 						
@@ -226,7 +226,7 @@ public partial class GameManager : MonoBehaviour {
 					else//start ready to open next pack slot
 					{
 						Util.DebugLog(packSlotString+"not started opening yet packsAllLocked==false");
-						packSlotPacks[currentPack] = (GameObject)Instantiate(packSlotLocked,gameCanvas.transform.FindChild("ScreenScroller").FindChild("MainScreen").FindChild("CardSlots").FindChild(packSlotString),false);
+						packSlotPacks[currentPack] = Instantiate(packSlotLocked,gameCanvas.transform.FindChild("ScreenScroller").FindChild("MainScreen").FindChild("CardSlots").FindChild(packSlotString),false);
 						packSlotPacks[currentPack].transform.GetComponent<PackModalController>().packSlot = currentPack+1;
 						packSlotPacks[currentPack].transform.GetComponent<PackModalController>().packLevel = packLevelVar;
 						
@@ -502,9 +502,9 @@ public partial class GameManager : MonoBehaviour {
 		{
 			// Squad and tactics cards are added in pairs at the same index as the player, and the
 			// redraw and sync code index both lists by that player index.
-			spawnedPlayerCards.Add((GameObject)Instantiate(PlayerCard));
+			spawnedPlayerCards.Add(Instantiate(PlayerCard));
 			spawnedPlayerCards[i].name = "squad"+squadPlayers[i].playerDataID.ToString();
-			spawnedTacticsCards.Add((GameObject)Instantiate(TacticPlayerCard));
+			spawnedTacticsCards.Add(Instantiate(TacticPlayerCard));
 			spawnedTacticsCards[i].name = "tactics"+squadPlayers[i].playerDataID.ToString();
 
 			spawnedTacticsCards[i].transform.GetComponent<PlayerCard>().PlayerData = squadPlayers[i];
@@ -554,7 +554,7 @@ public partial class GameManager : MonoBehaviour {
 			drawPackSlots(0);
 			packSlotReady = false;
 			//update on the server
-			AjaxRequest request = this.gameObject.AddComponent<AjaxRequest>() as AjaxRequest;
+			AjaxRequest request = this.gameObject.AddComponent<AjaxRequest>();
 			Dictionary<string, string> inputs = new Dictionary<string, string>();
 			inputs.Add("postaction", "packstart");
 			inputs.Add("ps", packSlot.ToString());

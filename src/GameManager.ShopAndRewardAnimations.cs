@@ -72,7 +72,7 @@ public partial class GameManager : MonoBehaviour {
 						int i = gameData.packData.rewardCount;
 						PlayerData data = gameData.playerData[i];
 
-						GameObject card = (GameObject)Instantiate(PlayerCard, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
+						GameObject card = Instantiate(PlayerCard, openPackScreenTemp.transform.FindChild("OpenPackScreen-CardHolder").FindChild("OpenPackScreen-InfoAnchor"), false);
 
 						RectTransform rectTransform = card.transform.GetComponent<RectTransform>();
 						// Offsets the card by half its size, placing its centre on the anchor's
@@ -148,11 +148,11 @@ public partial class GameManager : MonoBehaviour {
 			spawnCount = i;
 			// Overwriting the slot does not destroy the old GameObjects, so a caller that reuses a
 			// slot has to remove the previous cards itself.
-			spawnedPlayerCards[spawnCount] = Instantiate(PlayerCard) as GameObject;
-			spawnedTacticsCards[spawnCount] = Instantiate(TacticPlayerCard) as GameObject;
+			spawnedPlayerCards[spawnCount] = Instantiate(PlayerCard);
+			spawnedTacticsCards[spawnCount] = Instantiate(TacticPlayerCard);
 		}else{
-			spawnedPlayerCards.Add(Instantiate(PlayerCard) as GameObject);
-			spawnedTacticsCards.Add(Instantiate(TacticPlayerCard) as GameObject);
+			spawnedPlayerCards.Add(Instantiate(PlayerCard));
+			spawnedTacticsCards.Add(Instantiate(TacticPlayerCard));
 			spawnCount = spawnedPlayerCards.Count-1;
 		}
 
@@ -383,7 +383,7 @@ public partial class GameManager : MonoBehaviour {
 		gameData.mpData.cashWon = increment;
 
 		MatchPrefabController prefabs = GameObject.Find("SceneManager").GetComponent<MatchPrefabController>();
-		GameObject cashFlying = (GameObject)Instantiate(prefabs.cashFlying, resultCashWon, false);
+		GameObject cashFlying = Instantiate(prefabs.cashFlying, resultCashWon, false);
 
 		ShowCashFlying(increment, cashFlying, continueButton);
 
@@ -402,7 +402,7 @@ public partial class GameManager : MonoBehaviour {
 		// Delayed 1.5s before the pack lands in its slot animation.
 		yield return new WaitForSeconds(1.5f);
 		MenuPrefabController prefabs = GameObject.Find("SceneManager").GetComponent<MenuPrefabController>();
-		GameObject packAnimObj = (GameObject)Instantiate(prefabs.packReward, GameObject.Find("ArenaImageTemplate").transform, false);
+		GameObject packAnimObj = Instantiate(prefabs.packReward, GameObject.Find("ArenaImageTemplate").transform, false);
 
 		packAnimObj.name = "packAnimObj";
 		packAnimObj.transform.FindChild("PackImageAnimate").GetComponent<PackImageController>().LoadPackImage(gameData.mpData.packLevelWon);
@@ -532,7 +532,7 @@ public partial class GameManager : MonoBehaviour {
 
 	private GameObject GoalPackAnimation() {
 		MenuPrefabController prefabs = GameObject.Find("SceneManager").GetComponent<MenuPrefabController>();
-		GameObject ballFlyingObj = (GameObject)Instantiate(prefabs.ballFlying, GameObject.Find("ArenaImageTemplate").transform, false);
+		GameObject ballFlyingObj = Instantiate(prefabs.ballFlying, GameObject.Find("ArenaImageTemplate").transform, false);
 
 		Animator ballFlyingAnim = ballFlyingObj.transform.Find("Ball-Animation").GetComponent<Animator>();
 
@@ -554,7 +554,7 @@ public partial class GameManager : MonoBehaviour {
 		Transform cashImage = GameObject.Find("TopBar2(Clone)").transform.Find("TopBarLayer1").Find("TopBarCashImage").transform;
 		int increment = balance - startCash;
 		MenuPrefabController prefabs = GameObject.Find("SceneManager").GetComponent<MenuPrefabController>();
-		GameObject cashFlying = (GameObject)Instantiate(prefabs.cashFlying, cashImage, false);
+		GameObject cashFlying = Instantiate(prefabs.cashFlying, cashImage, false);
 
 		ShowCashFlying(increment, cashFlying, eventSource);
 

@@ -15,7 +15,7 @@ public partial class GameManager : MonoBehaviour {
         PlayClip(mac.CoinsBuy, false);
         Util.updateIntTextAnimation(balance - newCredits, balance, 2.0f, GameObject.Find("TopBarCoinsText"));
         MenuPrefabController mpc = GameObject.Find("SceneManager").GetComponent<MenuPrefabController>();
-        GameObject coins = (GameObject)Instantiate(mpc.coinsFlying, mpc.GetFromDictionary("topBar").transform.Find("TopBarLayer1").Find("TopBarCoinImage").transform, false);
+        GameObject coins = Instantiate(mpc.coinsFlying, mpc.GetFromDictionary("topBar").transform.Find("TopBarLayer1").Find("TopBarCoinImage").transform, false);
 
         if (newCredits < 50) {
             ParticleSystem ps = coins.GetComponent<ParticleSystem>();
@@ -70,7 +70,7 @@ public partial class GameManager : MonoBehaviour {
         PlayClip(mac.Upgrade_03, false);
         GameObject.Find("TopBarLevelPanel").GetComponent<ManagerPointsController>().StartManagerPointsTransition(points, gameData.clubData.level, 5.0f);
         MenuPrefabController mpc = GameObject.Find("SceneManager").GetComponent<MenuPrefabController>();
-        GameObject billboard = (GameObject)Instantiate(mpc.ManagerLevelBillboard, mpc.GetFromDictionary("topBar").transform.Find("TopBarLayer1").Find("TopBarLevelButtonImage").transform, false);
+        GameObject billboard = Instantiate(mpc.ManagerLevelBillboard, mpc.GetFromDictionary("topBar").transform.Find("TopBarLayer1").Find("TopBarLevelButtonImage").transform, false);
         billboard.transform.position = EventFirer.transform.position;
         if (newPoints < 50) {
             ParticleSystem ps = billboard.GetComponent<ParticleSystem>();
@@ -111,7 +111,7 @@ public partial class GameManager : MonoBehaviour {
 
     public void DrawPowerCardUpgradeScreen(PlayerData playerData) {
         RectTransform mainScreenTransform = (RectTransform)GameObject.Find("OverlayCanvas").transform;
-        upgradeScreen = (GameObject)Instantiate(playerUpgradeScreen, mainScreenTransform, false);
+        upgradeScreen = Instantiate(playerUpgradeScreen, mainScreenTransform, false);
         upgradeScreen.transform.name = "PowerCardUpgradeScreen";
         upgradeScreen.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(mainScreenTransform.rect.width, mainScreenTransform.rect.height);
         upgradeScreen.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
@@ -137,7 +137,7 @@ public partial class GameManager : MonoBehaviour {
             GameObject.Find("MainScreen").transform.Find("Panel").Find("PlayMatch").gameObject.SetActive(true);
         }
         RectTransform mainScreenTransform = (RectTransform)GameObject.Find("OverlayCanvas").transform;
-        upgradeScreen = (GameObject)Instantiate(playerUpgradeScreen, mainScreenTransform, false);
+        upgradeScreen = Instantiate(playerUpgradeScreen, mainScreenTransform, false);
         upgradeScreen.transform.name = "PlayerUpgradeScreen";
         upgradeScreen.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(mainScreenTransform.rect.width, mainScreenTransform.rect.height);
         upgradeScreen.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
@@ -157,7 +157,7 @@ public partial class GameManager : MonoBehaviour {
 
     public void DrawPowerCardUpgradeScreen(int powerCardDataID) {
         RectTransform mainScreenTransform = (RectTransform)GameObject.Find("OverlayCanvas").transform;
-        upgradeScreen = (GameObject)Instantiate(playerUpgradeScreen, mainScreenTransform, false);
+        upgradeScreen = Instantiate(playerUpgradeScreen, mainScreenTransform, false);
         upgradeScreen.transform.name = "PowerCardUpgradeScreen";
         upgradeScreen.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(mainScreenTransform.rect.width, mainScreenTransform.rect.height);
         upgradeScreen.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
@@ -268,7 +268,7 @@ public partial class GameManager : MonoBehaviour {
 
     public void DrawLoadingActionScreen() {
         RectTransform mainScreenTransform = (RectTransform)GameObject.Find("OverlayCanvas").transform;
-        loadingScreen = (GameObject)Instantiate(loadingActionScreen, mainScreenTransform, false);
+        loadingScreen = Instantiate(loadingActionScreen, mainScreenTransform, false);
         loadingScreen.transform.Find("Panel").Find("LoadingPanel").Find("LoadingText").GetComponent<Text>().text = Translation.GetText("loading") + "...";
         loadingScreen.transform.name = "LoadingActionScreen";
         loadingScreen.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(mainScreenTransform.rect.width, mainScreenTransform.rect.height);
@@ -277,7 +277,7 @@ public partial class GameManager : MonoBehaviour {
 
     public void DrawManagerLevelUpScreen(int startLevel) {
         RectTransform mainScreenTransform = (RectTransform)GameObject.Find("OverlayCanvas").transform;
-        levelUpScreen = (GameObject)Instantiate(managerLevelUpScreen, mainScreenTransform, false);
+        levelUpScreen = Instantiate(managerLevelUpScreen, mainScreenTransform, false);
         levelUpScreen.GetComponent<ManagerLevelUpScreen>().DrawLevelUpScreen(startLevel);
         levelUpScreen.transform.name = "ManagerLevelUpScreen";
         levelUpScreen.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(mainScreenTransform.rect.width, mainScreenTransform.rect.height);
@@ -286,7 +286,7 @@ public partial class GameManager : MonoBehaviour {
 
     public void DrawManagerScreen(int startLevel) {
         RectTransform mainScreenTransform = (RectTransform)GameObject.Find("OverlayCanvas").transform;
-        levelUpScreen = (GameObject)Instantiate(managerLevelUpScreen, mainScreenTransform, false);
+        levelUpScreen = Instantiate(managerLevelUpScreen, mainScreenTransform, false);
         levelUpScreen.GetComponent<ManagerLevelUpScreen>().DrawScreen(startLevel);
         levelUpScreen.transform.name = "ManagerLevelUpScreen";
         levelUpScreen.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(mainScreenTransform.rect.width, mainScreenTransform.rect.height);

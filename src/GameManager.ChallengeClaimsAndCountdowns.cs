@@ -426,7 +426,7 @@ public partial class GameManager : MonoBehaviour
         Util.DebugLog("###ModalController.ProfileHandler.cid: "+cid);
         InfoBoxButton[] buttons = new InfoBoxButton[]
         {
-                new InfoBoxButton("Close", 0),
+                new InfoBoxButton("Close", InfoBoxButton.ACTION_CLOSE),
         };
         InfoBox.Show("TODO show profile", "TODO, show the profile modal for CID: " + cid, buttons, true);
     }
@@ -436,7 +436,7 @@ public partial class GameManager : MonoBehaviour
         Util.DebugLog("###ModalController.ClanHandler.clanID: " + clanID);
         InfoBoxButton[] buttons = new InfoBoxButton[]
         {
-                new InfoBoxButton("Close", 0),
+                new InfoBoxButton("Close", InfoBoxButton.ACTION_CLOSE),
         };
         InfoBox.Show("TODO show clan", "TODO, show the clan modal for clan id: " + clanID, buttons, true);
     }

@@ -137,8 +137,8 @@ public partial class GameManager : MonoBehaviour {
 
 		iapManager.DrawShopPrices ();
 
-        // The squad size limit is hard coded as 106.
-        GameObject.Find("SquadTotalPlayers").GetComponent<Text>().text = "/ " + 106;
+        // The squad size limit is Constants.NUMBER_OF_PLAYERS, 106.
+        GameObject.Find("SquadTotalPlayers").GetComponent<Text>().text = "/ " + Constants.NUMBER_OF_PLAYERS;
 
         // Rich-text colour tags mark the three card levels: good, superb and elite.
         string colours = Translation.GetText("card-levels") + ": "
@@ -294,10 +294,10 @@ public partial class GameManager : MonoBehaviour {
                 else tutorialMode = false;
             }
 
-			if (gameData.clubData.tutorialWins == 3 && gameData.dataPackID == 0 && gameData.dataPackChanged == 0) {
+			if (gameData.clubData.tutorialWins == Constants.DATA_PACK_TUTORIAL_WINS && gameData.dataPackID == 0 && gameData.dataPackChanged == 0) {
 				ModalController.Instance ().ShowDataPackNoDataPackModal ();
 			}
-            if (gameData.clubData.tutorialWins == 1 && gameData.clubData.changeNameCounter == 0) ModalController.Instance().ShowChangeNameModal(null);
+            if (gameData.clubData.tutorialWins == Constants.NAME_CHANGE_TUTORIAL_WINS && gameData.clubData.changeNameCounter == 0) ModalController.Instance().ShowChangeNameModal(null);
         }
         else
         {

@@ -21,12 +21,12 @@ public partial class GameManager : MonoBehaviour {
 				Util.DebugLog("###AuthenticateUser(), authenticating...");
 				if (Application.platform == RuntimePlatform.Android) {
 					Util.DebugLog("###Startup.Start() platform is Android");
-					platformType = 1;
+					platformType = Constants.PLATFORM_ANDROID;
 					ActivatePlayGamesPlatformForAndroid();
 				}
 				else if (Application.platform == RuntimePlatform.IPhonePlayer) {
 					Util.DebugLog("###Startup.Start() platform is iOS");
-					platformType = 2;
+					platformType = Constants.PLATFORM_IOS;
 					if (!Social.localUser.authenticated) {
 
 						Util.DebugLog("###iOS() authenticated = false");
@@ -59,7 +59,7 @@ public partial class GameManager : MonoBehaviour {
 				}
 				else {
 					Util.DebugLog("###Startup.Start() platform is PC most likely");
-					platformType = 3;
+					platformType = Constants.PLATFORM_OTHER;
 					StartBackendSync();
 				}
 			}
@@ -318,8 +318,8 @@ public partial class GameManager : MonoBehaviour {
 	void ShowExitPrompt() {
 		Util.DebugLog("###GameManager.ShowExitPrompt()");
 		InfoBoxButton[] buttons = {
-			new InfoBoxButton(Translation.GetText("j-cancel"), 0),
-			new InfoBoxButton(Translation.GetText("exit-yes"), 2),
+			new InfoBoxButton(Translation.GetText("j-cancel"), InfoBoxButton.ACTION_CLOSE),
+			new InfoBoxButton(Translation.GetText("exit-yes"), InfoBoxButton.ACTION_EXIT_GAME),
 		};
 		InfoBox.Show(Translation.GetText("exit-question"), string.Empty, buttons, true);
 	}

@@ -87,7 +87,7 @@ public partial class GameManager : MonoBehaviour
                             if (gameData.clubData.numPlayers >= 80)
                             {
                                 AchievementAchieved(Achievement.type.VeteranCollector);
-                                if (gameData.clubData.numPlayers >= 106)
+                                if (gameData.clubData.numPlayers >= Constants.NUMBER_OF_PLAYERS)
                                 {
                                     AchievementAchieved(Achievement.type.SuperCollector);
                                 }

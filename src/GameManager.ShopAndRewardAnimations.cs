@@ -427,8 +427,8 @@ public partial class GameManager : MonoBehaviour {
 		// Caps the added goals so the pack never passes 20; e.g. at level 17 with 5 goals only 3
 		// are animated and the toast shows "+3". If previousGoalPackLevel is already 20,
 		// numberGoals becomes 0 and only the toast runs.
-		if (previousGoalPackLevel + numberGoals > 20) {
-			numberGoals = 20 - previousGoalPackLevel;
+		if (previousGoalPackLevel + numberGoals > Constants.GOAL_PACK_GOALS_REQ) {
+			numberGoals = Constants.GOAL_PACK_GOALS_REQ - previousGoalPackLevel;
 		}
 
 		Transform goalToast = GameObject.Find("ArenaImageTemplate").transform.Find("GoalTextToast");
@@ -456,7 +456,7 @@ public partial class GameManager : MonoBehaviour {
 
 			// Progress is set one step per ball, from previousGoalPackLevel+1 up to
 			// previousGoalPackLevel+numberGoals, and never above 20.
-			if (i < numberGoals && previousGoalPackLevel+i+1 <= 20){
+			if (i < numberGoals && previousGoalPackLevel+i+1 <= Constants.GOAL_PACK_GOALS_REQ){
 				setGoalPackProgress(previousGoalPackLevel+i+1);
 			}
 		}
@@ -575,7 +575,7 @@ public partial class GameManager : MonoBehaviour {
 	public void ShowCashFlying(int cashAmount, GameObject cashFlyingObject, GameObject sourceObject) {
 		// Particle emission is tuned only for small amounts; 50 or more keeps the prefab's default
 		// burst.
-		if (cashAmount < 50) {
+		if (cashAmount < Constants.REWARDS_PARTICLES_LIMIT) {
 			ParticleSystem ps = cashFlyingObject.GetComponent<ParticleSystem>();
 			SetParticleEmission(ps, cashAmount);
 		}

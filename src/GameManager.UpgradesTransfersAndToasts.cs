@@ -17,7 +17,7 @@ public partial class GameManager : MonoBehaviour {
         MenuPrefabController mpc = GameObject.Find("SceneManager").GetComponent<MenuPrefabController>();
         GameObject coins = Instantiate(mpc.coinsFlying, mpc.GetFromDictionary("topBar").transform.Find("TopBarLayer1").Find("TopBarCoinImage").transform, false);
 
-        if (newCredits < 50) {
+        if (newCredits < Constants.REWARDS_PARTICLES_LIMIT) {
             ParticleSystem ps = coins.GetComponent<ParticleSystem>();
             SetParticleEmission(ps, newCredits);
         }
@@ -72,7 +72,7 @@ public partial class GameManager : MonoBehaviour {
         MenuPrefabController mpc = GameObject.Find("SceneManager").GetComponent<MenuPrefabController>();
         GameObject billboard = Instantiate(mpc.ManagerLevelBillboard, mpc.GetFromDictionary("topBar").transform.Find("TopBarLayer1").Find("TopBarLevelButtonImage").transform, false);
         billboard.transform.position = EventFirer.transform.position;
-        if (newPoints < 50) {
+        if (newPoints < Constants.REWARDS_PARTICLES_LIMIT) {
             ParticleSystem ps = billboard.GetComponent<ParticleSystem>();
             SetParticleEmission(ps, newPoints);
         }

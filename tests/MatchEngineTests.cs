@@ -68,6 +68,9 @@ public class MatchEngineTests : UnityTestBase
 		Assert.Equal(new[] { 2, 1 }, goal.boundaryInfo);
 		Assert.Equal(0.6615f, goal.t, 0.002f);
 		Near(16.4f, 0f, 0f, goal.pVel, 0.05f);
+		// The crossing segment starts at the sample of 19/30 s, x = 40 + 20·(1-e^-0.19)/0.3, left as it was.
+		Near(51.536f, 0f, 0f, goal.p1);
+		Near(51.536f, 0f, 0f, points[19]);
 		Dictionary<string, object> dead = shooter.createDeadBallEngineStateInfo(goal);
 		Assert.Equal(2, (int)dead["engineState"]);
 
@@ -84,6 +87,17 @@ public class MatchEngineTests : UnityTestBase
 		Near(-5.59f, -6.03f, 0f, post.pVel, 0.05f);
 		dead = shooter.createDeadBallEngineStateInfo(post);
 		Assert.Equal(3, (int)dead["engineState"]);
+	}
+
+	[Fact]
+	public void Block_WithEveryOutfielderIndependent_FindsNoBlocker()
+	{
+		cMatch m = NewEngine().match;
+		cTeam away = m.teams["away"];
+		foreach (KeyValuePair<int, cPlayer> kvp in away.teamPos) {
+			if (kvp.Key != 1) kvp.Value.independent = true;
+		}
+		Assert.Null(away.block(m.teams["home"].players[2], true));
 	}
 
 	[Fact]

@@ -219,10 +219,10 @@ public class Clan : MonoBehaviour
         gm.DrawClanPage();
     }
 
-    public void CreateClan(string clanName, string requiredTrophies, int clanType, string clanDescription)
+    public bool CreateClan(string clanName, string requiredTrophies, int clanType, string clanDescription)
     {
         // Creating a club needs at least 300 credits on the client side. The name must also be
-        // non-empty, otherwise a toast is shown and nothing is sent.
+        // non-empty, otherwise a toast is shown and nothing is sent. Returns whether it was sent.
         if(gm.gameData.clubData.credits >= 300)
         {
             if (clanName != String.Empty)
@@ -238,7 +238,7 @@ public class Clan : MonoBehaviour
                 postParams.Add("clanBadgeID", createClanBadge.ToString());
                 postParams.Add("clanHomeKitID", createClanKit.ToString());
                 ar.Post(postParams, CreateClanCallback);
-                return;
+                return true;
             }
             else
             {
@@ -252,8 +252,7 @@ public class Clan : MonoBehaviour
             String buttonText = Translation.GetText("go-to-shop");
             ModalController.Instance().showNoCreditsModal(title, message, buttonText);
         }
-       
-       
+        return false;
     }
 
     public void ChangeClanSettings(string clanDescription)
@@ -1491,10 +1490,9 @@ public class Clan : MonoBehaviour
         createClanBtn.GetComponent<Button>().onClick.AddListener(() => {
             // The trophy index is turned into its text value, for example index 3 becomes "600",
             // before it is posted.
-            CreateClan(clanNameInput.text, clanTrophies[createClanTrophies], createClanType, clanDescriptionInput.text);
             // The button is disabled after a tap that sends the request, to prevent duplicate
             // creates. It is re-enabled only when this page is drawn again.
-            if (gm.gameData.clubData.credits >= 300 && clanNameInput.text != String.Empty)
+            if (CreateClan(clanNameInput.text, clanTrophies[createClanTrophies], createClanType, clanDescriptionInput.text))
                 createClanBtn.GetComponent<Button>().interactable = false;
         });
         createClanPanel.SetActive(false);

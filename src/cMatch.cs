@@ -1577,9 +1577,8 @@ public class cMatch
             string otherTeam = soccerEngine.otherTeam(scoringTeam);
 
             //celebrations
-            for (int i = 0; i < teams[scoringTeam].players.Count; i++)
+            foreach (cPlayer j in teams[scoringTeam].players.Values)
             {
-                cPlayer j = teams[scoringTeam].players[i + 1];
                 if (j != null)
                     soccerEngine.match.seController.MakePlayerCelebrate(j);
             }
@@ -1629,7 +1628,7 @@ public class cMatch
                     }
                 }
 
-                if (scoringTeam == scorers[1].team && teamBookings.players.ContainsKey(scorers[1].playerNum))
+                if (scoringTeam == scorers[1].team && teams[scoringTeam].players.ContainsKey(scorers[1].playerNum))
                 {
                     cPlayer assister = teams[scoringTeam].players[scorers[1].playerNum];
                     assister.updateFormAddons(1);
@@ -1942,12 +1941,12 @@ public class cMatch
         float stateTime = this.unsquishFloat(state, 0);
         if (sidx >= 0)
         {
-            float laststateTime = this.unsquishFloat(slaveStates[sidx], 0);
-            if (laststateTime > stateTime)
+            float laststateStop = this.unsquishFloat(slaveStates[sidx], 2);
+            if (laststateStop > stateTime)
             {
                 int stateStop = (int)(stateTime * 100);
-                state[2] = (byte)(stateStop / 256);
-                state[3] = (byte)(stateStop & 0xff);
+                slaveStates[sidx][2] = (byte)(stateStop / 256);
+                slaveStates[sidx][3] = (byte)(stateStop & 0xff);
             }
         }
         else if (historyLength > 0)

@@ -259,7 +259,7 @@ public class p3d
                         }
                     }
                 }
-                else if (fallTime > 0f && intersectRatio == 1f)
+                else if (checkSides && fallTime > 0f && intersectRatio == 1f)
                 {
                     intersectPos = dataPlayer.position(fallTime);
                     if (Mathf.Abs(intersectPos.vx) > postX || Mathf.Abs(intersectPos.vy) > sidelineY)

@@ -50,6 +50,10 @@ public class MatchEngineTests : UnityTestBase
 		Near(4.509f, 0f, 0f, roll.vel);
 		// rolling under friction 0.3 goes on v/0.3 = 15.031 m
 		Near(44.365f, 0f, 0f, ball.getPosition(60f));
+
+		// Without checkSides the touchline is no wall: rolling from y 30 at 20 m/s goes on 20/0.3 = 66.667 m.
+		ball.kick(new p3d(new v3d(0f, 30f, 0f), new v3d(0f, 20f, 0f)));
+		Near(0f, 96.667f, 0f, ball.getPosition(60f), 0.01f);
 	}
 
 	[Fact]
@@ -197,16 +201,50 @@ public class MatchEngineTests : UnityTestBase
 	}
 
 	[Fact]
-	public void QueuedServerState_StartingBeforeTheLastQueuedOne_IsCutToZeroLength()
+	public void QueuedServerState_StartingBeforeTheLastQueuedOneStops_CutsThatOneShort()
 	{
 		cMatch m = NewEngine().match;
-		m.updateSlave(new byte[] { 0x04, 0xE2, 0x05, 0x78 });	// 12.50 to 14.00
-		byte[] later = { 0x05, 0x78, 0x06, 0x40 };	// 14.00 to 16.00: not before 12.50, kept
+		byte[] first = { 0x04, 0xE2, 0x05, 0x78 };	// 12.50 to 14.00
+		m.updateSlave(first);
+		byte[] later = { 0x05, 0x78, 0x06, 0x40 };	// 14.00 to 16.00: starts as the first stops, both kept
 		m.updateSlave(later);
-		Assert.Equal(new byte[] { 0x05, 0x78, 0x06, 0x40 }, later);
-		byte[] older = { 0x04, 0xB0, 0x05, 0x00 };	// 12.00 to 12.80: before 14.00, so it now ends at 12.00
-		m.updateSlave(older);
-		Assert.Equal(new byte[] { 0x04, 0xB0, 0x04, 0xB0 }, older);
+		Assert.Equal(new byte[] { 0x04, 0xE2, 0x05, 0x78 }, first);
+		byte[] cut = { 0x05, 0xDC, 0x06, 0xA4 };	// 15.00 to 17.00: the one before now stops at 15.00
+		m.updateSlave(cut);
+		Assert.Equal(new byte[] { 0x05, 0x78, 0x05, 0xDC }, later);
+		Assert.Equal(new byte[] { 0x05, 0xDC, 0x06, 0xA4 }, cut);
+	}
+
+	[Fact]
+	public void OwnGoalAfterASubstitution_EveryScorerCelebratesAndTheAssisterIsCredited()
+	{
+		cMatch m = NewEngine().match;
+		SeController se = new GameObject("PitchHolder").AddComponent<SeController>();
+		se.enabled = false;
+		se.ball = new GameObject("BallSprite");
+		new GameObject("ParticlesBallTrail").AddComponent<ParticleSystem>().transform.SetParent(se.ball.transform, false);
+		m.setController(se);
+		foreach (cTeam team in m.teams.Values) {
+			foreach (cPlayer p in team.playerCache.Values) {
+				p.currentObject = new GameObject("PitchPlayer");
+				new GameObject("Sprite").AddComponent<Animator>().transform.SetParent(p.currentObject.transform, false);
+			}
+		}
+		// Shirt 6 comes on for shirt 3, so home's numbers on the pitch are 1, 2, 4, 5 and 6.
+		cTeam home = m.teams["home"];
+		home.stateSubOn(6, 3);
+		home.prepareNextState(0f);
+		Assert.Equal(new[] { 1, 2, 4, 5, 6 }, new List<int>(home.players.Keys).ToArray());
+
+		// The ball lies in the goal that home attacks; away's shirt 2 put it there off home's shirt 6.
+		m.ball.kick(new p3d(new v3d(53f, 0f, 0f), new v3d(0.1f, 0f, 0f)));
+		m.engineState = 2;
+		m.engineStateInfo = new Dictionary<string, object> { { "players", new[] { new cPlayerID(2, "away"), new cPlayerID(6, "home") } } };
+		float form = home.players[6].formAddons;
+		cPlayResult goal = m.processOutOfPlay();
+		Assert.Equal(224, goal.engineState);
+		Assert.Equal("home", goal.teamInPlay);
+		Assert.Equal(form + 1, home.players[6].formAddons);
 	}
 
 	[Fact]

@@ -64,7 +64,7 @@ public class SeController : MonoBehaviour
 	private GameObject[] team2PlayerPlayerDetails = new GameObject[NUM_PLAYERS];
 	private PlayerDetailsCircleController[] team1PlayerPlayerDetailsController = new PlayerDetailsCircleController[NUM_PLAYERS];
 	private PlayerDetailsCircleController[] team2PlayerPlayerDetailsController = new PlayerDetailsCircleController[NUM_PLAYERS];
-	private GameObject[] playerGhosts = new GameObject[NUM_PLAYERS];
+	private GameObject[] playerGhosts = new GameObject[NUM_PLAYERS + 1];
 	public GameObject[] team1PlayerUIObjects = new GameObject[NUM_PLAYERS];
 	public GameObject[] team1PlayerUISubs = new GameObject[NUM_PLAYERS];
 	private PlayerUIElement[] team1PlayerUIElements = new PlayerUIElement[NUM_PLAYERS];
@@ -211,10 +211,10 @@ public class SeController : MonoBehaviour
     private bool isHome = true;
 
     /// <summary>
-    /// The volume comes from an integer preference, so it can only be a whole number. 0 mutes all
+    /// Read from an integer preference in Start, so it can only be a whole number. 0 mutes all
     /// effects and 1 is full volume.
     /// </summary>
-    private float sfxVolume = PlayerPrefs.GetInt("Sfx");
+    private float sfxVolume;
 
     int awayFormationIndex = 1;
 
@@ -315,6 +315,7 @@ public class SeController : MonoBehaviour
         asource2 = ap.GetComponents<AudioSource>()[1];
         backgroundAudioSource = ap.GetComponents<AudioSource>()[2];
         mac = ap.GetComponent<MatchAudioController>();
+        sfxVolume = PlayerPrefs.GetInt("Sfx");
         asource.volume = sfxVolume;
         asource2.volume = sfxVolume;
         
@@ -673,7 +674,7 @@ public class SeController : MonoBehaviour
 				PlayerAbility[] pAb = new PlayerAbility[playersInfo[i].abilities.Length];
 				for (int j = 0; j < playersInfo[i].abilities.Length; ++j)
 				{
-					PlayerAbility playerAb = new PlayerAbility(playersInfo[i].abilities[j], allConfigPowerCards[playersInfo[i].abilities[j]], i, abilityTeamIndex, sm.match.teams["home"].players[i], playersInfo[i].level);
+					PlayerAbility playerAb = new PlayerAbility(playersInfo[i].abilities[j], allConfigPowerCards[playersInfo[i].abilities[j]], i, abilityTeamIndex, sm.match.teams[teams[abilityTeamIndex]].playerCache[i], playersInfo[i].level);
 					playerAb.SetTargetPlayer(i);
 					playerAb.SetCardRarity(BRITEVEX.Player.PlayerFunctions.PlayerFunctions.GetPlayerCardType(playersInfo[i].ratingOrig));
 					pAb[j] = playerAb;
@@ -684,10 +685,10 @@ public class SeController : MonoBehaviour
 				playerController.AddPlayer(playersInfo[i], i);
 
 				// Shirt 1 is the keeper, whose controller is a separate field. Outfield shirt i
-				// uses controller slot i - 2.
+				// uses controller slot i - 2 of the local side.
 				if (i > 1)
                 {
-                    team1PlayerPlayerDetailsController[i - 2].setAbilityCost(allConfigPowerCards[abilityIndex].powerCardCost[0]);
+                    (isHome ? team1PlayerPlayerDetailsController : team2PlayerPlayerDetailsController)[i - 2].setAbilityCost(allConfigPowerCards[abilityIndex].powerCardCost[0]);
                 }
             }
 		}

@@ -107,22 +107,22 @@ public class seGfx
 		});
 	
 		markings.Add ("cornerarc1", new PointData[] {
-			new PointData{ x = 0, y = 0, radius = dims.penwall.r * scale,
+			new PointData{ x = 0, y = 0, radius = dims.cornerarc.r * scale,
 				startAngle = 0, endAngle = Convert.ToSingle(Math.PI/2) }
 		});
 	
 		markings.Add ("cornerarc2", new PointData[] {
-			new PointData{ x = xPixels, y = 0, radius = dims.penwall.r * scale,
+			new PointData{ x = xPixels, y = 0, radius = dims.cornerarc.r * scale,
 				startAngle = Convert.ToSingle(Math.PI/2), endAngle = Convert.ToSingle(Math.PI) }
 		});
 
 		markings.Add ("cornerarc3", new PointData[] {
-			new PointData{ x = xPixels, y = yPixels, radius = dims.penwall.r * scale,
+			new PointData{ x = xPixels, y = yPixels, radius = dims.cornerarc.r * scale,
 				startAngle = Convert.ToSingle(Math.PI), endAngle = Convert.ToSingle(Math.PI * 3 / 2) }
 		});
 
 		markings.Add ("cornerarc4", new PointData[] {
-			new PointData{ x = 0, y = yPixels, radius = dims.penwall.r * scale,
+			new PointData{ x = 0, y = yPixels, radius = dims.cornerarc.r * scale,
 				startAngle = Convert.ToSingle(Math.PI * 3 / 2), endAngle = 0 }
 		});
 	}

@@ -26,7 +26,7 @@ public class PlayerCardImageController : MonoBehaviour {
     // ADDING Club Logos
     public Texture2D clubLogoAtlas;
     public Texture2D workingClubImage;
-    public int numberOfLogosMax = 1; 
+    public int numberOfLogosMax = 8; 
     public int maxLogoPixelSize = 256;
     private Vector2 nextClubCoordsAvailable = new Vector2(0, 0);
     private IDictionary<string, Vector2> clubLogoCoords = new Dictionary<string, Vector2>();
@@ -157,8 +157,7 @@ public class PlayerCardImageController : MonoBehaviour {
         this.clubLogoCoords[logoID.ToString()] = this.nextClubCoordsAvailable;
         this.clubLogoSize[logoID.ToString()] = new Vector2(this.workingClubImage.width, this.workingClubImage.height);
 
-        // With numberOfLogosMax at 1 there is a single cell, so every new logo overwrites cell
-        // (0,0).
+        // When the last cell is used, the next logo goes back to row 0 and overwrites it.
         if (clubX > this.numberOfLogosMax - 2) {
             this.nextClubCoordsAvailable.y += 1;
             this.nextClubCoordsAvailable.x = 0;

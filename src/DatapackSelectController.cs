@@ -159,6 +159,7 @@ public class DatapackSelectController : MonoBehaviour {
 
                 // Spawn a new row
                 GameObject newRow = Instantiate(prefabRow, parentLeaderboardPanel.transform, false);
+                newRow.SetActive(true);
 
                 // Re-apply the scale otherwiset it gets lost
                 newRow.transform.localScale = prefabRow.transform.localScale;
@@ -189,8 +190,8 @@ public class DatapackSelectController : MonoBehaviour {
                 }
             }
 
-            // The template is hidden only after every copy is made, because copies of an inactive
-            // template would start inactive.
+            // The template is hidden after the copies are made; each copy is shown itself, since
+            // on a second call the template is already inactive.
             prefabRow.SetActive(false);
 
         }
@@ -253,6 +254,7 @@ public class DatapackSelectController : MonoBehaviour {
 
                 // Spawn a new row
                 GameObject newRow = Instantiate(prefabRow, parentLeaderboardPanel.transform, false);
+                newRow.SetActive(true);
 
                 // Re-apply the scale otherwiset it gets lost
                 newRow.transform.localScale = prefabRow.transform.localScale;
@@ -278,8 +280,8 @@ public class DatapackSelectController : MonoBehaviour {
                 }
             }
 
-            // Hidden afterwards, so a second call copies an inactive template and its rows start
-            // hidden.
+            // The template is hidden after the copies are made; each copy is shown itself, since
+            // on a second call the template is already inactive.
             prefabRow.SetActive(false);
 
         }

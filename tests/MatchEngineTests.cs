@@ -216,7 +216,7 @@ public class MatchEngineTests : UnityTestBase
 	}
 
 	[Fact]
-	public void OwnGoalAfterASubstitution_EveryScorerCelebratesAndTheAssisterIsCredited()
+	public void OwnGoalAfterASubstitution_IsProcessedAndTheAssisterIsCredited()
 	{
 		cMatch m = NewEngine().match;
 		SeController se = new GameObject("PitchHolder").AddComponent<SeController>();
@@ -234,7 +234,7 @@ public class MatchEngineTests : UnityTestBase
 		cTeam home = m.teams["home"];
 		home.stateSubOn(6, 3);
 		home.prepareNextState(0f);
-		Assert.Equal(new[] { 1, 2, 4, 5, 6 }, new List<int>(home.players.Keys).ToArray());
+		Assert.Equal(new[] { 1, 2, 4, 5, 6 }, home.players.Keys);
 
 		// The ball lies in the goal that home attacks; away's shirt 2 put it there off home's shirt 6.
 		m.ball.kick(new p3d(new v3d(53f, 0f, 0f), new v3d(0.1f, 0f, 0f)));
